@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public static class AlphabeticalTools
+{
+    /// <summary>
+    /// Examples: 0 gives "A", 25 gives "Z", 26 gives "BA", 27 gives "BB". Negative input throws in
+    /// Substring.
+    /// </summary>
+    public static string ConvertNumberToAlphabet(int number)
+    {
+        string alphabet = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+        int modNumber = number % 26;
+        string output = alphabet.Substring(modNumber, 1);
+        int wholeNumber = number / 26;
+        while (wholeNumber > 26)
+        {
+            output = output.Insert(0, alphabet.Substring(wholeNumber, 1));
+            wholeNumber /= 26;
+        }
+        if (wholeNumber != 0)
+        {
+            output = output.Insert(0, alphabet.Substring(wholeNumber, 1));
+        }
+
+        return output;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Mirror of attachment part 
+/// </summary>
+
+[System.Serializable]
+public class PartPosition
+{
+    public Transform point;
+}

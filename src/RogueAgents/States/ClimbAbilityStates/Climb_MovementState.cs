@@ -1,0 +1,20 @@
+using RogueAgents.Enums.CoverAbility;
+using UnityEngine;
+
+namespace RogueAgents.States.ClimbAbilityStates {
+    /// <summary>
+    /// Base for the ledge-hanging states; each subclass shares one PlayerAnimator and ClimbAbility
+    /// passed in at construction.
+    /// </summary>
+    public abstract class Climb_MovementState : State {
+
+        public PlayerAnimator playerAnimator;
+        public ClimbAbility climbAbility;
+
+        public Climb_MovementState(PlayerAnimator _playerAnimator, ClimbAbility _climbAbility) {
+            playerAnimator = _playerAnimator;
+            climbAbility = _climbAbility;
+        }
+    }
+
+}
