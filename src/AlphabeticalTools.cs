@@ -3,7 +3,7 @@ using UnityEngine;
 public static class AlphabeticalTools
 {
     /// <summary>
-    /// Examples: 0 gives "A", 25 gives "Z", 26 gives "BA", 27 gives "BB". Negative input throws in
+    /// Examples: 0 gives "A", 25 gives "Z", 26 gives "BA", 27 gives "BB", 676 gives "BAA". Negative input throws in
     /// Substring.
     /// </summary>
     public static string ConvertNumberToAlphabet(int number)
@@ -12,14 +12,10 @@ public static class AlphabeticalTools
         int modNumber = number % 26;
         string output = alphabet.Substring(modNumber, 1);
         int wholeNumber = number / 26;
-        while (wholeNumber > 26)
+        while (wholeNumber > 0)
         {
-            output = output.Insert(0, alphabet.Substring(wholeNumber, 1));
+            output = output.Insert(0, alphabet.Substring(wholeNumber % 26, 1));
             wholeNumber /= 26;
-        }
-        if (wholeNumber != 0)
-        {
-            output = output.Insert(0, alphabet.Substring(wholeNumber, 1));
         }
 
         return output;

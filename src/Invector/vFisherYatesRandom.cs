@@ -4,7 +4,7 @@ namespace Invector
 {
     /// <summary>
     /// Hands out each index once per pass in shuffled order, then reshuffles. Next and Range share
-    /// one table and position, so mixing them on one instance mixes their sequences.
+    /// one table and position; a call for other values rebuilds it.
     /// </summary>
     public class vFisherYatesRandom
     {
@@ -20,9 +20,10 @@ namespace Invector
         {
             // A length of one or less always gives 0 and leaves the sequence untouched.
             if (len <= 1) return 0;
-            // A new length rebuilds the table in order before shuffling.
-            if (randomIndices == null || randomIndices.Length != len)
+            // A new length or range rebuilds the table in order and starts a new pass.
+            if (randomIndices == null || randomIndices.Length != len || System.Array.IndexOf(randomIndices, 0) < 0 || System.Array.IndexOf(randomIndices, len - 1) < 0)
             {
+                randomIndex = 0;
                 randomIndices = new int[len];
                 for (int i = 0; i < randomIndices.Length; i++)
                 {
@@ -78,8 +79,9 @@ namespace Invector
             int len = max - min + 1;
             // An empty or single-value range returns max.
             if (len <= 1) return max;
-            if (randomIndices == null || randomIndices.Length != len)
+            if (randomIndices == null || randomIndices.Length != len || System.Array.IndexOf(randomIndices, min) < 0 || System.Array.IndexOf(randomIndices, max) < 0)
             {
+                randomIndex = 0;
                 randomIndices = new int[len];
                 for (int i = 0; i < randomIndices.Length; i++)
                 {

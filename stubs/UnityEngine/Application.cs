@@ -1,0 +1,75 @@
+// Stand-in for UnityEngine.Application, Screen, QualitySettings and SystemInfo: plain values.
+// Application.persistentDataPath is the folder named by GAME_DATA_PATH (default: a folder under
+// the user's local application data). OpenURL prints the address.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
+
+    public enum SystemLanguage { English = 10, French = 14, German = 15, Spanish = 34, Unknown = 42 }
+
+    public static class Application
+    {
+        public static string persistentDataPath =>
+            Environment.GetEnvironmentVariable("GAME_DATA_PATH")
+            ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "RougeGame");
+
+        public static string dataPath => AppContext.BaseDirectory;
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static int targetFrameRate { get; set; } = -1;
+        public static string version => "1.0";
+
+        public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
+        public static void Quit() { }
+    }
+
+    public struct Resolution
+    {
+        public int width, height, refreshRate;
+        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
+    }
+
+    public static class Screen
+    {
+        static Resolution s_Current = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+
+        public static int width => s_Current.width;
+        public static int height => s_Current.height;
+        public static Resolution currentResolution => s_Current;
+        public static Resolution[] resolutions => new[]
+        {
+            new Resolution { width = 1280, height = 720, refreshRate = 60 },
+            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+        };
+        public static bool fullScreen { get; set; } = true;
+
+        public static void SetResolution(int w, int h, bool full)
+        {
+            s_Current = new Resolution { width = w, height = h, refreshRate = s_Current.refreshRate };
+            fullScreen = full;
+        }
+    }
+
+    public static class QualitySettings
+    {
+        static int s_Level = 2;
+
+        public static int vSyncCount { get; set; }
+        public static int masterTextureLimit { get; set; }
+        public static string[] names => new[] { "Low", "Medium", "High" };
+        public static int GetQualityLevel() => s_Level;
+        public static void SetQualityLevel(int index) => s_Level = index;
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_Level = index;
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier => Environment.MachineName.ToLowerInvariant() + "-device";
+        public static string deviceModel => "Headless";
+    }
+}

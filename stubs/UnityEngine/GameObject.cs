@@ -1,0 +1,157 @@
+// Stand-in for UnityEngine.GameObject: components, activation, tag, layer, Find and messages.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> m_Components = new List<Component>();
+        internal bool m_ActiveSelf = true;
+        internal bool m_IsAsset;
+        internal bool m_DontDestroyOnLoad;
+        internal int m_SceneIndex;
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            m_IsAsset = EngineLoop.BuildingAsset;
+            m_SceneIndex = SceneManager.GetActiveScene().buildIndex;
+            Transform t = new Transform();
+            t.Attach(this);
+            m_Components.Add(t);
+            EngineLoop.Register(this);
+            foreach (Type type in components) AddComponent(type);
+        }
+
+        public Transform transform => (Transform)m_Components[0];
+        public GameObject gameObject => this;
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public bool isStatic { get; set; }
+        public bool activeSelf => m_ActiveSelf;
+        public Scene scene => SceneManager.GetSceneByBuildIndex(m_SceneIndex);
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (m_Destroyed || m_IsAsset) return false;
+                for (Transform t = transform; t != null; t = t.parent)
+                    if (!t.gameObject.m_ActiveSelf) return false;
+                return true;
+            }
+        }
+
+        public bool CompareTag(string t) => tag == t;
+
+        public void SetActive(bool value)
+        {
+            if (m_ActiveSelf == value) return;
+            m_ActiveSelf = value;
+            EngineLoop.RefreshActivation(this);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type type)
+        {
+            Component c = (Component)Activator.CreateInstance(type, true);
+            c.Attach(this);
+            m_Components.Add(c);
+            foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
+                foreach (Type r in new[] { req.m_Type0, req.m_Type1 })
+                    if (r != null && GetComponent(r) == null) AddComponent(r);
+            EngineLoop.RefreshActivation(this);
+            return c;
+        }
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c));
+        public Component GetComponent(string type) => m_Components.FirstOrDefault(c => !c.m_Destroyed && c.GetType().Name == type);
+        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+        public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray();
+        public Component[] GetComponents(Type type) => m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray();
+        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
+
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public Component GetComponentInChildren(Type type) => (Component)InChildren(type, false).FirstOrDefault();
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
+
+        IEnumerable<object> InChildren(Type type, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy && !m_IsAsset) yield break;
+            if (!includeInactive && m_IsAsset && !m_ActiveSelf) yield break;
+            foreach (Component c in m_Components)
+                if (!c.m_Destroyed && type.IsInstanceOfType(c)) yield return c;
+            foreach (Transform child in transform)
+                foreach (object c in child.gameObject.InChildren(type, includeInactive))
+                    yield return c;
+        }
+
+        public T GetComponentInParent<T>() => GetComponentsInParent<T>(false).FirstOrDefault();
+        public T GetComponentInParent<T>(bool includeInactive) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
+        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            List<T> found = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent)
+                if (includeInactive || t.gameObject.activeInHierarchy || t.gameObject.m_IsAsset)
+                    found.AddRange(t.gameObject.GetComponents<T>());
+            return found.ToArray();
+        }
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (Component c in m_Components.ToArray())
+            {
+                if (!(c is MonoBehaviour mb) || c.m_Destroyed) continue;
+                received |= EngineLoop.CallMessage(mb, methodName, value);
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+            foreach (Transform child in transform) child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+        }
+
+        public static GameObject Find(string name)
+        {
+            if (name.Contains("/"))
+            {
+                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
+                foreach (GameObject root in EngineLoop.AllGameObjects())
+                    if (root.transform.parent == null && root.name == parts[0] && root.activeInHierarchy)
+                    {
+                        Transform t = root.transform.Find(parts[1]);
+                        if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                    }
+                return null;
+            }
+            return EngineLoop.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        }
+
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+            => EngineLoop.AllGameObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+    }
+
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+}
