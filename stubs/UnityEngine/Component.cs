@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Component : Object
+    public partial class Component : Object
     {
         GameObject m_GameObject;
 
@@ -40,7 +40,7 @@ namespace UnityEngine
             => m_GameObject.BroadcastMessage(methodName, value, options);
     }
 
-    public class Behaviour : Component
+    public partial class Behaviour : Component
     {
         bool m_Enabled = true;
 
@@ -58,7 +58,7 @@ namespace UnityEngine
         public bool isActiveAndEnabled => m_Enabled && gameObject != null && gameObject.activeInHierarchy;
     }
 
-    public class MonoBehaviour : Behaviour
+    public partial class MonoBehaviour : Behaviour
     {
         internal bool m_Awoken, m_EnableCalled, m_Started;
         internal EngineLoop.Messages m_Messages;

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Object
+    public partial class Object
     {
         static int s_NextId;
         int m_InstanceID = ++s_NextId;
