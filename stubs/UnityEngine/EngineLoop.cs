@@ -26,6 +26,9 @@ namespace UnityEngine
         /// <summary>Per fixed step, after FixedUpdate (the physics stand-in integrates here).</summary>
         public static event Action<float> OnFixedStep;
 
+        /// <summary>Per frame, after Update and Invoke (the service stand-ins answer their requests here).</summary>
+        public static event Action OnFrame;
+
         /// <summary>Per frame, after the coroutines (the animator stand-in advances here).</summary>
         public static event Action<float> OnAnimate;
 
@@ -63,6 +66,7 @@ namespace UnityEngine
             CompleteOperations();
             foreach (MonoBehaviour mb in Live()) Call(mb, mb.m_Messages.Update);
             RunInvokes();
+            Guard(() => OnFrame?.Invoke());
             Resume(c => c.Waiting == null || (c.Waiting is WaitForSeconds && Time.time + 1e-5f >= c.ResumeTime)
                         || (c.Waiting is CustomYieldInstruction y && !Safe(() => y.keepWaiting))
                         || (c.Waiting is AsyncOperation op && op.isDone)
