@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using TMPro;
 using UnityEngine.Events;
 using System.Collections.Generic;
+using PrivaRex;
 
 /// <summary>
 /// Battle menu: mode choice, server region dropdown and matchmaking status messages.

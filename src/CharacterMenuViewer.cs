@@ -3,6 +3,7 @@ using UnityEngine;
 using Cinemachine;
 using TMPro;
 using System.Linq;
+using Unbounded;
 
 /// <summary>
 /// Holds the menu's preview character and moves the shared camera to fixed or given positions.

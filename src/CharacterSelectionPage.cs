@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ControlFreak2;
+using Unbounded;
 
 /// <summary>
 /// Menu page that previews one character at a time, shows its rank and cost, and offers buy, select

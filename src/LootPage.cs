@@ -5,6 +5,7 @@ using System.Linq;
 using ControlFreak2;
 using TMPro;
 using EZCameraShake;
+using Unbounded;
 
 /// <summary>
 /// Reward crate reveal page: zooms the camera in, shakes it and zooms out, then shows the cards;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Unbounded;
 using UnityEngine;
+using PrivaRex;
 
 //this class initializes a new match
 public class MatchInitializer : NetworkSingleton<MatchInitializer>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using TMPro;
+using PrivaRex;
 
 public class MatchRoomInfo : MonoBehaviour
 {

@@ -252,7 +252,7 @@ public class NetworkConnector : Singleton<NetworkConnector>
         {
             case UserDataType.Stats:
                 return Singleton<UserManager>.GetInstance().GetPlayerStatData();
-            case UserDataType.primaryWeapon:
+            case UserDataType.PrimaryWeapon:
                 return Singleton<WeaponManager>.GetInstance().GetUserSaveData(true);
             case UserDataType.SecondaryWeapon:
                 return Singleton<WeaponManager>.GetInstance().GetUserSaveData(false);
@@ -271,7 +271,7 @@ public class NetworkConnector : Singleton<NetworkConnector>
         {
             case UserDataType.Stats:
                 return userDataType.Stats;
-            case UserDataType.primaryWeapon:
+            case UserDataType.PrimaryWeapon:
                 return userDataType.PrimaryWeapon;
             case UserDataType.SecondaryWeapon:
                 return userDataType.SecondaryWeapon;

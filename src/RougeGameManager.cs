@@ -3,6 +3,7 @@ using UnityEngine.SceneManagement;
 using PlayFab.ClientModels;
 using System.Collections.Generic;
 using Sirenix.OdinInspector;
+using PrivaRex;
 
 public class RougeGameManager : Singleton<RougeGameManager>
 {

@@ -4,6 +4,7 @@ using UnityEngine;
 using PlayFab;
 using PlayFab.ClientModels;
 using RogueAgents.Social;
+using PrivaRex;
 
 public class SocialManager : Singleton<SocialManager>
 {

@@ -10,7 +10,7 @@ using PlayFab.Internal;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing.Extension;
 using UnityEngine.Purchasing;
-using Unbounded.BundleData;
+using Unbounded;
 using Unbounded.Connector;
 using Object = UnityEngine.Object;
 using UnityEngine.UI;

@@ -7,6 +7,7 @@ using System.IO;
 using Sirenix.Serialization;
 using System;
 using System.Linq;
+using Unbounded;
 
 /// <summary>
 /// Owns the primary and secondary weapon tables and the current selection. Index arguments

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Sirenix.OdinInspector;
 using System.Collections.Generic;
+using Unbounded;
 
 /// <summary>
 /// Editor helper. Each button loads the tables, applies one change, saves when needed, and then

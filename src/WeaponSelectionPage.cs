@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using Sirenix.OdinInspector;
-using RougeEnums;
+using Unbounded;
 
 /// <summary>
 /// Menu page for browsing primary or secondary weapons, previewing the model with its chosen parts,

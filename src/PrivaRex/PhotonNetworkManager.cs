@@ -7,7 +7,6 @@ using Sirenix.OdinInspector;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using DataExtensions;
 
 namespace PrivaRex {
     /// <summary>
@@ -520,7 +519,7 @@ namespace PrivaRex {
 			custom.Add(PropertiesKeys.playerDeaths, (byte)0);
 			custom.Add(PropertiesKeys.playerScore, (byte)0);
 			custom.Add(PropertiesKeys.playerHealth, (byte)PropertiesKeys.PlayerHealth);
-			custom.Add(PropertiesKeys.playerTeam, (byte)teamType.None);
+			custom.Add(PropertiesKeys.playerTeam, (byte)Unbounded.Team.None);
 			Debug.Log("Connected to photon!");
 			PhotonNetwork.player.SetCustomProperties(custom);
 
@@ -590,7 +589,7 @@ namespace PrivaRex {
 			custom.Add(PropertiesKeys.playerDeaths, (byte)0);
 			custom.Add(PropertiesKeys.playerScore, (byte)0);
 			custom.Add(PropertiesKeys.playerHealth, (byte)PropertiesKeys.PlayerHealth);
-			custom.Add(PropertiesKeys.playerTeam, (byte)teamType.None);
+			custom.Add(PropertiesKeys.playerTeam, (byte)Unbounded.Team.None);
 
 			PhotonNetwork.player.SetCustomProperties(custom);
 			initializePlayerData();

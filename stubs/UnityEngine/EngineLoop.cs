@@ -448,6 +448,7 @@ namespace UnityEngine
         static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
         {
             GameObject go = new GameObject(src.name) { tag = src.tag, layer = src.layer, isStatic = src.isStatic };
+            if (src.transform.GetType() != typeof(Transform)) go.AddComponent(src.transform.GetType());
             go.m_ActiveSelf = src.m_ActiveSelf;
             map[src] = go;
             map[src.transform] = go.transform;

@@ -61,6 +61,7 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             m_Components.Add(c);
@@ -69,6 +70,24 @@ namespace UnityEngine
                     if (r != null && GetComponent(r) == null) AddComponent(r);
             EngineLoop.RefreshActivation(this);
             return c;
+        }
+
+        // A UI object's transform is a RectTransform: adding one replaces the plain Transform.
+        Transform ReplaceTransform(Type type)
+        {
+            Transform old = transform;
+            if (type.IsInstanceOfType(old)) return old;
+            Transform t = (Transform)Activator.CreateInstance(type, true);
+            t.Attach(this);
+            t.localPosition = old.localPosition;
+            t.localRotation = old.localRotation;
+            t.localScale = old.localScale;
+            t.m_Parent = old.m_Parent;
+            if (old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = t;
+            foreach (Transform child in old.m_Children) { child.m_Parent = t; t.m_Children.Add(child); }
+            old.m_Children.Clear();
+            m_Components[0] = t;
+            return t;
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));

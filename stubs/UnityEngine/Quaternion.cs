@@ -212,6 +212,9 @@ namespace UnityEngine
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4 { position = pos, rotation = q, scale = s };
 
+        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+            => TRS(a.MultiplyPoint3x4(b.position), a.rotation * b.rotation, Vector3.Scale(a.scale, b.scale));
+
         public Vector3 MultiplyPoint3x4(Vector3 p) => position + rotation * Vector3.Scale(scale, p);
         public Vector3 MultiplyPoint(Vector3 p) => MultiplyPoint3x4(p);
         public Vector3 MultiplyVector(Vector3 v) => rotation * Vector3.Scale(scale, v);

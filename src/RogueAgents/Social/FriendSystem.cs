@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Photon.Pun;
-using Photon.Realtime;
 using PlayFab;
 using PlayFab.ClientModels;
 using Sirenix.OdinInspector;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Photon.Pun;
 using RogueAgents.States;
 using RogueAgents.Tutorial;
 using SensorToolkit;

@@ -1,6 +1,5 @@
 using CjLib;
 using LitJson;
-using MatchCrate;
 using PlayFab;
 using PlayFab.ClientModels;
 using Sirenix.Utilities;

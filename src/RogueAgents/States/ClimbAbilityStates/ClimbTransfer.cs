@@ -1,6 +1,5 @@
 using UnityEngine;
 using ControlFreak2;
-using RogueAgents.Enums.CoverAbility;
 
 namespace RogueAgents.States.ClimbAbilityStates {
     public class ClimbTransfer : Climb_MovementState {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RogueAgents.Enums.CoverAbility;
 using ControlFreak2;
 
 namespace RogueAgents.States.ClimbAbilityStates {

@@ -1,4 +1,3 @@
-using RogueAgents.Enums.CoverAbility;
 using UnityEngine;
 
 namespace RogueAgents.States.ClimbAbilityStates {

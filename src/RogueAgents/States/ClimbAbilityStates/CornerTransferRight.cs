@@ -1,7 +1,5 @@
 using UnityEngine;
-using RogueAgents.Enums.CoverAbility;
 using ControlFreak2;
-using RogueAgents.Controllers;
 
 namespace RogueAgents.States.ClimbAbilityStates {
     public class CornerTransferRight : Climb_MovementState {

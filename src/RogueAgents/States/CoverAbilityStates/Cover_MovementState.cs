@@ -1,4 +1,3 @@
-using RogueAgents.Enums.CoverAbility;
 
 namespace RogueAgents.States.CoverAbilityStates {
     /// <summary>

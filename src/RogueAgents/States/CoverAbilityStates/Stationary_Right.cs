@@ -1,8 +1,11 @@
 using UnityEngine;
-using RogueAgents.Enums.CoverAbility;
 using ControlFreak2;
 
 namespace RogueAgents.States.CoverAbilityStates {
+    /// <summary>
+    /// Cover state used while stationary facing right; each frame it checks, in order, for exiting
+    /// cover, aiming, then sideways movement.
+    /// </summary>
     public class Stationary_Right : Cover_MovementState {
         public Stationary_Right(PlayerAnimator _playerAnimator, CoverAbility _coverAbility) : base(_playerAnimator, _coverAbility) {
 
@@ -20,10 +23,13 @@ namespace RogueAgents.States.CoverAbilityStates {
         }
 
         public override void Update() {
+            // Exiting cover is checked first so it wins over aim or move input in the same frame.
             if (coverAbility.shouldExitCover()) {
                 coverAbility.ExitCover();
                 return;
             }
+            // The value -1 means no aim; any other value is cast straight to a CoverState, so it
+            // must match that enum.
             int nextState = coverAbility.shouldAim();
             if (nextState != -1) {
                 coverAbility.SetCoverState((CoverAbility.CoverState)(nextState), true);

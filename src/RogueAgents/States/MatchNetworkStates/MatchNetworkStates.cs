@@ -1,6 +1,5 @@
 using Photon;
 using UnityEngine;
-using RogueAgents.AudioManagers;
 
 namespace RogueAgents.States.MatchNetworkStates
 {

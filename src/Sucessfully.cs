@@ -1,0 +1,7 @@
+public class Sucessfully
+{
+    public enum CashType
+    {
+        Coins
+    }
+}

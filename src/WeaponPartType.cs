@@ -1,0 +1,7 @@
+public enum WeaponPartType
+{
+    Camo,
+    Muzzle,
+    Sight,
+    Grip
+}

@@ -1,0 +1,11 @@
+public enum WeaponStatList
+{
+    None,
+    Damage,
+    FireRate,
+    Recoil,
+    Range,
+    Accuracy,
+    Capacity,
+    Silencer
+}
