@@ -22,6 +22,10 @@ public abstract class Ability : SerializedMonoBehaviour {
     protected Transform cameraTransform;
     protected Transform cameraPivot;
 
+    // The ability's velocity in units per second; the ability moves the character by it times
+    // Time.deltaTime each frame.
+    protected Vector3 moveDirection;
+
     // If the player controlling the ability is the local player or networked player
     protected bool isLocalPlayer = true;
 

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Marked Serializable so its settings can be stored and edited with the ability.
@@ -16,6 +17,9 @@ public class AbilityAdapater
 [Serializable]
 public class ClimbAbilityAdapter : AbilityAdapater
 {
+    // Per-character hang offset; only its y replaces the climb ability's.
+    public Vector3 hangOffset;
+
     public ClimbAbilityAdapter()
     {
 

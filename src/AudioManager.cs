@@ -273,7 +273,7 @@ public partial class AudioManager : Singleton<AudioManager>
         source.volume = playerSound.volume;
     }
 
-    public void PlaySound(GameSoundEventType playerSoundType, float waitTime)
+    public void PlaySound(GameSoundEventType playerSoundType, float waitTime = 0)
     {
         if (allGameSoundEvents.ContainsKey(playerSoundType))
         {

@@ -48,6 +48,15 @@ public class ClimbAbility : Ability
     public float maximumAngle = 75f;                  //maximum angle for ledge to be detected
     public float rayHeightCheck = 1f;                //height offset of ray
 
+    //detector boxes: centre offset from the feet (in the player's space) and half extents, cast forward
+    public Vector3 boxOffset = new Vector3(0f, 2.4f, 0f);           //ground grab: ledges about 1.9 to 2.9 above the feet
+    public Vector3 boxScale = new Vector3(0.25f, 0.5f, 0.1f);
+    public Vector3 airBoxOffset = new Vector3(0f, 1.9f, 0f);        //air grab: ledges near the raised hands
+    public Vector3 airBoxScale = new Vector3(0.25f, 0.35f, 0.1f);
+
+    //where the feet hang under the grabbed ledge, in the ledge's space (y down from the edge, z out from the wall)
+    public Vector3 hangOffset = new Vector3(0f, -1.75f, -0.2f);
+
     private float dropTime;
     private float hangTime;//used to prevent accidental drop form climb
     private float enterTime;
@@ -60,6 +69,8 @@ public class ClimbAbility : Ability
 
 
     private bool hasNetworkData;
+
+    private Vector3 m_desiredMovementDirection;
 
     #region IK
     private bool doMatchMotion;
@@ -1104,11 +1115,11 @@ public class ClimbAbility : Ability
     {
         playerInventory.ClearThrow();
         playerController.LockCharacterController(false);
-        playerController.EnableCharacterController();
+        playerController.EnableCharacterController(false);
         networkPlayer.ShouldUpdatePosition(false);
         playerInventory.HolsterWeapon(true, false);
         playerInventory.CancelAllWeaponIKInvoke();
-        playerAnimator.UseRootMotion();
+        playerAnimator.UseRootMotion(true);
         playerAnimator.SetHandPoint(null);
         SetNetworkClimbState(hasNetworkData ? NetworkClimbState.Grab : NetworkClimbState.Locomotion, true);
     }

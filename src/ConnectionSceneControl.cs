@@ -130,9 +130,9 @@ public class ConnectionSceneControl : MonoBehaviour
 		if (userShort || passShort)
 		{
 			string messageText = userShort ? "Username" : string.Empty;
-			messageText += userShort && passShort ? " or " : string.Empty;
+			messageText += userShort && passShort ? " and " : string.Empty;
 			messageText += passShort ? "password" : string.Empty;
-			messageText += "is too short";
+			messageText += " : is too short";
 			ShowInfoMessageBox(messageText);
 		}
 		else

@@ -49,6 +49,16 @@ public class CoverAbility : Ability
 	public float terminalVelocity = 12f;
 	public float aimingRotationalSpeed = 10f;
 
+	[Header("Camera")]
+	// Camera offsets from the rig's pivot (x to the right shoulder, mirrored at a left edge; y up;
+	// z behind).
+	public Vector3 defaultCameraPosition = new Vector3(0.6f, 0.3f, -2.2f);
+	public Vector3 aimCameraPosition = new Vector3(0.7f, 0.15f, -1.2f);
+
+	// The snap point in front of the wall, and the point the character slides to when it aims.
+	public Vector3 CoverPoint;
+	public Vector3 aimCoverPoint;
+
 	Transform playerSpine;
 
 	public float coverDistancePercent { get; private set; }		// the distance the character has from the cover
@@ -66,6 +76,7 @@ public class CoverAbility : Ability
 	RaycastHit rayhit;
 	MatchMotionData matchMotionData;
 	bool hasCover;
+	Vector3 m_desiredMovementDirection;
 	/// <summary>
 	/// Magnitude is capped at 1 so diagonal input never exceeds moveSpeed.
 	/// </summary>
@@ -1148,5 +1159,10 @@ public class CoverAbility : Ability
     /// </summary>
     public enum CoverState { EnteringCover_Left, EnteringCover_Right, Stationary_Left, Stationary_Right, MovingLeft, MovingRight, AimCenter, AimLeft, AimRight, AimTransition };
 
-    public enum NetworkCoverState { EnteringCover_Left, EnteringCover_Right, Locomotion, AimCenter, AimLeft, AimRight };
+    /// <summary>
+    /// PeakingIdle, LeftPeakIdle and RightPeakIdle are the names NetworkPlayer gives the three aim
+    /// states when it restores a joining copy's aim.
+    /// </summary>
+    public enum NetworkCoverState { EnteringCover_Left, EnteringCover_Right, Locomotion, AimCenter, AimLeft, AimRight,
+        PeakingIdle = AimCenter, LeftPeakIdle = AimLeft, RightPeakIdle = AimRight };
 }

@@ -51,7 +51,7 @@ public class DeadAbility : Ability
         playerInventory.ClearThrow();
         playerInventory.CancelAllWeaponIKInvoke();
         playerAnimator.SetHandIK(false);
-        playerInventory.FreeArm();
+        playerInventory.FreeArm(true);
         playerAnimator.CrossFade("Die", 0.1f);
     }
 

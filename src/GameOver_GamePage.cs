@@ -73,7 +73,7 @@ public class GameOver_GamePage : Page
     private void UpdateScore()
     {
         // 1 means FFA and 0 means team mode.
-        int mode = NetworkSingleton<MatchNetworkManager>.GetInstance().gameMode == MatchNetworkManager.GameMode.FFA ? 1 : 0;
+        int mode = NetworkSingleton<MatchNetworkManager>.GetInstance().gameMode == RougeGameManager.GameMode.FreeForAll ? 1 : 0;
 
         teamScoreGo.SetActive(mode == 0);
         FFAScoreGo.SetActive(mode != 0);
@@ -110,9 +110,9 @@ public class GameOver_GamePage : Page
         }
         else
         {
-            // ffa_WinnderID of -1 marks an FFA draw; a winningTeam of Free marks a team draw.
+            // ffa_WinnderID of -1 marks an FFA draw; a winningTeam of None marks a team draw.
             bool FFADraw = mode == 1 && NetworkSingleton<MatchNetworkManager>.GetInstance().ffa_WinnderID == -1;
-            if (FFADraw || NetworkSingleton<MatchNetworkManager>.GetInstance().winningTeam == Unbounded.Team.Free)
+            if (FFADraw || NetworkSingleton<MatchNetworkManager>.GetInstance().winningTeam == Unbounded.Team.None)
             {
                 message.text = "Draw!";
             }

@@ -52,7 +52,7 @@ public class Grenade : MonoBehaviour
                 if (NetworkSingleton<MatchNetworkManager>.GetInstance().getPlayerTeam(myPhotonView.owner.ID) != NetworkSingleton<MatchNetworkManager>.GetInstance().OwnerPlayersTeam)
                 {
                     CreateHUD();
-                }else if(NetworkSingleton<MatchNetworkManager>.GetInstance().gameMode == RougeGameManager.GameMode.FFA)         //For FFA only enemy guaranteed to be hostile.
+                }else if(NetworkSingleton<MatchNetworkManager>.GetInstance().gameMode == RougeGameManager.GameMode.FreeForAll)         //For FFA only enemy guaranteed to be hostile.
                 {
                     CreateHUD();
                 }

@@ -793,7 +793,7 @@ public class Gun : MonoBehaviour
             GenerateSprayPattern(gunData.seed);
         }
 
-        damageType = weaponObject.fireType == WeaponObject.FireType.Shotgun ? DamageReceiver.DamageType.Shotgun : DamageReceiver.DamageType.Rifle;
+        damageType = weaponObject.fireType == WeaponObject.FireType.Shotgun ? DamageReceiver.DamageType.ShotgunBullet : DamageReceiver.DamageType.Bullet;
 
         initialize = true;
 

@@ -61,6 +61,15 @@ public class LocomotiveAbility : Ability
 	
 	///--------------------------------------///
 
+	[Header("Camera")]
+	// Camera offsets from the rig's pivot: x to the shoulder (mirrored for the left shoulder), y up,
+	// z behind.
+	public Vector3			defaultCameraPosition   = new Vector3(0.5f, 0.3f, -2.5f);
+	public Vector3			aimCameraPosition       = new Vector3(0.65f, 0.15f, -1.3f);
+	public Vector3			dodgeCameraPosition     = new Vector3(0.6f, 0.2f, -2f);
+
+	///--------------------------------------///
+
 	[Header("Network")]
 	public float			defaultLerpMovementSpeed = 0.25f;
 	public float			defaultRotationLerpSpeed = 0.4f;
@@ -104,6 +113,12 @@ public class LocomotiveAbility : Ability
 	private float			tempSpeed;
 
 	private Transform		playerSpine;
+
+	// Input in the body's local space (magnitude up to 1), the grounded velocity kept as air
+	// momentum, and the heading the pivot check compares the stick against.
+	private Vector3			desiredMovementDirection;
+	private Vector3			inputDirection;
+	private Vector3			cacheForward;
 
 	private float			nextFallTime;
 
@@ -344,7 +359,7 @@ public class LocomotiveAbility : Ability
             if(updateDirection)
             {
                 float tempDot = Vector3.Dot(myTransform.forward, cacheForward);
-                if( _shouldPivot && tempDot > 0.55f && !playerAnimator.isInTransition() )
+                if( _shouldPivot && tempDot > 0.55f && !playerAnimator.isInTransition(0) )
                 {
                     // A further reversal may retrigger the pivot only after 35% of the current
                     // clip, and then clears _shouldPivot.

@@ -747,7 +747,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
             OnKillFeed?.Invoke(killer.NickName, victim.NickName, killerTeam, (int)wep);
         }
     }
-    public void AddKill(int victim, bool headShot, int weaponIndex)
+    public void AddKill(int victim, bool headShot, int weaponIndex = -1)
     {
         //Add Kill to the dictionary
         if (killStats.ContainsKey(victim))

@@ -116,7 +116,7 @@ public class MessageFeed : MonoBehaviour
     Color getColor(Team pTeam, string nickname = "")
     {
         //if its a free match team his not important our best scenario is check who is the local player (us)
-        if (NetworkSingleton<MatchNetworkManager>.GetInstance().gameMode != Team.Free)
+        if (NetworkSingleton<MatchNetworkManager>.GetInstance().gameMode != RougeGameManager.GameMode.FreeForAll)
         {
             return NetworkSingleton<MatchNetworkManager>.GetInstance().OwnerPlayersTeam == pTeam ? sameTeam : oppositeTeam;
         }
@@ -200,7 +200,7 @@ public class MessageFeed : MonoBehaviour
     public void OnKillFeed(string killerName, string deadPlayerName, Team killerTeam, int wep)
     {
         Team pTeam = Team.Free;
-        if (NetworkSingleton<MatchNetworkManager>.GetInstance().gameMode != Team.Free)
+        if (NetworkSingleton<MatchNetworkManager>.GetInstance().gameMode != RougeGameManager.GameMode.FreeForAll)
         {
             // Only Blue and Red are assumed: the victim is taken to be on the other team from the
             // killer.

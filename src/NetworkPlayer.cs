@@ -698,7 +698,7 @@ public class NetworkPlayer : Photon.PunBehaviour
         }
         else
         {
-            int multipler = damageType == DamageReceiver.DamageType.Head ? 30 : 55;
+            int multipler = bones == HumanBodyBones.Head ? 30 : 55;
             characterModel.ApplyForceToRagdoll(bones, dir * multipler);
 
             characterModel.ApplyForceToRagdoll(HumanBodyBones.Chest, dir * 20);

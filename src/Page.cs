@@ -49,6 +49,7 @@ public abstract class Page : MonoBehaviour {
         // Cancels a pending close, so reopening during the close delay does not hide the page or
         // move on to a queued page.
         CancelInvoke("localCloseSlow");
+        CancelInvoke("localHardCloseSlow");
     }
 
     public virtual void Open(int index = -1)

@@ -124,7 +124,7 @@ public class RougeGameManager : Singleton<RougeGameManager>
         else
         {
             isGuest = true;
-            UserManager.GetInstance().SetAsGuest(false);
+            UserManager.GetInstance().SetAsGuest(true);
             PhotonNetworkManager.GetInstance().ConnectToPhoton();
         }
     }

@@ -21,7 +21,7 @@ public class SceneLoader : MonoBehaviour
         animatedLoadGo.SetActive(true);
         StartCoroutine(nameof(LoadLevel));
         
-        SoundManager.Play_Load_Music();
+        SoundManager.Play_Load_Music(0);
     }
 
     /// <summary>

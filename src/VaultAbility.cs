@@ -43,6 +43,10 @@ public class VaultAbility : Ability {
     [Header("Ray values")]
     public Vector2 objectRange;
     public float _extent = 2f;
+    // The detector box: centre offset from the feet in the player's space, and half extents. It
+    // finds obstacle faces from about 0.3 to 1.2 above the feet.
+    public Vector3 boxOffset = new Vector3(0f, 0.75f, 0f);
+    public Vector3 boxScale = new Vector3(0.25f, 0.45f, 0.1f);
 
     public delegate void voidEvent(int index, float startTime);
 
@@ -52,6 +56,11 @@ public class VaultAbility : Ability {
     private RaycastHit rayhit;
     private RaycastHit depthHit;
     private Quaternion playerRotation;
+
+    // The obstacle's top edge, the direction into it, and the ground found past or on top of it.
+    private Vector3 ledgePoint;
+    private Vector3 ledgeForward;
+    private Vector3 landPoint;
 
     private float distanceToLedge;
     private bool landMatch = false;
@@ -642,9 +651,8 @@ public class VaultAbility : Ability {
 
         if (playerController.previousAbiityType == PlayerController.AbilityType.Climb)
         {
-            // After a climb, the vault type index is cast straight to ClimbUpType, which relies on
-            // the two enums lining up.
-            currentMecMotion = Singleton<AnimationHashHandler>.GetInstance().GetClimbMecMotion((ClimbAbility.ClimbUpType)currentType);
+            // After a climb, a Vault type (even) climbs over and a Climb type (odd) climbs up.
+            currentMecMotion = Singleton<AnimationHashHandler>.GetInstance().GetClimbMecMotion((ClimbAbility.ClimbUpType)((int)currentType % 2));
         }
         else
         {
@@ -771,7 +779,7 @@ public class VaultAbility : Ability {
 
         if (playerController.previousAbiityType == PlayerController.AbilityType.Climb)
         {
-            currentMecMotion = Singleton<AnimationHashHandler>.GetInstance().GetClimbMecMotion((ClimbAbility.ClimbUpType)currentType);
+            currentMecMotion = Singleton<AnimationHashHandler>.GetInstance().GetClimbMecMotion((ClimbAbility.ClimbUpType)((int)currentType % 2));
         }
         else
         {

@@ -87,7 +87,7 @@ public class Chat_GamePage : Page
     private void GetMode()
     {
         //In FFA mode the team tab is hidden
-        if (NetworkSingleton<MatchNetworkManager>.GetInstance().gameMode == MatchNetworkManager.GameMode.FFA)
+        if (NetworkSingleton<MatchNetworkManager>.GetInstance().gameMode == RougeGameManager.GameMode.FreeForAll)
         {
             tabs[1].mainIcon.transform.parent.gameObject.SetActive(false);
         }

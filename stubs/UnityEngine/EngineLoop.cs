@@ -98,6 +98,11 @@ namespace UnityEngine
         /// <summary>Drops every object, coroutine, scene and timer, as a fresh start of the program.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in s_All)
+            {
+                foreach (Component c in go.m_Components) c.m_Destroyed = true;
+                go.m_Destroyed = true;
+            }
             s_All.Clear();
             s_Destroy.Clear();
             s_Coroutines.Clear();

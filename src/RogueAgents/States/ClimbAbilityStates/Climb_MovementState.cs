@@ -10,6 +10,9 @@ namespace RogueAgents.States.ClimbAbilityStates {
         public PlayerAnimator playerAnimator;
         public ClimbAbility climbAbility;
 
+        // The point the state matches the body to, sampled on entry.
+        protected Vector3 ledgePoint;
+
         public Climb_MovementState(PlayerAnimator _playerAnimator, ClimbAbility _climbAbility) {
             playerAnimator = _playerAnimator;
             climbAbility = _climbAbility;

@@ -14,6 +14,9 @@ namespace RogueAgents.States.ClimbAbilityStates
 		public ClimbAbility climbAbility;
 		public NetworkPlayer networkPlayer;
 
+		// The point the state matches the body to, sampled on entry.
+		protected Vector3 ledgePoint;
+
 		public Climb_Network_MovementState(PlayerAnimator _playerAnimator, NetworkPlayer _networkPlayer, ClimbAbility _climbAbility)
 		{
 			playerAnimator = _playerAnimator;

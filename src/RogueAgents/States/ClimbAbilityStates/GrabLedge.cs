@@ -11,6 +11,7 @@ namespace RogueAgents.States.ClimbAbilityStates {
         }
 
         private float grabTime, exitTime;
+        private Vector3 climbUpValues, airClimbUpValues, climbValues;
 
         public override void Enter() {
             climbAbility.EnableMovement(false);

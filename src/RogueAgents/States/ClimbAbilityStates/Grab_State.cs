@@ -10,6 +10,7 @@ namespace RogueAgents.States.ClimbAbilityStates
 	public class Grab_State : Climb_Network_MovementState 
 	{
 		float grabTime = 0f;
+		Vector3 climbUpValues, airClimbUpValues, climbValues;
 
 		public Grab_State(PlayerAnimator _playerAnimator, NetworkPlayer _networkPlayer, ClimbAbility _climbAbility) : base(_playerAnimator, _networkPlayer, _climbAbility){
 			// Ground grab matches 0 to 65% and exits at 95%; an air grab matches 0 to 40% and

@@ -6,6 +6,7 @@ namespace RogueAgents.States.CoverAbilityStates {
 
         private float enterTime;
         CoverAbility.CoverState nextCoverState;
+        Vector3 oldCoverPoint;
 
         public AimTransition(PlayerAnimator _playerAnimator, CoverAbility _coverAbility) : base(_playerAnimator, _coverAbility) {
 
@@ -17,7 +18,7 @@ namespace RogueAgents.States.CoverAbilityStates {
             // only for this transition.
             oldCoverPoint = coverAbility.aimCoverPoint;
             coverAbility.aimCoverPoint = coverAbility.CoverPoint;
-            if (coverAbility.lastCoverPosition == CoverAbility.CoverPosition.Center) {
+            if (coverAbility.lastCoverPosition == CoverAbility.CoverPosition.Middle) {
                 // Moving enterTime back 0.05 s means coming out of a centre aim finishes after
                 // 0.05 s instead of 0.1 s.
                 enterTime -= .05f;

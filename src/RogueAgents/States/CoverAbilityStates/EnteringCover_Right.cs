@@ -11,6 +11,7 @@ namespace RogueAgents.States.CoverAbilityStates {
 
         private Transform myTransform;
         private float startTime;
+        private Vector3 startPosition;
 
         public override void Enter() {
             t = 0f;

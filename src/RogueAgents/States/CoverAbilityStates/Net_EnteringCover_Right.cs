@@ -13,7 +13,7 @@ namespace RogueAgents.States.CoverAbilityStates
         public override void Enter()
         {
             startTime = Time.time;
-            playerAnimator.CrossFade("Entering Cover Left", 0.15f, 0, 0.15f);
+            playerAnimator.CrossFade("Entering Cover Right", 0.15f, 0, 0.15f);
         }
 
         public override void Exit()
