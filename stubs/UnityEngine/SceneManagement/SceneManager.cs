@@ -46,7 +46,7 @@ namespace UnityEngine.SceneManagement
 
         static SceneManager()
         {
-            EngineLoop.OnReset += () => { s_Pending.Clear(); s_Active = new Scene { m_Index = -1 }; };
+            EngineLoop.OnReset += () => { s_Pending.Clear(); s_Active = new Scene { m_Index = -1 }; sceneLoaded = null; };
         }
 
         /// <summary>The host's scene table: what each build index holds.</summary>
@@ -113,7 +113,12 @@ namespace UnityEngine.SceneManagement
             Time.LevelLoaded();
             EngineLoop.Deferred(load.Scene.Build);
             load.Op?.Complete();
-            sceneLoaded?.Invoke(s_Active, load.Mode);
+            if (sceneLoaded == null) return;
+            foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+            {
+                try { handler(s_Active, load.Mode); }
+                catch (Exception e) { EngineLoop.Report(e); }
+            }
         }
     }
 }

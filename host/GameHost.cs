@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The engine's part: the scene table and prefabs, the frame loop, and the input device and screen
+/// through typed lines: click NAME, type NAME TEXT, axis NAME VALUE, button NAME, wait SECONDS,
+/// show, quit.
+/// </summary>
+public static class GameHost
+{
+    /// <summary>Registers the scenes and prefabs of the build.</summary>
+    public static void Boot()
+    {
+        for (int i = 0; i < Scenes.All.Length; i++) SceneManager.RegisterScene(i, Scenes.All[i].name, Scenes.All[i].build);
+        Prefabs.Register();
+    }
+
+    /// <summary>Boots and loads scene 0, as the engine does at start.</summary>
+    public static void Start()
+    {
+        Boot();
+        SceneManager.LoadScene(0);
+        EngineLoop.Frame();
+    }
+
+    /// <summary>Runs one typed line; false when it asks to quit.</summary>
+    public static bool Execute(string line, TextWriter output)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
+        string arg = words.Length > 1 ? words[1] : "";
+        string rest = words.Length > 2 ? words[2] : "";
+        switch (words[0])
+        {
+            case "quit":
+                return false;
+            case "wait":
+                EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                return true;
+            case "show":
+                Show(output);
+                return true;
+            case "click":
+                Button button = Find<Button>(arg);
+                if (button == null) output.WriteLine("no button " + arg);
+                else button.OnPointerClick(new PointerEventData(EventSystem.current));
+                break;
+            case "type":
+                if (!Type(arg, rest)) output.WriteLine("no input field " + arg);
+                break;
+            case "axis":
+                Input.SetAxis(arg, float.Parse(rest, CultureInfo.InvariantCulture));
+                break;
+            case "button":
+                Press(arg);
+                return true;
+            default:
+                output.WriteLine("unknown command: " + words[0]);
+                return true;
+        }
+        EngineLoop.Frame();
+        return true;
+    }
+
+    /// <summary>A press of a ControlFreak2 button, a key (KeyCode name) or a mouse button (Mouse0..2).</summary>
+    static void Press(string name)
+    {
+        Action<bool> set;
+        if (Enum.TryParse(name, out KeyCode key)) set = down => Input.SetKey(key, down);
+        else if (name.StartsWith("Mouse") && int.TryParse(name.Substring(5), out int mouse)) set = down => Input.SetMouseButton(mouse, down);
+        else set = down => Input.SetButton(name, down);
+        set(true);
+        EngineLoop.Frame();
+        set(false);
+        EngineLoop.Frame();
+    }
+
+    static bool Type(string name, string text)
+    {
+        InputField field = Find<InputField>(name);
+        if (field == null) return false;
+        field.ActivateInputField();
+        if (!field.isFocused) return true;
+        field.text = text;
+        field.DeactivateInputField();
+        return true;
+    }
+
+    /// <summary>The first active component of that type on an object with that name (or path end).</summary>
+    public static T Find<T>(string name) where T : Component
+    {
+        return Objects().Select(o => o.GetComponent<T>())
+            .FirstOrDefault(c => c != null && (c.name == name || PathOf(c.transform).EndsWith("/" + name)));
+    }
+
+    static IEnumerable<GameObject> Objects()
+    {
+        foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.root.gameObject).Distinct())
+            foreach (Transform t in root.GetComponentsInChildren<Transform>())
+                yield return t.gameObject;
+    }
+
+    static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+    /// <summary>The screen: each active object that shows a text or takes input, with its text.</summary>
+    public static void Show(TextWriter output)
+    {
+        output.WriteLine("== " + SceneManager.GetActiveScene().name);
+        foreach (GameObject go in Objects())
+        {
+            List<string> parts = new List<string>();
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c is Behaviour b && !b.enabled) continue;
+                if (c is Text text) parts.Add("\"" + text.text + "\"");
+                else if (c is TMP_Text tmp) parts.Add("\"" + tmp.text + "\"");
+                else if (c is TextMesh mesh) parts.Add("\"" + mesh.text + "\"");
+                else if (c is InputField field) parts.Add("[input \"" + field.text + "\"]");
+                else if (c is Button) parts.Add("[button]");
+                else if (c is Slider slider) parts.Add("[slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "]");
+                else if (c is Dropdown dropdown && dropdown.options.Count > 0) parts.Add("[dropdown " + dropdown.options[dropdown.value].text + "]");
+            }
+            if (parts.Count > 0) output.WriteLine(PathOf(go.transform) + " " + string.Join(" ", parts));
+        }
+    }
+}

@@ -1,0 +1,10 @@
+public static partial class Scenes
+{
+    static void DesertMap()
+    {
+    }
+
+    static void SnowMap()
+    {
+    }
+}
