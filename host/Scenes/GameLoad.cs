@@ -71,5 +71,13 @@ public static partial class Scenes
             a.gunAudioSourcePrefab = Prefabs.Load("Audio/GunAudioSource");
         });
         Build.Add<IAPManager>(managers);
+        MenuManagers(managers);
+        MatchManagers(managers);
     }
+
+    /// <summary>The managers the menus reach across scenes (MainMenu.cs).</summary>
+    static partial void MenuManagers(GameObject managers);
+
+    /// <summary>The managers the matches reach across scenes (Maps.cs).</summary>
+    static partial void MatchManagers(GameObject managers);
 }
