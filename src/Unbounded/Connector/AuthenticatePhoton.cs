@@ -39,20 +39,7 @@ namespace Unbounded.Connector
                     PhotonNetwork.playerName = Singleton<UserManager>.GetInstance().username;
                     connector.EnterState(NetworkConnector.ConnectorInitializationState.SetupPhoton);
                 },
-                (error) =>
-                {
-                    if (connector.currentInitializationState != NetworkConnector.ConnectorInitializationState.Waiting)
-                        return;
-
-                    if (error.HttpCode == 0)
-                    {
-                        connector.LostConnection();
-                        return;
-                    }
-
-                    connector.OnLoginFailEvent(error.ErrorMessage);
-                    connector.EnterState(NetworkConnector.ConnectorInitializationState.ConnectorFail);
-                });
+                RequestFailed);
         }
     }
 }

@@ -73,20 +73,7 @@ namespace Unbounded.Connector
                     LoadPlayerData(payload);
                     connector.EnterState(NetworkConnector.ConnectorInitializationState.LoadLeaderBoard);
                 },
-                (error) =>
-                {
-                    if (connector.currentInitializationState != NetworkConnector.ConnectorInitializationState.Waiting)
-                        return;
-
-                    if (error.HttpCode == 0)
-                    {
-                        connector.LostConnection();
-                        return;
-                    }
-
-                    connector.OnLoginFailEvent(error.ErrorMessage);
-                    connector.EnterState(NetworkConnector.ConnectorInitializationState.ConnectorFail);
-                });
+                RequestFailed);
         }
 
         private void LoadCatalog(List<CatalogItem> catalog)

@@ -15,5 +15,24 @@ namespace Unbounded.Connector
         {
             connector = _connector;
         }
+
+        /// <summary>
+        /// A request's error while the connector waits for it: HttpCode 0 is a lost connection, any
+        /// other error gives the server's message and ends the attempt.
+        /// </summary>
+        protected void RequestFailed(PlayFabError error)
+        {
+            if (connector.currentInitializationState != NetworkConnector.ConnectorInitializationState.Waiting)
+                return;
+
+            if (error.HttpCode == 0)
+            {
+                connector.LostConnection();
+                return;
+            }
+
+            connector.OnLoginFailEvent(error.ErrorMessage);
+            connector.EnterState(NetworkConnector.ConnectorInitializationState.ConnectorFail);
+        }
     }
 }

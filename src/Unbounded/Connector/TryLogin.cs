@@ -48,7 +48,7 @@ namespace Unbounded.Connector
                 request.Password = Init.password;
                 request.InfoRequestParameters = infoRequest;
 
-                PlayFabClientAPI.LoginWithPlayFab(request, OnLogin, OnLoginError);
+                PlayFabClientAPI.LoginWithPlayFab(request, OnLogin, RequestFailed);
             }
             else
             {
@@ -57,7 +57,7 @@ namespace Unbounded.Connector
                 request.CreateAccount = true;
                 request.InfoRequestParameters = infoRequest;
 
-                PlayFabClientAPI.LoginWithCustomID(request, OnLogin, OnLoginError);
+                PlayFabClientAPI.LoginWithCustomID(request, OnLogin, RequestFailed);
             }
         }
 
@@ -68,21 +68,6 @@ namespace Unbounded.Connector
 
             loginResult = result;
             connector.EnterState(NetworkConnector.ConnectorInitializationState.LoggingIn);
-        }
-
-        private void OnLoginError(PlayFabError error)
-        {
-            if (connector.currentInitializationState != NetworkConnector.ConnectorInitializationState.Waiting)
-                return;
-
-            if (error.HttpCode == 0)
-            {
-                connector.LostConnection();
-                return;
-            }
-
-            connector.OnLoginFailEvent(error.ErrorMessage);
-            connector.EnterState(NetworkConnector.ConnectorInitializationState.ConnectorFail);
         }
     }
 }

@@ -42,20 +42,7 @@ namespace Unbounded.Connector
                     Init.loginType = LoginType.LoginWithPlayFab;
                     connector.EnterState(NetworkConnector.ConnectorInitializationState.TryLogin);
                 },
-                (error) =>
-                {
-                    if (connector.currentInitializationState != NetworkConnector.ConnectorInitializationState.Waiting)
-                        return;
-
-                    if (error.HttpCode == 0)
-                    {
-                        connector.LostConnection();
-                        return;
-                    }
-
-                    connector.OnLoginFailEvent(error.ErrorMessage);
-                    connector.EnterState(NetworkConnector.ConnectorInitializationState.ConnectorFail);
-                });
+                RequestFailed);
         }
     }
 }
