@@ -11,8 +11,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The engine's part: the scene table and prefabs, the frame loop, and the input device and screen
-/// through typed lines: click NAME, type NAME TEXT, axis NAME VALUE, button NAME, wait SECONDS,
-/// show, quit.
+/// through typed lines: click NAME (a button's name or its label, spaces allowed), type NAME TEXT,
+/// axis NAME VALUE, button NAME, wait SECONDS, show, quit.
 /// </summary>
 public static class GameHost
 {
@@ -49,8 +49,9 @@ public static class GameHost
                 Show(output);
                 return true;
             case "click":
-                Button button = Find<Button>(arg);
-                if (button == null) output.WriteLine("no button " + arg);
+                string label = (arg + " " + rest).Trim();
+                Button button = Find<Button>(label);
+                if (button == null) output.WriteLine("no button " + label);
                 else button.OnPointerClick(new PointerEventData(EventSystem.current));
                 break;
             case "type":
@@ -94,11 +95,20 @@ public static class GameHost
         return true;
     }
 
-    /// <summary>The first active component of that type on an object with that name (or path end).</summary>
+    /// <summary>The first active component of that type on an object with that name (or path end);
+    /// else the one nearest above a text that reads that name (a list row's label).</summary>
     public static T Find<T>(string name) where T : Component
     {
-        return Objects().Select(o => o.GetComponent<T>())
+        T named = Objects().Select(o => o.GetComponent<T>())
             .FirstOrDefault(c => c != null && (c.name == name || PathOf(c.transform).EndsWith("/" + name)));
+        if (named != null) return named;
+        foreach (GameObject label in Objects().Where(o => o.GetComponent<TMP_Text>()?.text == name || o.GetComponent<Text>()?.text == name))
+            for (Transform t = label.transform; t != null; t = t.parent)
+            {
+                T near = t.GetComponent<T>() ?? t.GetComponentsInChildren<T>().FirstOrDefault(c => c.transform.parent == t);
+                if (near != null) return near;
+            }
+        return null;
     }
 
     static IEnumerable<GameObject> Objects()

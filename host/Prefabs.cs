@@ -21,6 +21,10 @@ public static partial class Prefabs
             Build.Add<GunSoundHandle>(go);
             return go;
         });
+        RegisterCharacters();
+        RegisterWeapons();
+        RegisterPlayer();
+        RegisterWeaponMenu();
     }
 
     public static GameObject Load(string path) => Resources.Load<GameObject>(path);

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The animation data the players share: the vault and climb-up moves, the grenade throws, and the
-/// hash of every animator state they name. One sits in the match scene.
+/// hash of every animator state they name. One lives with the game's managers (GameLoad).
 /// </summary>
 public class AnimationHashHandler : Singleton<AnimationHashHandler>
 {

@@ -181,7 +181,9 @@ public partial class DamageReceiver : PunBehaviour
     [PunRPC]
     void playerHit_Onwer(byte shooterID, byte damageTaken, Vector3 hitPosition)
     {            
-        health -= damageTaken; //Should never go below 0, since spawn will occur before it goes under...if it does then Game over.
+        // The master client's Hit_Control has already taken the damage off its own player's health.
+        if (!PhotonNetwork.isMasterClient)
+            health -= damageTaken; //Should never go below 0, since spawn will occur before it goes under...if it does then Game over.
 
         var player = MatchNetworkManager.GetInstance().GetPlayerTransform(shooterID);
         bl_IndicatorUtils.SetIndicator(player.gameObject, hitPosition);

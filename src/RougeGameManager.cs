@@ -96,7 +96,7 @@ public class RougeGameManager : Singleton<RougeGameManager>
         }
 
         QualitySettings.vSyncCount = 1;
-        Time.fixedDeltaTime = 0.333f;
+        Time.fixedDeltaTime = 0.0333f;
     }
 
     public static bool shouldReplicate()

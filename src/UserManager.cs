@@ -590,6 +590,7 @@ public class UserManager : Singleton<UserManager>
 
         PlayFabClientAPI.ExecuteCloudScript(request, (result) =>
         {
+            if (result.Error != null) { failureMethod?.Invoke(new PlayFabError() { ErrorMessage = result.Error.Message }); return; }
             LootBoxItem lootBoxItem = JsonUtility.FromJson<LootBoxItem>(result.FunctionResult.ToString());
 
             if (lootBoxItem.Error != LootBoxItem.ErrorType.None)
@@ -651,6 +652,7 @@ public class UserManager : Singleton<UserManager>
         
         PlayFabClientAPI.ExecuteCloudScript(request, (result) =>
         {
+            if (result.Error != null) { failureMethod?.Invoke(new PlayFabError() { ErrorMessage = result.Error.Message }); return; }
             Debug.Log(result.FunctionResult);
             LootBoxItem lootBoxItem = JsonUtility.FromJson<LootBoxItem>(result.FunctionResult.ToString());
             if (lootBoxItem.Error != LootBoxItem.ErrorType.None)

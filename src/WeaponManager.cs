@@ -107,6 +107,12 @@ public class WeaponManager : Singleton<WeaponManager>
 
         PlayFabClientAPI.ExecuteCloudScript(request, (result) =>
         {
+            // No result object means the script failed or does not exist, reported as UnlockPart does.
+            if (result.FunctionResult == null)
+            {
+                errorMethod((int)PlayFabErrorCode.Unknown, true);
+                return;
+            }
             PurchaseObject obj = JsonUtility.FromJson<PurchaseObject>(result.FunctionResult.ToString());
             if ((int)obj.Error != 0)
             {

@@ -199,7 +199,7 @@ public class WeaponPartOptionComponent : MonoBehaviour, IListComponent {
         if (Singleton<UserManager>.GetInstance().canBuy("GO", goldCost)) {
             Singleton<PageManager>.GetInstance().OpenPurchaseBox("Buy " + currentPartOptions[currentIndex].Name, goldCost, () => BuyWithGold(), null, false, "GO");
         } else {
-            Singleton<PageManager>.GetInstance().OpenPurchaseBox("Not enough cash\n Go to store", 0, () => GoToStore_Gold(), null, true, "CA");
+            Singleton<PageManager>.GetInstance().OpenPurchaseBox("Not enough Gold\n Go to store", 0, () => GoToStore_Gold(), null, true, "GO");
         }
     }
 
@@ -228,7 +228,7 @@ public class WeaponPartOptionComponent : MonoBehaviour, IListComponent {
             case PurchaseObject.ErrorType.None:
                 break;
             case PurchaseObject.ErrorType.NotFound:
-                Singleton<PageManager>.GetInstance().OpenMessageBox("Weapon is currently LOCKED, Try again later", false, true);
+                Singleton<PageManager>.GetInstance().OpenMessageBox("Part is currently LOCKED, Try again later", false, true);
                 break;
             case PurchaseObject.ErrorType.InsufficientLevel:
                 Singleton<PageManager>.GetInstance().OpenMessageBox("Weapon level is too low", false, true);

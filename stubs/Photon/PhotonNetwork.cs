@@ -28,6 +28,7 @@ public static class PhotonNetwork
     static readonly List<(int frame, int epoch, Action answer)> s_Pending = new List<(int, int, Action)>();
     static readonly Dictionary<int, int> s_LastViewSub = new Dictionary<int, int>();
     static readonly List<GameObject> s_Instantiated = new List<GameObject>();
+    static readonly Dictionary<string, string> s_OnlineFriends = new Dictionary<string, string>();
     static readonly Dictionary<Type, MethodInfo[]> s_RpcMethods = new Dictionary<Type, MethodInfo[]>();
 
     static PhotonNetwork()
@@ -50,6 +51,7 @@ public static class PhotonNetwork
         s_Pending.Clear();
         s_LastViewSub.Clear();
         s_Instantiated.Clear();
+        s_OnlineFriends.Clear();
         Friends = null;
         autoJoinLobby = false;
         isMessageQueueRunning = true;
@@ -310,15 +312,16 @@ public static class PhotonNetwork
 
     // ---------------------------------------------------------------- friends
 
-    /// <summary>Next frame: Friends lists each of them offline (no one else is on this service), then
-    /// OnUpdatedFriendList. Only on the master server (not in a room).</summary>
+    /// <summary>Next frame: Friends lists each of them offline (no one else is on this service; a test
+    /// hook, SetFriendOnline, may say otherwise), then OnUpdatedFriendList. Only on the master server
+    /// (not in a room).</summary>
     public static bool FindFriends(string[] friendsToFind)
     {
         if (!connectedAndReady || s_Room != null || friendsToFind == null || friendsToFind.Length == 0) return false;
         string[] ids = (string[])friendsToFind.Clone();
         Later(() =>
         {
-            Friends = ids.Select(id => new FriendInfo { UserId = id, IsOnline = false, Room = "" }).ToList();
+            Friends = ids.Select(id => new FriendInfo { UserId = id, IsOnline = s_OnlineFriends.ContainsKey(id), Room = s_OnlineFriends.TryGetValue(id, out string room) ? room : "" }).ToList();
             SendMonoMessage("OnUpdatedFriendList");
         });
         return true;
@@ -537,6 +540,9 @@ public static class PhotonNetwork
             throw new InvalidOperationException("InstantiateAs: the owner is not a player of the current room.");
         return InstantiateFor(owner, prefabName, position, rotation);
     }
+
+    /// <summary>Test hook: FindFriends finds this user online, in that room ("" for none).</summary>
+    public static void SetFriendOnline(string userId, string room) => s_OnlineFriends[userId] = room;
 
     /// <summary>Test hook: makes a player of the room the master client (OnMasterClientSwitched).</summary>
     public static bool SetMasterClient(PhotonPlayer masterClientPlayer)

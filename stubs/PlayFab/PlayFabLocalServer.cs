@@ -43,6 +43,18 @@ namespace PlayFab.Internal
             Save();
         }
 
+        /// <summary>
+        /// TEST HOOK (host/tests only): puts an instance of the catalog item in playFabId's inventory
+        /// with this custom data, as the game's purchase cloud script would.
+        /// </summary>
+        public static void GrantItem(string playFabId, string itemId, Dictionary<string, string> customData)
+        {
+            Account acc = Find(playFabId) ?? throw new ArgumentException("No account " + playFabId);
+            JToken item = Catalog.FirstOrDefault(i => (string)i["ItemId"] == itemId) ?? throw new ArgumentException("No catalog item " + itemId);
+            acc.Inventory.Add(new ItemInstance { ItemId = itemId, ItemInstanceId = NewId(16), ItemClass = (string)item["ItemClass"], DisplayName = (string)item["DisplayName"], CustomData = customData });
+            Save();
+        }
+
         // ---------------------------------------------------------------- stored state
 
         class Store

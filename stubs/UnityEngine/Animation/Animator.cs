@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Animator and AnimatorStateInfo: no controller asset exists, so states are
 // just names. Parameters are kept, Play/CrossFade set a layer's state, normalizedTime grows with time.
+// With no clips the pose is the bones' rest pose, written each frame as the engine writes the animated
+// pose (so bone turns made after the animator, in LateUpdate, do not build up).
 using System;
 using System.Collections.Generic;
 
@@ -313,8 +315,28 @@ namespace UnityEngine
                 Notify(l.next, i, (b, info) => b.OnStateUpdate(this, info, i));
             }
             if (m_Destroyed || !gameObject.activeInHierarchy) return;
+            WritePose();
             SendToScripts("OnAnimatorMove", null);
             SendToScripts("OnAnimatorIK", 0);
+        }
+
+        // The bones (descendants named after HumanBodyBones) with the local pose they had when the
+        // animator first played.
+        [NonSerialized] List<(Transform bone, Vector3 position, Quaternion rotation)> m_Pose;
+
+        void WritePose()
+        {
+            if (m_Pose == null)
+            {
+                m_Pose = new List<(Transform, Vector3, Quaternion)>();
+                foreach (HumanBodyBones b in Enum.GetValues(typeof(HumanBodyBones)))
+                {
+                    Transform t = GetBoneTransform(b);
+                    if (t != null && t != transform) m_Pose.Add((t, t.localPosition, t.localRotation));
+                }
+            }
+            foreach (var (bone, position, rotation) in m_Pose)
+                if (bone != null) { bone.localPosition = position; bone.localRotation = rotation; }
         }
 
         void SendToScripts(string message, object arg)
