@@ -14,6 +14,7 @@ public static partial class Scenes
     static void MatchMap(string groundMaterial)
     {
         List<Transform> spawnPoints = MapGeometry(groundMaterial);
+        MapCourse();
         MapCamera(spawnPoints[0]);
         GameObject hud = MapHud();
         InGamePageManager pages = MapPages();
@@ -21,6 +22,9 @@ public static partial class Scenes
         MapEffects();
         MapMatch(spawnPoints, hud, pages);
     }
+
+    /// <summary>The places to take cover, climb and vault (Maps.Course.cs).</summary>
+    static partial void MapCourse();
 
     /// <summary>
     /// The managers the matches reach across scenes (and the tutorial, which has a player too). The
