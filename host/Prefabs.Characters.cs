@@ -23,7 +23,11 @@ public static partial class Prefabs
     static GameObject CharacterModelObject(string name)
     {
         GameObject model = Build.Obj(name);
-        Build.Add<Animator>(model);
+        Animator animator = Build.Add<Animator>(model);
+        // The controller's locomotion states turn root motion off as they start (the cover, climb
+        // and vault moves turn it on for themselves).
+        foreach (string state in new[] { "Stationary", "Move Start", "Moving", "Move End", "Aim Locomotion", "StandJump", "RunJump", "Fall", "Long Fall", "Stand Land", "Run Land" })
+            animator.AddStateBehaviour(state, Build.Asset<RootMotionBlender>(state));
         Build.Add<CharacterController>(model, c => { c.height = 1.8f; c.radius = 0.22f; c.center = new Vector3(0, 0.9f, 0); });
         Build.Add<PlayerAnimator>(model);
         Build.Add<CharacterAudio>(model, a => a.groundLayers = GroundMask);

@@ -15,6 +15,7 @@ public static partial class Prefabs
     public const int LocalPlayerLayer = 10;
     public const int HitboxLayer = 11;
     public const int LedgeLayer = 13;
+    public const int PropLayer = 14;            // props that stand in the way of taking cover
     public const int RemotePlayerLayer = 20;
 
     public const int GroundMask = 1 << GroundLayer;
@@ -55,11 +56,12 @@ public static partial class Prefabs
         Build.Add<CoverAbility>(Build.Obj("Cover", abilities), c =>
         {
             c.coverLayer = 1 << WallLayer;
+            c.blockLayer = 1 << PropLayer;
             c.coverDistOffset = 0.4f;
         });
         Build.Add<ClimbAbility>(Build.Obj("Climb", abilities), c =>
         {
-            c.ClimbableLayerMask = 1 << LedgeLayer;
+            c.ClimbableLayerMask = (1 << WallLayer) | (1 << LedgeLayer);
             c.otherPlayerMask = 1 << HitboxLayer;
             c.ledgeNavigator = navigator;
         });

@@ -33,7 +33,7 @@ public class BattlePage : Page {
 
     /// <summary>
     /// Subscribes to network events every time it opens; close removes the game event but not the
-    /// cloud event, so that handler stays attached after the first open.
+    /// cloud event, so that handler stays attached until the page is destroyed.
     /// </summary>
     public override void Open (int index = 0) {
         currentModeIndex = 0;
@@ -66,7 +66,8 @@ public class BattlePage : Page {
     }
 
     public void OnDestroy() {
-
+        PhotonNetworkManager.cloudChangeEvent -= PhotonCloudChangeEvent;
+        PhotonNetworkManager.gameChangeEvent -= OnGameChange;
     }
 
     /// <summary>

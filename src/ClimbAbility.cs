@@ -476,7 +476,7 @@ public class ClimbAbility : Ability
             }
 
             moveDirection = new Vector3(desiredVelocity.x, 0, desiredVelocity.z);
-            playerController.Translate(moveDirection * Time.deltaTime);
+            myTransform.Translate(moveDirection * Time.deltaTime, Space.World);
             ledgeNavigator.SetPosition(currentLedgeObject.clampPosition(myTransform.position));
             ledgeNavigator.SetOffsetLedgeNavigator(hangOffset.y, hangOffset.z);
 

@@ -109,8 +109,8 @@ public class LedgeObject : MonoBehaviour
             // point; otherwise it points at the neighbour's centre.
             if (ledge.canMoveOnLedge)
             {
-                Vector2 hitPosition = trans.InverseTransformPoint(new Vector2(hits[i].point.x, hits[i].point.y));
-                Vector2 thisPos = trans.InverseTransformPoint(new Vector2(transform.position.x, transform.position.y));
+                Vector2 hitPosition = trans.InverseTransformPoint(hits[i].point);
+                Vector2 thisPos = trans.InverseTransformPoint(transform.position);
 
                 tempDir = hitPosition - thisPos;
             }

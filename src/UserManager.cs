@@ -402,6 +402,7 @@ public class UserManager : Singleton<UserManager>
         
         PlayFabClientAPI.ExecuteCloudScript(request, (result) =>
         {
+            if (result.Error != null) { failureMethod?.Invoke(new PlayFabError() { ErrorMessage = result.Error.Message }); return; }
             StatsUpdateData statsUpdate = JsonUtility.FromJson<StatsUpdateData>(result.FunctionResult.ToString());
             successMethod(statsUpdate, playerMatchStatData.DeepCopy());
            

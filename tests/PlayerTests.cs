@@ -8,7 +8,8 @@ using UnityEngine.UI;
 using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-/// <summary>The player in the test match (DesertMap with isTesting: MatchInitializer's test game).</summary>
+/// <summary>The player in the test match (DesertMap with isTesting: MatchInitializer's test game),
+/// and in the networked match where another player is needed.</summary>
 public class PlayerTests
 {
     static NetworkPlayer StartMatch()
@@ -47,31 +48,19 @@ public class PlayerTests
     }
 
     /// <summary>
-    /// The test game (isTesting) is a one-player game: it registers no player with
-    /// MatchNetworkManager and every NetworkPlayer takes the local path. A second player needs the
-    /// networked match, so the match leaves test mode here (as the tutorial does when it ends) and
-    /// the local player is registered as NetworkPlayer.Awake registers it outside test mode.
+    /// The test game (isTesting) is a one-player game: every NetworkPlayer takes the local path. A
+    /// second player needs the networked match: a guest (with the uzi) chooses free-for-all on the
+    /// battle page and Bob's client registers (MatchTests.Join).
     /// </summary>
-    static void Networked(NetworkPlayer local)
+    static NetworkPlayer StartNetworkedMatch()
     {
-        RougeGameManager.GetInstance().isTesting = false;
-        MatchNetworkManager.GetInstance().RegisterRemoteNetworkPlayer(PhotonNetwork.player.ID, local, true);
+        MatchTests.Join(RougeGameManager.GameMode.FreeForAll);
+        return MatchNetworkManager.GetInstance().GetNetworkPlayer();
     }
 
-    /// <summary>A second player joins with a copy of the player prefab; its client answers the data
-    /// request the copy sends (character, weapons, ability).</summary>
+    /// <summary>Another player joins, and his client instantiates his body (MatchTests.Body).</summary>
     static NetworkPlayer SecondPlayer(string name, Vector3 position)
-    {
-        PhotonPlayer remote = PhotonNetwork.AddRemotePlayer(name, new Hashtable { { "Team", (byte)Team.Free }, { "PlayerHP", (byte)150 } });
-        GameObject go = PhotonNetwork.InstantiateAs(remote, Prefabs.PlayerPath, position, Quaternion.identity);
-        PhotonView view = go.GetComponent<PhotonView>();
-        view.RPC("SetCharacterData", PhotonNetwork.player, "Delta_1", position);
-        EngineLoop.Run(1f);
-        view.RPC("SetWeaponData", PhotonNetwork.player, "uzi", "Makarych");
-        view.RPC("SetInitilizationData", PhotonNetwork.player, (byte)NetworkPlayer.InitializationType.Ability, (byte)0);
-        EngineLoop.Frame();
-        return go.GetComponent<NetworkPlayer>();
-    }
+        => MatchTests.Body(PhotonNetwork.AddRemotePlayer(name, new Hashtable { { "Team", (byte)Team.Free }, { "PlayerHP", (byte)150 } }), position);
 
     static float Health(NetworkPlayer player) => player.GetComponent<DamageReceiver>().health;
 
@@ -221,9 +210,8 @@ public class PlayerTests
     [Fact]
     public void AShotThatHitsAnotherPlayersHitboxDealsTheWeaponsDamageAndMoreToTheHead()
     {
-        NetworkPlayer player = StartMatch();
+        NetworkPlayer player = StartNetworkedMatch();
         Transform model = player.GetComponent<PlayerController>().myTransform;
-        Networked(player);
         NetworkPlayer other = SecondPlayer("Other", model.position + new Vector3(8, 0, 0));
         Do("button Fire2");
         Mouse(85.4f / 25, 10 / 25f, 25);
@@ -234,15 +222,16 @@ public class PlayerTests
         Mouse(0, -2.8f / 25, 25);
         Hold("Fire1", 0.1f);
         EngineLoop.Run(0.3f);
-        Assert.Equal(55f, Health(other));
-        Assert.Equal((byte)55, PhotonNetwork.playerList[1].CustomProperties["PlayerHP"]);
+        // The guest's uzi: the head shot took 75, this one 12.
+        Assert.Equal(63f, Health(other));
+        Assert.Equal((byte)63, PhotonNetwork.playerList[2].CustomProperties["PlayerHP"]);
         Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
     public void AGrenadeFliesExplodesAfterItsTimeAndDamagesPlayersInItsRadiusByDistanceNotThroughAWall()
     {
-        NetworkPlayer player = StartMatch();
+        NetworkPlayer player = StartNetworkedMatch();
         Transform model = player.GetComponent<PlayerController>().myTransform;
         EngineLoop.Run(1f);
         Do("button G");
@@ -258,7 +247,6 @@ public class PlayerTests
         Assert.Equal(1, GameCameraRig.GetInstance().shaker.ShakeCount);
         Assert.Equal(landed, Object.FindObjectsOfType<DespawnMe>().Single(d => d.name == "Explosion(Clone)").transform.position);
 
-        Networked(player);
         Vector3 ground = new Vector3(landed.x, 0, landed.z);
         NetworkPlayer near = SecondPlayer("Near", ground + new Vector3(2, 0, 0));
         NetworkPlayer far = SecondPlayer("Far", ground + new Vector3(-3, 0, 0));
@@ -275,8 +263,7 @@ public class PlayerTests
     [Fact]
     public void TakenDamageLowersTheHealthWhichRegeneratesAfterItsDelay()
     {
-        NetworkPlayer player = StartMatch();
-        Networked(player);
+        NetworkPlayer player = StartNetworkedMatch();
         NetworkPlayer other = SecondPlayer("Other", new Vector3(0, 0, -8));
         // The other player's client sends what its hit on this player's chest sends.
         PhotonView view = player.GetComponent<PhotonView>();
@@ -293,6 +280,28 @@ public class PlayerTests
         EngineLoop.Run(1f);
         Assert.Equal(150f, Health(player));
         Assert.Equal((byte)150, PhotonNetwork.player.CustomProperties["PlayerHP"]);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void AtNoHealthTheKillIsRegisteredTheDeadAbilityRunsAndThePlayerRespawnsAfterTheDeathWait()
+    {
+        PhotonPlayer bob = MatchTests.Join(RougeGameManager.GameMode.FreeForAll);
+        NetworkPlayer player = MatchNetworkManager.GetInstance().GetNetworkPlayer();
+        NetworkPlayer other = MatchTests.Body(bob, new Vector3(5, 0, 25));
+        PlayerController controller = player.GetComponent<PlayerController>();
+        MatchTests.KilledBy(bob);
+        Assert.Equal(((byte)1, (byte)1), ((byte)PhotonNetwork.player.CustomProperties["Deaths"], (byte)bob.CustomProperties["Kills"]));
+        Assert.Equal((true, PlayerController.AbilityType.Dead), (player.isDead, controller.currentAbilityType));
+        EngineLoop.Run(1.6f);
+        Assert.Same(other.GetComponent<PlayerController>().GetCameraTarget(), GameCameraRig.GetInstance().target);
+        EngineLoop.Run(3f);
+        Assert.True(player.isDead);
+        EngineLoop.Run(1f);
+        Assert.Equal((false, PlayerController.AbilityType.Locomotive, 150f), (player.isDead, controller.currentAbilityType, Health(player)));
+        Assert.Contains(Object.FindObjectOfType<SpawnManager>().spawnPoints, p => p.position == controller.myTransform.position);
+        EngineLoop.Run(0.6f);
+        Assert.Same(controller.GetCameraTarget(), GameCameraRig.GetInstance().target);
         Assert.Empty(EngineLoop.Errors);
     }
 

@@ -38,7 +38,7 @@ public class StartTests
     {
         World.Fresh();
         GameHost.Start();
-        RougeGameManager.GetInstance().LoadLevel_Async(RougeGameManager.GameScenes.StatsMenu);
+        RougeGameManager.GetInstance().LoadLevel_Async(RougeGameManager.GameScenes.ConnectionScene);
         EngineLoop.Frame();
         Assert.Equal("SceneLoader", Scene);
         Slider slider = Object.FindObjectOfType<Slider>();
@@ -48,7 +48,7 @@ public class StartTests
         Assert.Equal("Loading Theme", SoundManager.GetInstance().audioSource.clip.name);
         Assert.True(SoundManager.GetInstance().audioSource.isPlaying);
         EngineLoop.Run(0.5f);
-        Assert.Equal("StatsMenu", Scene);
+        Assert.Equal("ConnectionScene", Scene);
         Assert.False(SoundManager.GetInstance().audioSource.isPlaying);
 
         RougeGameManager.GetInstance().LoadLevel((int)RougeGameManager.GameScenes.MainMenu, true);

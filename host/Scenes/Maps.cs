@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -9,7 +10,9 @@ public static partial class Scenes
 
     /// <summary>
     /// A match map: the ground and walls, the spawn points, the game camera, the HUD, the page
-    /// manager, and the match's managers (MatchInitializer runs the test game when isTesting).
+    /// manager, and the match's managers (MatchInitializer runs the test game when isTesting, else
+    /// MatchNetworkManager the networked match), the game modes, the header and kill feed on the
+    /// HUD, and the match's pages.
     /// </summary>
     static void MatchMap(string groundMaterial)
     {
@@ -20,7 +23,10 @@ public static partial class Scenes
         InGamePageManager pages = MapPages();
         MapHudManagers();
         MapEffects();
-        MapMatch(spawnPoints, hud, pages);
+        MatchNetworkManager network = MapMatch(spawnPoints, hud, pages);
+        MapModes(network.gameModeHolder, hud.transform);
+        MapMatchHud(hud.transform);
+        MapMatchPages(pages);
     }
 
     /// <summary>The places to take cover, climb and vault (Maps.Course.cs).</summary>
@@ -252,11 +258,11 @@ public static partial class Scenes
     /// The match: MatchInitializer (the test game), MatchNetworkManager with its game mode holder,
     /// SpawnManager and the preloader. Scene PhotonViews have ids 1 to 3.
     /// </summary>
-    static void MapMatch(List<Transform> spawnPoints, GameObject hud, InGamePageManager pages)
+    static MatchNetworkManager MapMatch(List<Transform> spawnPoints, GameObject hud, PageManager pages)
     {
         GameObject network = Build.Obj("Match Network Manager");
         Build.Add<PhotonView>(network, v => v.viewID = 1);
-        Build.Add<MatchNetworkManager>(network, m =>
+        MatchNetworkManager manager = Build.Add<MatchNetworkManager>(network, m =>
         {
             m.gameModeHolder = Build.Obj("Game Modes", network.transform).transform;
             m.gameOverCameraHolder = GameObject.Find("Game Over Camera").transform;
@@ -279,5 +285,198 @@ public static partial class Scenes
             i.UIGameObject = hud;
             i.fadeComponentGo = pages.screenFadeComponent.gameObject;
         });
+        return manager;
+    }
+
+    /// <summary>
+    /// The three game modes under MatchNetworkManager's holder (InitializeMatch keeps the room's and
+    /// destroys the others). Capture point has its zones (a RangeSensor on the player triggers'
+    /// layers each) under a holder it shows when the match starts, and its CapturePointUIHandler
+    /// on the HUD, inactive until the mode initializes it.
+    /// </summary>
+    static void MapModes(Transform holder, Transform hud)
+    {
+        Build.Add<FreeForAll_Mode>(Build.Obj("FreeForAll_Mode", holder), m => m.gameMode = RougeGameManager.GameMode.FreeForAll);
+        Build.Add<TeamDeathMatch_Mode>(Build.Obj("TeamDeathMatch_Mode", holder), m => m.gameMode = RougeGameManager.GameMode.TeamDeathMatch);
+        GameObject capture = Build.Obj("CapturePoint_Mode", holder);
+        GameObject zones = Build.Obj("Capture Points");
+        CapturePoint_Mode mode = Build.Add<CapturePoint_Mode>(capture, m =>
+        {
+            m.gameMode = RougeGameManager.GameMode.CapturePoint;
+            m.ownColor = Color.blue;
+            m.notOwnColor = Color.red;
+            m.neturalColor = Color.white;
+            m.capturePointsHolder = zones;
+            m.capturePointA = Zone(zones.transform, "A", new Vector3(0, 0, 14));
+            m.capturePointB = Zone(zones.transform, "B", new Vector3(-12, 0, 16));
+            m.capturePointC = Zone(zones.transform, "C", new Vector3(15, 0, -2));
+        });
+
+        GameObject bars = Build.UI("Capture Bars", hud, false);
+        mode.modeDependents.Add(Build.Add<CapturePointUIHandler>(bars, h =>
+        {
+            h.capturePointMode = mode;
+            h.capturePointA = ZoneBar(bars.transform, CapturePoint_Mode.CapturePointLocation.A, true);
+            h.capturePointB = ZoneBar(bars.transform, CapturePoint_Mode.CapturePointLocation.B, true);
+            h.capturePointC = ZoneBar(bars.transform, CapturePoint_Mode.CapturePointLocation.C, true);
+            h.mainCapturePoint = ZoneBar(bars.transform, CapturePoint_Mode.CapturePointLocation.A, false);
+        }));
+    }
+
+    static CapturePoint Zone(Transform holder, string name, Vector3 position)
+    {
+        GameObject zone = Build.Obj("Zone " + name, holder, position);
+        return new CapturePoint
+        {
+            captureTransform = zone,
+            CaptureName = name,
+            Icon = new Texture2D { name = "Zone " + name + " Icon" },
+            Arrow = new Texture2D { name = "Zone Arrow" },
+            rangeSensor = Build.Add<SensorToolkit.RangeSensor>(zone, r =>
+            {
+                r.SensorRange = 4f;
+                r.DetectsOnLayers = Prefabs.PlayerTriggerMask;
+            }),
+        };
+    }
+
+    static CapturePointComponent ZoneBar(Transform parent, CapturePoint_Mode.CapturePointLocation location, bool active)
+    {
+        GameObject bar = Build.UI(active ? "Zone " + location : "Current Zone", parent, active);
+        return new CapturePointComponent
+        {
+            location = location,
+            gameObject = bar,
+            captureName = Build.Tmp(bar.transform, "captureName", location.ToString()),
+            fillImage = Build.Image(bar.transform, "fillImage"),
+        };
+    }
+
+    /// <summary>
+    /// On the HUD: MatchHeader (time, own and other score, goal), which has to listen from the
+    /// start as the match's join event comes before any page opens, and the kill feed (MessageFeed
+    /// with its widgets, hidden until a message reaches them).
+    /// </summary>
+    static void MapMatchHud(Transform hud)
+    {
+        GameObject header = Build.UI("Match Header", hud);
+        Build.Add<MatchHeader>(header, h =>
+        {
+            h.minuteText = Build.Tmp(header.transform, "minuteText", "00");
+            h.secondsText = Build.Tmp(header.transform, "secondsText", "00");
+            h.ownerScore = Build.Tmp(header.transform, "ownerScore", "0");
+            h.otherScore = Build.Tmp(header.transform, "otherScore", "0");
+            h.goalText = Build.Tmp(header.transform, "goalText", "0");
+        });
+
+        GameObject feed = Build.UI("Kill Feed", hud);
+        Build.Add<MessageFeed>(feed, f =>
+        {
+            f.sameTeam = Color.blue;
+            f.oppositeTeam = Color.red;
+            f.killFeedWidgetHolder = Build.UI("Widgets", feed.transform).transform;
+            for (int i = 0; i < 4; i++) FeedWidget(f.killFeedWidgetHolder, "Kill " + (i + 1), true);
+        });
+    }
+
+    /// <summary>A feed line: the first name, the second name or message, and the weapon icon.</summary>
+    static MessageFeedWidget FeedWidget(Transform parent, string name, bool weaponIcon)
+    {
+        GameObject widget = Build.UI(name, parent);
+        Build.Add<CanvasGroup>(widget);
+        return Build.Add<MessageFeedWidget>(widget, w =>
+        {
+            w.firstText = Build.Tmp(widget.transform, "firstText");
+            w.secondText = Build.Tmp(widget.transform, "secondText");
+            if (weaponIcon) w.wepImage = Build.Image(widget.transform, "wepImage");
+            w.defaultColor = Color.white;
+        });
+    }
+
+    /// <summary>
+    /// The match's pages under the page holder, named as InGamePageManager opens them: waiting,
+    /// main (its button opens the chat page), game over and killed; the waiting, main and killed
+    /// pages are plain pages. Then the chat page.
+    /// </summary>
+    static void MapMatchPages(InGamePageManager pages)
+    {
+        Page<GameplayPage>(pages.pageHolder, InGamePageManager.WaitingPage, out Transform waiting);
+        Build.Tmp(waiting, "Label", "Waiting...");
+        Page<GameplayPage>(pages.pageHolder, InGamePageManager.MainPage, out Transform main);
+        Build.Button(main, "Open_Page", () => pages.Open_Page(ChatPage, 0));
+        GameOverPage(Page<GameOver_GamePage>(pages.pageHolder, InGamePageManager.GameOverPage, out Transform gameOver), gameOver);
+        Page<GameplayPage>(pages.pageHolder, InGamePageManager.KilledPage, out _);
+        ChatPageContent(Page<Chat_GamePage>(pages.pageHolder, ChatPage, out Transform chat), chat);
+        // Saved closed: the chat page's Initialize does not close it as the base page's does.
+        chat.gameObject.SetActive(false);
+    }
+
+    const string ChatPage = "Chat Page";
+
+    /// <summary>
+    /// The game-over page: the result message, the team boards (own team and enemies, five rows
+    /// each) and the free-for-all board (ten rows), and Continue.
+    /// </summary>
+    static void GameOverPage(GameOver_GamePage page, Transform panel)
+    {
+        page.message = Build.Tmp(panel, "message");
+        page.teamScoreGo = Build.UI("Team Scores", panel).gameObject;
+        page.teamScoreHolder = ScoreRows(page.teamScoreGo.transform, "Your Team", 5);
+        page.enemyScoreHolder = ScoreRows(page.teamScoreGo.transform, "Enemy Team", 5);
+        page.FFAScoreGo = Build.UI("All Scores", panel).gameObject;
+        page.allPlayerScoreHolder = ScoreRows(page.FFAScoreGo.transform, "Players", 10);
+        Build.Button(panel, "Continue", page.Continue);
+    }
+
+    static Transform ScoreRows(Transform parent, string name, int count)
+    {
+        Transform holder = Build.UI(name, parent).transform;
+        for (int i = 0; i < count; i++)
+        {
+            GameObject row = Build.UI("Row " + (i + 1), holder);
+            Build.Add<PlayerScoreInfo>(row, r =>
+            {
+                r.background = Build.Add<Image>(row);
+                r.nameText = Build.Tmp(row.transform, "nameText");
+                r.scoreText = Build.Tmp(row.transform, "scoreText");
+                r.killsText = Build.Tmp(row.transform, "killsText");
+                r.deathsText = Build.Tmp(row.transform, "deathsText");
+                r.cashIcon = Build.Image(row.transform, "cashIcon");
+                r.cashTypeIcons = new[] { Build.Sprite("Coins") };
+            });
+        }
+        return holder;
+    }
+
+    /// <summary>
+    /// The chat page: the global and team tabs (each a "ChangeTab" button with its icon, arrow and
+    /// label; the icon's parent is the tab, which free-for-all hides), eleven message lines, the
+    /// no-messages note, the input field with SendChat, and ClosePage.
+    /// </summary>
+    static void ChatPageContent(Chat_GamePage page, Transform panel)
+    {
+        page.sameTeamColor = Color.green;
+        page.DefaultColor = Color.white;
+        page.userColor = Color.yellow;
+        page.tabColor = Color.grey;
+        string[] tabNames = { "Global", "Team" };
+        for (int i = 0; i < 2; i++)
+        {
+            int index = i;
+            GameObject tab = Build.UI(tabNames[i], panel);
+            Build.Button(tab.transform, "ChangeTab", () => page.ChangeTab(index));
+            page.tabs[i] = new Chat_GamePage.Tab
+            {
+                mainIcon = Build.Image(tab.transform, "mainIcon"),
+                arrowIcon = Build.Image(tab.transform, "arrowIcon"),
+                textMesh = Build.Tmp(tab.transform, "textMesh", tabNames[i]),
+            };
+        }
+        page.chatFeedHolder = Build.UI("Messages", panel).transform;
+        for (int i = 0; i < page.maxMessage; i++) FeedWidget(page.chatFeedHolder, "Message " + (i + 1), false);
+        page.noMessagesGo = Build.Tmp(panel, "No Messages", "No messages").gameObject;
+        page.inputField = Build.Field(panel, "inputField");
+        Build.Button(panel, "SendChat", page.SendChat);
+        Build.Button(panel, "ClosePage", page.ClosePage);
     }
 }

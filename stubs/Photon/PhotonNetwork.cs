@@ -237,8 +237,9 @@ public static class PhotonNetwork
         return true;
     }
 
-    /// <summary>Next frame: leaves the room (its networked objects are destroyed), OnLeftRoom, then back on
-    /// the master server: OnJoinedLobby with autoJoinLobby, else OnConnectedToMaster.</summary>
+    /// <summary>Next frame: leaves the room (its networked objects are destroyed), OnLeftRoom; a frame later
+    /// (the way back to the master server is its own trip) OnJoinedLobby with autoJoinLobby, else
+    /// OnConnectedToMaster.</summary>
     public static bool LeaveRoom()
     {
         if (s_Room == null)
@@ -250,7 +251,7 @@ public static class PhotonNetwork
         {
             if (s_Room == null) return;
             LeaveRoomNow();
-            EnterMaster();
+            Later(EnterMaster);
         });
         return true;
     }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources: GameObject prefabs and other assets come from builders the
 // host registers under their Resources path; a TextAsset is read from the files under
-// src/Resources/ (copied next to the program); any other asset type is a blank placeholder named
+// src/Resources/ (copied next to the program) at each load, so a file written since reads as it now
+// is (as the editor reimports a changed asset); any other asset type is a blank placeholder named
 // after its path.
 using System;
 using System.Collections.Generic;
@@ -42,7 +43,7 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            if (s_Loaded.TryGetValue((path, systemTypeInstance), out Object cached) && cached) return cached;
+            if (s_Loaded.TryGetValue((path, systemTypeInstance), out Object cached) && cached && !(cached is TextAsset)) return cached;
             Object asset = Find(path, systemTypeInstance);
             if (asset != null) s_Loaded[(path, systemTypeInstance)] = asset;
             return asset;

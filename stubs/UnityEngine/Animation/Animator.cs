@@ -1,7 +1,11 @@
 // Stand-in for UnityEngine.Animator and AnimatorStateInfo: no controller asset exists, so states are
 // just names. Parameters are kept, Play/CrossFade set a layer's state, normalizedTime grows with time.
 // With no clips the pose is the bones' rest pose, written each frame as the engine writes the animated
-// pose (so bone turns made after the animator, in LateUpdate, do not build up).
+// pose (so bone turns made after the animator, in LateUpdate, do not build up). Root motion is zero
+// but for target matching: MatchTarget moves the root (the GameObject) to the target over its window
+// of the base layer's current state, as root motion (deltaPosition/deltaRotation, applied by
+// ApplyBuiltinRootMotion, or by the animator itself when applyRootMotion is on and no script takes
+// OnAnimatorMove).
 using System;
 using System.Collections.Generic;
 
@@ -43,7 +47,15 @@ namespace UnityEngine
 
     public struct MatchTargetWeightMask
     {
-        public MatchTargetWeightMask(Vector3 positionXYZWeight, float rotationWeight) { }
+        public MatchTargetWeightMask(Vector3 positionXYZWeight, float rotationWeight)
+        {
+            this.positionXYZWeight = positionXYZWeight;
+            this.rotationWeight = rotationWeight;
+        }
+
+        /// <summary>The weight of each world axis of the position match.</summary>
+        public Vector3 positionXYZWeight { get; set; }
+        public float rotationWeight { get; set; }
     }
 
     public class RuntimeAnimatorController : Object { }
@@ -88,9 +100,9 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public bool applyRootMotion { get; set; }
         public bool isHuman => true;
-        public bool isMatchingTarget => false;
-        public Vector3 deltaPosition => Vector3.zero;
-        public Quaternion deltaRotation => Quaternion.identity;
+        public bool isMatchingTarget => m_Match != null;
+        public Vector3 deltaPosition => m_DeltaPosition;
+        public Quaternion deltaRotation => m_DeltaRotation;
 
         // ---------------------------------------------------------------- host-facing set-up
 
@@ -256,11 +268,79 @@ namespace UnityEngine
             Enter(run, index);
         }
 
-        // ---------------------------------------------------------------- root motion, matching, IK (accepted)
+        // ---------------------------------------------------------------- root motion and target matching
 
-        public void ApplyBuiltinRootMotion() { }
-        public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime) { }
-        public void InterruptMatchTarget(bool completeMatch) { }
+        // A target match: the base layer's state it runs in, the target, the weights, the window end
+        // and the normalized time up to which it has moved the root.
+        class Match
+        {
+            public StateRun run;
+            public Vector3 position;
+            public Quaternion rotation;
+            public MatchTargetWeightMask mask;
+            public float target, done;
+            public bool complete;
+        }
+
+        [NonSerialized] Match m_Match;
+        Vector3 m_DeltaPosition;
+        Quaternion m_DeltaRotation = Quaternion.identity;
+
+        /// <summary>Moves the GameObject by this frame's root motion (target matching only).</summary>
+        public void ApplyBuiltinRootMotion()
+        {
+            transform.position += m_DeltaPosition;
+            transform.rotation *= m_DeltaRotation;
+        }
+
+        /// <summary>
+        /// Matches the root (the GameObject's position: AvatarTarget.Root) to the target: from the
+        /// start time to the target time of the base layer's current state it moves there linearly from
+        /// where it is, per world axis by the position weights and by the rotation weight toward the
+        /// rotation. One match at a time: a call while one runs, or after its window, is dropped; a
+        /// change of state ends it.
+        /// </summary>
+        public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime)
+        {
+            StateRun run = GetLayer(0).current;
+            if (m_Match != null || run == null) return;
+            float now = run.time / run.length;
+            if (now >= targetNormalizedTime) return;
+            m_Match = new Match
+            {
+                run = run, position = matchPosition, rotation = matchRotation, mask = weightMask,
+                target = targetNormalizedTime, done = Math.Max(now, startNormalizedTime),
+            };
+        }
+
+        /// <summary>Stops the match; with completeMatch the root reaches the target on the next frame.</summary>
+        public void InterruptMatchTarget(bool completeMatch)
+        {
+            if (m_Match == null) return;
+            if (completeMatch) m_Match.complete = true;
+            else m_Match = null;
+        }
+
+        // This frame's share of the match: the rest of the way times the part of the window left that
+        // the frame covers.
+        void StepMatch()
+        {
+            m_DeltaPosition = Vector3.zero;
+            m_DeltaRotation = Quaternion.identity;
+            if (m_Match == null) return;
+            StateRun run = GetLayer(0).current;
+            if (run != m_Match.run) { m_Match = null; return; }
+            float now = run.time / run.length;
+            if (!m_Match.complete && now <= m_Match.done) return;
+            float f = m_Match.complete ? 1f : Mathf.Clamp01((now - m_Match.done) / (m_Match.target - m_Match.done));
+            m_Match.done = now;
+            m_DeltaPosition = Vector3.Scale(m_Match.position - transform.position, m_Match.mask.positionXYZWeight) * f;
+            Quaternion goal = Quaternion.Slerp(transform.rotation, m_Match.rotation, m_Match.mask.rotationWeight);
+            m_DeltaRotation = Quaternion.Inverse(transform.rotation) * Quaternion.Slerp(transform.rotation, goal, f);
+            if (f >= 1f) m_Match = null;
+        }
+
+        // ---------------------------------------------------------------- IK (accepted)
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { }
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { }
@@ -316,7 +396,8 @@ namespace UnityEngine
             }
             if (m_Destroyed || !gameObject.activeInHierarchy) return;
             WritePose();
-            SendToScripts("OnAnimatorMove", null);
+            StepMatch();
+            if (!SendToScripts("OnAnimatorMove", null) && applyRootMotion) ApplyBuiltinRootMotion();
             SendToScripts("OnAnimatorIK", 0);
         }
 
@@ -339,10 +420,13 @@ namespace UnityEngine
                 if (bone != null) { bone.localPosition = position; bone.localRotation = rotation; }
         }
 
-        void SendToScripts(string message, object arg)
+        // True when a script took the message.
+        bool SendToScripts(string message, object arg)
         {
+            bool taken = false;
             foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
-                if (mb.isActiveAndEnabled && mb.m_EnableCalled) EngineLoop.CallMessage(mb, message, arg);
+                if (mb.isActiveAndEnabled && mb.m_EnableCalled && EngineLoop.CallMessage(mb, message, arg)) taken = true;
+            return taken;
         }
 
         void Enter(StateRun run, int layer) => Notify(run, layer, (b, info) => b.OnStateEnter(this, info, layer));
