@@ -12,7 +12,8 @@ using UnityEngine.UI;
 /// <summary>
 /// The engine's part: the scene table and prefabs, the frame loop, and the input device and screen
 /// through typed lines: click NAME (a button's name or its label, spaces allowed), type NAME TEXT,
-/// axis NAME VALUE, button NAME, wait SECONDS, show, quit.
+/// axis NAME VALUE, button NAME [SECONDS], wait SECONDS, show, load SCENE (plays that scene, as the editor's
+/// Play does on an open scene), quit.
 /// </summary>
 public static class GameHost
 {
@@ -57,11 +58,14 @@ public static class GameHost
             case "type":
                 if (!Type(arg, rest)) output.WriteLine("no input field " + arg);
                 break;
+            case "load":
+                SceneManager.LoadScene(arg);
+                break;
             case "axis":
                 Input.SetAxis(arg, float.Parse(rest, CultureInfo.InvariantCulture));
                 break;
             case "button":
-                Press(arg);
+                Press(arg, rest == "" ? 0f : float.Parse(rest, CultureInfo.InvariantCulture));
                 return true;
             default:
                 output.WriteLine("unknown command: " + words[0]);
@@ -71,8 +75,9 @@ public static class GameHost
         return true;
     }
 
-    /// <summary>A press of a ControlFreak2 button, a key (KeyCode name) or a mouse button (Mouse0..2).</summary>
-    static void Press(string name)
+    /// <summary>A press of a ControlFreak2 button, a key (KeyCode name) or a mouse button (Mouse0..2),
+    /// held for the seconds given (else one frame).</summary>
+    static void Press(string name, float seconds)
     {
         Action<bool> set;
         if (Enum.TryParse(name, out KeyCode key)) set = down => Input.SetKey(key, down);
@@ -80,6 +85,7 @@ public static class GameHost
         else set = down => Input.SetButton(name, down);
         set(true);
         EngineLoop.Frame();
+        EngineLoop.Run(seconds);
         set(false);
         EngineLoop.Frame();
     }
