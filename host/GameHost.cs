@@ -62,7 +62,9 @@ public static class GameHost
                 SceneManager.LoadScene(arg);
                 break;
             case "axis":
-                Input.SetAxis(arg, float.Parse(rest, CultureInfo.InvariantCulture));
+                string axis = (arg + " " + rest).Trim();
+                int split = axis.LastIndexOf(' ');
+                Input.SetAxis(axis.Substring(0, split), float.Parse(axis.Substring(split + 1), CultureInfo.InvariantCulture));
                 break;
             case "button":
                 Press(arg, rest == "" ? 0f : float.Parse(rest, CultureInfo.InvariantCulture));

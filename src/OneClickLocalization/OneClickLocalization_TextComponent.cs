@@ -59,7 +59,7 @@ namespace OneClickLocalization
             SetText(text, builder.ToString());
         }
 
-        static string GetText(MonoBehaviour text)
+        public static string GetText(MonoBehaviour text)
         {
             if (text is Text)
             {
@@ -74,7 +74,7 @@ namespace OneClickLocalization
             return string.Empty;
         }
 
-        static void SetText(MonoBehaviour text, string value)
+        public static void SetText(MonoBehaviour text, string value)
         {
             if (text is Text)
             {

@@ -1,4 +1,6 @@
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace OneClickLocalization
 {
@@ -10,6 +12,25 @@ namespace OneClickLocalization
         public bool Translate = true;
 
         private SystemLanguage currentLanguage = SystemLanguage.Unknown;
+
+        /// <summary>
+        /// Shows the translation of textId in the device language on the Text or TextMeshPro
+        /// component beside it, laid out in the direction of the language it was found in.
+        /// </summary>
+        private void Start()
+        {
+            MonoBehaviour text = GetComponent<Text>();
+            if (text == null)
+                text = GetComponent<TMP_Text>();
+            if (text == null || DontUseTranslation)
+                return;
+
+            OneClickLocalization_TextComponent.SetText(text, OneClickLocalization_Tools.FindTextTranslationById(textId,
+                OneClickLocalization_Tools.CurrentLanguage, gameObject, OneClickLocalization_TextComponent.GetText(text),
+                OneClickLocalization_Settings.Instance.OriginalLanguage, out currentLanguage));
+            if (!DontUseTextFormat)
+                AdaptFormatTextToLanguague(text, currentLanguage);
+        }
 
         /// <summary>
         /// Picks a text direction per language: left-to-right, right-to-left, or top-to-bottom
@@ -34,6 +55,7 @@ namespace OneClickLocalization
                 case SystemLanguage.French:
                 case SystemLanguage.German:
                 case SystemLanguage.Greek:
+                case SystemLanguage.Hungarian:
                 case SystemLanguage.Icelandic:
                 case SystemLanguage.Indonesian:
                 case SystemLanguage.Italian:
@@ -58,7 +80,6 @@ namespace OneClickLocalization
 
                 case SystemLanguage.Arabic:
                 case SystemLanguage.Hebrew:
-                case SystemLanguage.Hungarian:
                     OneClickLocalization_TextComponent.SetRTLText(text);
                     break;
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Application, Screen, QualitySettings and SystemInfo: plain values.
 // Application.persistentDataPath is the folder named by GAME_DATA_PATH (default: a folder under
-// the user's local application data). OpenURL prints the address.
+// the user's local application data). OpenURL prints the address. systemLanguage, the device's
+// language, is English unless a test sets another (back to English on reset).
 using System;
 using System.IO;
 
@@ -16,6 +17,11 @@ namespace UnityEngine
 
     public static class Application
     {
+        static Application()
+        {
+            EngineLoop.OnReset += () => systemLanguage = SystemLanguage.English;
+        }
+
         public static string persistentDataPath =>
             Environment.GetEnvironmentVariable("GAME_DATA_PATH")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "RougeGame");
@@ -23,7 +29,7 @@ namespace UnityEngine
         public static string dataPath => AppContext.BaseDirectory;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
 
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);

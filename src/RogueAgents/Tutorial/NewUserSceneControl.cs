@@ -558,7 +558,7 @@ namespace RogueAgents.Tutorial
             // Unsubscribes on the first selector change so later switches don't restart the timer.
             SlideSelector.GetInstance().onSelectorChange -= onWeaponSwitch;
             enterTime = Time.time + 1;
-            ControlRigController.GetInstance().EnableButton(true, ControlRigController.RigElement.SlideComponent);
+            ControlRigController.GetInstance().EnableButton(false, ControlRigController.RigElement.SlideComponent);
 
         }
         
