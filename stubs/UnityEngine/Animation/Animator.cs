@@ -204,6 +204,12 @@ namespace UnityEngine
             if (keep) return;
             StateRun run = new StateRun { hash = stateNameHash };
             run.time = float.IsInfinity(normalizedTime) ? 0f : normalizedTime * run.length;
+            SetCurrent(l, run, index);
+        }
+
+        // The state becomes current at once: the old ones exit, the new one enters.
+        void SetCurrent(Layer l, StateRun run, int index)
+        {
             StateRun oldCurrent = l.current, oldNext = l.next;
             l.current = run;
             l.next = null;
@@ -252,13 +258,7 @@ namespace UnityEngine
             run.time = offsetInSeconds ? start : start * run.length;
             if (l.current == null || seconds <= 0f)
             {
-                StateRun oldCurrent = l.current, oldNext = l.next;
-                l.current = run;
-                l.next = null;
-                l.transitionLeft = 0f;
-                Exit(oldNext, index);
-                Exit(oldCurrent, index);
-                Enter(run, index);
+                SetCurrent(l, run, index);
                 return;
             }
             StateRun replaced = l.next;
