@@ -384,6 +384,18 @@ public class UserManager : Singleton<UserManager>
         playerMatchStatData.deathCount++;
     }
 
+    /// <summary>
+    /// A cloud script that failed, or does not exist, reports its message through the failure method.
+    /// </summary>
+    private bool ScriptFailed(ExecuteCloudScriptResult result, Action<PlayFabError> failureMethod)
+    {
+        if (result.Error == null)
+            return false;
+
+        failureMethod?.Invoke(new PlayFabError() { ErrorMessage = result.Error.Message });
+        return true;
+    }
+
     public void UpdatePlayerStatistics(Action<StatsUpdateData, PlayerMatchStatData> successMethod, Action<PlayFabError> failureMethod)
     {
         if (playerMatchStatData == null || isGuestAccount)
@@ -402,7 +414,7 @@ public class UserManager : Singleton<UserManager>
         
         PlayFabClientAPI.ExecuteCloudScript(request, (result) =>
         {
-            if (result.Error != null) { failureMethod?.Invoke(new PlayFabError() { ErrorMessage = result.Error.Message }); return; }
+            if (ScriptFailed(result, failureMethod)) return;
             StatsUpdateData statsUpdate = JsonUtility.FromJson<StatsUpdateData>(result.FunctionResult.ToString());
             successMethod(statsUpdate, playerMatchStatData.DeepCopy());
            
@@ -591,7 +603,7 @@ public class UserManager : Singleton<UserManager>
 
         PlayFabClientAPI.ExecuteCloudScript(request, (result) =>
         {
-            if (result.Error != null) { failureMethod?.Invoke(new PlayFabError() { ErrorMessage = result.Error.Message }); return; }
+            if (ScriptFailed(result, failureMethod)) return;
             LootBoxItem lootBoxItem = JsonUtility.FromJson<LootBoxItem>(result.FunctionResult.ToString());
 
             if (lootBoxItem.Error != LootBoxItem.ErrorType.None)
@@ -653,7 +665,7 @@ public class UserManager : Singleton<UserManager>
         
         PlayFabClientAPI.ExecuteCloudScript(request, (result) =>
         {
-            if (result.Error != null) { failureMethod?.Invoke(new PlayFabError() { ErrorMessage = result.Error.Message }); return; }
+            if (ScriptFailed(result, failureMethod)) return;
             Debug.Log(result.FunctionResult);
             LootBoxItem lootBoxItem = JsonUtility.FromJson<LootBoxItem>(result.FunctionResult.ToString());
             if (lootBoxItem.Error != LootBoxItem.ErrorType.None)
