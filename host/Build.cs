@@ -41,7 +41,7 @@ public static class Build
     /// [Serializable] class fields are never null; then sets the values given.</summary>
     public static T Add<T>(GameObject go, Action<T> set = null) where T : Component
     {
-        T c = go.GetComponent<T>() is T existing && typeof(T) == typeof(Transform) ? existing : go.AddComponent<T>();
+        T c = go.AddComponent<T>();
         Defaults(c, 0);
         set?.Invoke(c);
         return c;
