@@ -12,8 +12,9 @@ using UnityEngine.UI;
 /// <summary>
 /// The engine's part: the scene table and prefabs, the frame loop, and the input device and screen
 /// through typed lines: click NAME (a button's name or its label, spaces allowed), type NAME TEXT,
-/// axis NAME VALUE, button NAME [SECONDS], wait SECONDS, show, load SCENE (plays that scene, as the editor's
-/// Play does on an open scene), quit.
+/// axis NAME VALUE, button NAME [SECONDS], drag NAME DX DY (a swipe over that object), pick NAME OPTION (a
+/// dropdown's option by its text), wait SECONDS, show, load SCENE (plays that scene, as the editor's Play
+/// does on an open scene), quit.
 /// </summary>
 public static class GameHost
 {
@@ -58,6 +59,17 @@ public static class GameHost
             case "type":
                 if (!Type(arg, rest)) output.WriteLine("no input field " + arg);
                 break;
+            case "drag":
+                string[] delta = rest.Split(' ');
+                if (!Drag(arg, new Vector2(float.Parse(delta[0], CultureInfo.InvariantCulture), float.Parse(delta[1], CultureInfo.InvariantCulture))))
+                    output.WriteLine("no drag handler " + arg);
+                break;
+            case "pick":
+                Dropdown dropdown = Find<Dropdown>(arg);
+                int option = dropdown == null ? -1 : dropdown.options.FindIndex(o => o.text == rest);
+                if (option < 0) output.WriteLine("no option " + rest + " in " + arg);
+                else dropdown.value = option;
+                break;
             case "load":
                 SceneManager.LoadScene(arg);
                 break;
@@ -90,6 +102,21 @@ public static class GameHost
         EngineLoop.Run(seconds);
         set(false);
         EngineLoop.Frame();
+    }
+
+    /// <summary>A swipe over the object of that name, as the event system delivers it: begin-drag and
+    /// drag with the whole move, then end-drag the next frame, to the object's handlers.</summary>
+    static bool Drag(string name, Vector2 delta)
+    {
+        MonoBehaviour[] handlers = Objects().Where(o => o.name == name || PathOf(o.transform).EndsWith("/" + name))
+            .Select(o => o.GetComponents<MonoBehaviour>()).FirstOrDefault(h => h.Any(b => b is IDragHandler));
+        if (handlers == null) return false;
+        PointerEventData swipe = new PointerEventData(EventSystem.current) { delta = delta };
+        foreach (IBeginDragHandler h in handlers.OfType<IBeginDragHandler>()) h.OnBeginDrag(swipe);
+        foreach (IDragHandler h in handlers.OfType<IDragHandler>()) h.OnDrag(swipe);
+        EngineLoop.Frame();
+        foreach (IEndDragHandler h in handlers.OfType<IEndDragHandler>()) h.OnEndDrag(swipe);
+        return true;
     }
 
     static bool Type(string name, string text)

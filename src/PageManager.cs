@@ -94,6 +94,7 @@ public class PageManager : Singleton<PageManager> {
             // page finishes closing.
             this.nextPageToOpen = pageToOpen;
             this.nextPageIndex = index;
+            this.nextPagePushToStack = true;
             // The dictionary indexer throws if no page has this name.
             this.nextPage = allPages[pageToOpen];
             
@@ -114,8 +115,7 @@ public class PageManager : Singleton<PageManager> {
     //hit this as latest line for a page to close
     public void CurrentPageClosed()
     {
-        // nextPagePushToStack is never set in the code shown, so nothing is pushed unless a
-        // subclass sets it.
+        // The page left is pushed when a page is opened, not when Back returns to one.
         if (this.nextPagePushToStack && this.useStack)
         {
             pageStack.Push(currentPage.name);
@@ -132,6 +132,7 @@ public class PageManager : Singleton<PageManager> {
         if (this.pageStack.Count > 0 && this.useStack)
         {
             OpenPage(this.pageStack.Pop(), false);
+            this.nextPagePushToStack = false;
         }
     }
 

@@ -112,16 +112,21 @@ public class MatchTests
     }
 
     [Fact]
-    public void ChangingTheRegionShowsTheServerAndReconnectsThere()
+    public void ChangingTheRegionShowsTheServerAndReconnectsThereAndBackReturnsWithTheFooter()
     {
         Flows.GuestInMainMenu();
         Flows.Do("click Battle/Change", "wait 0.5");
+        Assert.False(Shown("Footer"));
         Assert.Equal("USA", GameHost.Find<Dropdown>("Region").options[0].text);
-        GameHost.Find<Dropdown>("Region").value = 1;
+        Flows.Do("pick Region Europe");
         Assert.Equal("Changing server to: Europe", Text("messageText"));
         EngineLoop.Run(0.5f);
         Assert.Equal((true, CloudRegionCode.eu), (PhotonNetwork.connected, PhotonNetwork.CloudRegion));
         Assert.Null(Text("messageText"));
+
+        Flows.Do("click Back", "wait 0.5");
+        Assert.Equal(MainMenuPageManager.MainMenuPage, PageManager.Instance.currentPage.name);
+        Assert.True(Shown("Footer"));
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -238,6 +243,13 @@ public class MatchTests
         Team bobs = (Team)(byte)Props(bob)["Team"];
         int towards = bobs == Team.Red ? 1 : -1, held = bobs == Team.Red ? 200 : 0;
         Assert.True(Shown("Capture Bars/Zone A"));
+        Transform me = Match.GetNetworkPlayer().transform;
+        me.position = new Vector3(15, 0, -2);
+        EngineLoop.Run(0.2f);
+        Assert.Equal("C", Text("Current Zone/captureName"));
+        me.position = new Vector3(5, 0, 5);
+        EngineLoop.Run(0.2f);
+        Assert.False(Shown("Current Zone"));
         Body(bob, new Vector3(0, 0, 14));
         int Zone(string name) => (byte)PhotonNetwork.room.CustomProperties[name];
         int start = Zone("A");

@@ -175,11 +175,7 @@ public class PlayerTests
         Assert.Equal(("ACR(Clone)", "30"), (inventory.currentWeaponObject.name, Hud("Current Ammo")));
         EngineLoop.Run(0.5f);
 
-        SlideSelectorWidget selector = SlideSelector.GetInstance().selector;
-        PointerEventData swipe = new PointerEventData(EventSystem.current) { delta = new Vector2(120, 0) };
-        selector.OnBeginDrag(swipe);
-        selector.OnDrag(swipe);
-        selector.OnEndDrag(swipe);
+        Do("drag Selector 120 0");
         Assert.Equal("Makarych(Clone)", inventory.currentWeaponObject.name);
         Assert.Empty(EngineLoop.Errors);
     }

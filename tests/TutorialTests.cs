@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -112,11 +113,9 @@ public class TutorialTests
         Step(State.Tutorial_Reload, "Tap your weapon to reload.", new[] { Rig.FireZone, Rig.SlideComponent }, () => Do("click Tap"), 3f);
         Step(State.Tutorial_SwitchWeapon, "Swipe your weapon to switch to the other one.", new[] { Rig.FireZone, Rig.SlideComponent }, () =>
         {
-            SlideSelectorWidget selector = SlideSelector.GetInstance().selector;
-            PointerEventData swipe = new PointerEventData(EventSystem.current) { delta = new Vector2(120, 0) };
-            selector.OnBeginDrag(swipe);
-            selector.OnDrag(swipe);
-            selector.OnEndDrag(swipe);
+            Do("drag Selector 50 0");
+            Assert.Equal(State.Tutorial_SwitchWeapon, Control.currentState);
+            Do("drag Selector 120 0");
         });
         Assert.Equal("Makarych(Clone)", Control.playerController.GetComponent<PlayerInventory>().currentWeaponObject.name);
         Step(State.Tutorial_CoverExitAim, "Tap AIM to get back into cover.", new[] { Rig.FireZone, Rig.AimButton }, () => Do("button Fire2"));
@@ -191,15 +190,15 @@ public class TutorialTests
     public void ATextComponentShowsItsTranslationInTheDeviceLanguageAndItsDirection()
     {
         World.Fresh();
-        Application.systemLanguage = SystemLanguage.French;
+        CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
         GameHost.Start();
         EngineLoop.Run(2f);
         Assert.Contains("Graphic Page/Panel/Title \"Choisissez vos graphismes\"", Screen());
         Assert.Contains("High/SetGrahicProfile/Label \"Élevé\"", Screen());
 
-        foreach ((SystemLanguage language, string shown) in new[] { (SystemLanguage.Arabic, "تمهف"), (SystemLanguage.Hungarian, "Értem"), (SystemLanguage.Japanese, "了\n解"), (SystemLanguage.Korean, "Got it") })
+        foreach ((string language, string shown) in new[] { ("ar-EG", "تمهف"), ("hu-HU", "Értem"), ("ja-JP", "了\n解"), ("ko-KR", "Got it") })
         {
-            Application.systemLanguage = language;
+            CultureInfo.CurrentUICulture = new CultureInfo(language);
             GameObject go = new GameObject("Label");
             go.AddComponent<Text>().text = "Got it";
             go.AddComponent<OneClickLocalization_TextLocalization>().textId = 15;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -23,10 +24,12 @@ public static class World
         Restart();
     }
 
-    /// <summary>A restart of the program: the objects and statics go, the saved data stays.</summary>
+    /// <summary>A restart of the program: the objects and statics go, the saved data stays; the device
+    /// speaks English.</summary>
     public static void Restart()
     {
         EngineLoop.Reset();
+        CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("en-US");
         if (s_Statics == null) s_Statics = Snapshot();
         foreach (var (field, value) in s_Statics) field.SetValue(null, value);
     }

@@ -6,7 +6,8 @@ public static partial class Scenes
     /// <summary>
     /// The battle page: a choice per game mode (its "Select" button chooses it; choosing the chosen
     /// one again starts matchmaking), the region dropdown wired to OnDropdownChange, and two panels
-    /// (the modes and the room list) with an "OpenPanels" tab each.
+    /// (the modes and the room list) with an "OpenPanels" tab each, and the way back (PageManager.Back)
+    /// to the page before, as the footer is hidden here.
     /// </summary>
     static partial void BattlePageContent(BattlePage page, Transform panel, MainMenuParts menu)
     {
@@ -27,6 +28,7 @@ public static partial class Scenes
         Build.Button(Build.UI("Quick Match", panel).transform, "OpenPanels", () => page.OpenPanels(0));
         Build.Button(Build.UI("Rooms", panel).transform, "OpenPanels", () => page.OpenPanels(1));
         RoomListContent(rooms);
+        Build.Button(panel, "Back", () => PageManager.Instance.Back());
     }
 
     /// <summary>

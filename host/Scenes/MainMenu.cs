@@ -45,7 +45,7 @@ public static partial class Scenes
         });
 
         menu.canvas = Build.UI("MainMenuCanvas", null).transform;
-        MainMenuPageManager manager = Build.Add<MainMenuPageManager>(menu.canvas.gameObject);
+        MainMenuPageManager manager = Build.Add<MainMenuPageManager>(menu.canvas.gameObject, m => m.useStack = true);
         manager.pageHolder = Build.UI("Pages", menu.canvas).transform;
         menu.footer = Footer(menu.canvas);
 

@@ -291,8 +291,9 @@ public static partial class Scenes
     /// <summary>
     /// The three game modes under MatchNetworkManager's holder (InitializeMatch keeps the room's and
     /// destroys the others). Capture point has its zones (a RangeSensor on the player triggers'
-    /// layers each) under a holder it shows when the match starts, and its CapturePointUIHandler
-    /// on the HUD, inactive until the mode initializes it.
+    /// layers each, and a trigger that tells the mode when the local player's trigger enters or
+    /// leaves) under a holder it shows when the match starts, and its CapturePointUIHandler on the
+    /// HUD, inactive until the mode initializes it.
     /// </summary>
     static void MapModes(Transform holder, Transform hud)
     {
@@ -307,9 +308,9 @@ public static partial class Scenes
             m.notOwnColor = Color.red;
             m.neturalColor = Color.white;
             m.capturePointsHolder = zones;
-            m.capturePointA = Zone(zones.transform, "A", new Vector3(0, 0, 14));
-            m.capturePointB = Zone(zones.transform, "B", new Vector3(-12, 0, 16));
-            m.capturePointC = Zone(zones.transform, "C", new Vector3(15, 0, -2));
+            m.capturePointA = Zone(zones.transform, "A", new Vector3(0, 0, 14), m, CapturePoint_Mode.CapturePointLocation.A);
+            m.capturePointB = Zone(zones.transform, "B", new Vector3(-12, 0, 16), m, CapturePoint_Mode.CapturePointLocation.B);
+            m.capturePointC = Zone(zones.transform, "C", new Vector3(15, 0, -2), m, CapturePoint_Mode.CapturePointLocation.C);
         });
 
         GameObject bars = Build.UI("Capture Bars", hud, false);
@@ -323,9 +324,19 @@ public static partial class Scenes
         }));
     }
 
-    static CapturePoint Zone(Transform holder, string name, Vector3 position)
+    static CapturePoint Zone(Transform holder, string name, Vector3 position, CapturePoint_Mode mode, CapturePoint_Mode.CapturePointLocation location)
     {
         GameObject zone = Build.Obj("Zone " + name, holder, position);
+        zone.layer = 2;     // Ignore Raycast: shots pass through the zone's trigger
+        Build.Add<SphereCollider>(zone, c => { c.isTrigger = true; c.radius = 4f; });
+        Build.Add<Rigidbody>(zone, r => r.isKinematic = true);
+        Build.Add<SensorToolkit.TriggerSensor>(zone, s =>
+        {
+            s.EnableTagFilter = true;
+            s.AllowedTags = new[] { "PlayerTrigger" };
+            s.OnDetected.AddListener(() => mode.PlayerEnterZone((int)location));
+            s.OnLostDetection.AddListener(mode.PlayerLeaveZone);
+        });
         return new CapturePoint
         {
             captureTransform = zone,

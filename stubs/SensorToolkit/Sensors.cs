@@ -2,7 +2,8 @@
 // lie within SensorRange on DetectsOnLayers (Physics.OverlapSphere, triggers included). TriggerSensor:
 // detects the GameObjects whose colliders are inside its own trigger collider, from the physics
 // stand-in's OnTriggerEnter/OnTriggerExit (so the engine's rules hold: one side needs a Rigidbody or
-// a CharacterController), and raises OnDetected when an object starts being detected.
+// a CharacterController), and raises OnDetected when an object starts being detected and OnLostDetection
+// when it stops; with EnableTagFilter only the AllowedTags count.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -32,18 +33,29 @@ namespace SensorToolkit
     {
         /// <summary>Raised when an object starts being detected (the editor wires listeners here).</summary>
         public UnityEvent OnDetected = new UnityEvent();
+        /// <summary>Raised when an object detected stops being detected.</summary>
+        public UnityEvent OnLostDetection = new UnityEvent();
+        /// <summary>With the filter on, only colliders with one of the allowed tags are detected.</summary>
+        public bool EnableTagFilter;
+        public string[] AllowedTags = new string[0];
 
         readonly List<Collider> m_Inside = new List<Collider>();
 
         void OnTriggerEnter(Collider other)
         {
+            if (EnableTagFilter && !AllowedTags.Contains(other.tag)) return;
             m_Inside.Remove(other);
             bool known = Detected().Contains(other.gameObject);
             m_Inside.Add(other);
             if (!known) OnDetected.Invoke();
         }
 
-        void OnTriggerExit(Collider other) => m_Inside.Remove(other);
+        void OnTriggerExit(Collider other)
+        {
+            bool known = Detected().Contains(other.gameObject);
+            m_Inside.Remove(other);
+            if (known && !Detected().Contains(other.gameObject)) OnLostDetection.Invoke();
+        }
 
         // A collider disabled or destroyed inside gets no exit message: it no longer counts.
         List<GameObject> Detected()

@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.Application, Screen, QualitySettings and SystemInfo: plain values.
 // Application.persistentDataPath is the folder named by GAME_DATA_PATH (default: a folder under
 // the user's local application data). OpenURL prints the address. systemLanguage, the device's
-// language, is English unless a test sets another (back to English on reset).
+// language, is the machine's (its UI culture, from the locale): Unknown where it has no name here.
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -17,11 +18,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        static Application()
-        {
-            EngineLoop.OnReset += () => systemLanguage = SystemLanguage.English;
-        }
-
         public static string persistentDataPath =>
             Environment.GetEnvironmentVariable("GAME_DATA_PATH")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "RougeGame");
@@ -29,7 +25,16 @@ namespace UnityEngine
         public static string dataPath => AppContext.BaseDirectory;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                // The invariant culture (a C or POSIX locale) is the English language's.
+                CultureInfo culture = CultureInfo.CurrentUICulture;
+                string name = culture.Name == "" ? "English" : culture.EnglishName.Split(' ')[0];
+                return Enum.TryParse(name, out SystemLanguage language) ? language : SystemLanguage.Unknown;
+            }
+        }
         public static int targetFrameRate { get; set; } = -1;
 
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
