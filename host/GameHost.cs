@@ -71,6 +71,8 @@ public static class GameHost
                 else dropdown.value = option;
                 break;
             case "load":
+                // The editor's Play on an open scene runs the game's test mode, offline.
+                RougeGameManager.GetInstance().isTesting = PhotonNetwork.offlineMode = true;
                 SceneManager.LoadScene(arg);
                 break;
             case "axis":

@@ -25,7 +25,7 @@ public class AbilityTests
     {
         World.Fresh();
         GameHost.Start();
-        RougeGameManager.GetInstance().LoadLevel(RougeGameManager.GameScenes.DesertMap);
+        Do("load DesertMap");
         EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility?.movementState == LocomotiveAbility.MovementState.Stationary, 3f);
         player = Object.FindObjectOfType<PlayerController>();
         body = player.myTransform;

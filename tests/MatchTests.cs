@@ -159,7 +159,7 @@ public class MatchTests
     {
         World.Fresh();
         GameHost.Start();
-        RougeGameManager.GetInstance().LoadLevel(RougeGameManager.GameScenes.DesertMap);
+        Flows.Do("load DesertMap");
         EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility != null, 3f);
         Assert.Equal(("myRoom", (byte)0, "thisMap"), (PhotonNetwork.room.Name, PhotonNetwork.room.CustomProperties["GameMode"], PhotonNetwork.room.CustomProperties["LevelName"]));
         Assert.Matches("^localPlayer[1-7][0-9]{2}$", PhotonNetwork.playerName);

@@ -16,7 +16,7 @@ public class PlayerTests
     {
         World.Fresh();
         GameHost.Start();
-        RougeGameManager.GetInstance().LoadLevel(RougeGameManager.GameScenes.DesertMap);
+        Do("load DesertMap");
         // The player lands where it spawns and then stands still.
         EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility?.movementState == LocomotiveAbility.MovementState.Stationary, 3f);
         return Object.FindObjectOfType<NetworkPlayer>();

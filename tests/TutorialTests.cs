@@ -144,7 +144,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void GotItAtTheEndSavesTheTutorialGoesBackOnlineToLoginAndTheNextStartGoesThereStraight()
+    public void GotItAtTheEndSavesTheTutorialGoesBackOnlineToLoginWhichReachesTheMenuAndTheNextStartGoesThereStraight()
     {
         FirstStart();
         Do("click GotIt");
@@ -159,6 +159,9 @@ public class TutorialTests
         Assert.False(PhotonNetwork.offlineMode);
         Assert.False(RougeGameManager.GetInstance().isTesting);
         Assert.Equal("ConnectionScene", SceneManager.GetActiveScene().name);
+        Do("wait 0.5", "click PlayAsGuest");
+        Flows.RunUntilScene("MainMenu");
+        Assert.Equal((true, "MainMenu"), (PhotonNetwork.connected, SceneManager.GetActiveScene().name));
 
         World.Restart();
         GameHost.Start();

@@ -22,7 +22,7 @@ public static partial class Scenes
         Build.Add<RougeGameManager>(managers, m =>
         {
             m.fromMenu = false;
-            m.isTesting = true;
+            m.isTesting = false;
             m.loadPlayFab = true;
             m.gameSettings = Build.Add<GameSettingsManager>(managers, s =>
             {

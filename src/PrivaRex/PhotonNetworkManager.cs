@@ -335,8 +335,6 @@ namespace PrivaRex {
 		/// </summary>
 		public void JoinMatch(int Mode)
 		{
-			// A match chosen in the menu is a networked one, not the test game.
-			RougeGameManager.GetInstance().isTesting = false;
 			if(matchData == null) {
 				matchData = new MatchData();
 			}
@@ -367,7 +365,6 @@ namespace PrivaRex {
 		}
 		public void JoinMatch(string matchName)
 		{
-			RougeGameManager.GetInstance().isTesting = false;
 			PhotonNetwork.JoinRoom(matchName);
 
 			if (gameChangeEvent != null)
@@ -632,8 +629,7 @@ namespace PrivaRex {
 
 		public override void OnConnectedToMaster()
 		{
-			// Offline mode connects with this callback only, without OnConnectedToPhoton.
-			FirstConnectionMade = true;
+	
 		}
 		
 		public override void OnPhotonMaxCccuReached()

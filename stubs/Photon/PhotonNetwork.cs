@@ -1,9 +1,11 @@
-// Stand-in for PUN classic's PhotonNetwork: a plain in-process room service, no server.
-// Offline mode (offlineMode = true) is the service: connecting answers at once, room operations answer on
-// the next frame (as a server would) with a local room where the local player is master, custom
-// properties are kept and their callbacks raised, RPCs run here for the targets that include the local
-// player, Instantiate builds the Resources prefab. Online there is no network: a connect fails on the
-// next frame. Callbacks reach every MonoBehaviour of every active GameObject by name (SendMonoMessage).
+// Stand-in for PUN classic's PhotonNetwork: a plain in-process room service, no server, offline and
+// online alike. Offline (offlineMode = true) connecting answers at once; online a connect answers on the
+// next frame, as a server would (OnConnectedToPhoton, then the lobby or the master, in the region asked
+// for). Room operations answer on the next frame with a room of this process where the local player is
+// master, custom properties are kept and their callbacks raised, RPCs run here for the targets that
+// include the local player, Instantiate builds the Resources prefab. No other client exists unless a
+// test's own hook adds one. Callbacks reach every MonoBehaviour of every active GameObject by name
+// (SendMonoMessage).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -59,8 +61,8 @@ public static class PhotonNetwork
 
     // ---------------------------------------------------------------- state
 
-    /// <summary>Setting it while disconnected connects to the local service at once: OnConnectedToMaster,
-    /// then OnJoinedLobby when autoJoinLobby is set. Clearing it drops the local room silently.</summary>
+    /// <summary>Setting it while disconnected connects to the local service at once: OnConnectedToMaster
+    /// (no lobby). Clearing it drops the local room silently.</summary>
     public static bool offlineMode
     {
         get => s_Offline;
@@ -75,7 +77,6 @@ public static class PhotonNetwork
                 s_Connected = true;
                 s_State = ClientState.ConnectedToMaster;
                 SendMonoMessage("OnConnectedToMaster");
-                if (autoJoinLobby) JoinLobbyNow();
             }
             else
             {
@@ -121,28 +122,25 @@ public static class PhotonNetwork
 
     static bool Connect(CloudRegionCode region)
     {
-        if (s_Offline)
-        {
-            if (s_Room != null) { Debug.LogWarning("Connect failed: in offline mode, leave the room first."); return false; }
-            s_Connected = true;
-            s_Region = region;
-            SendMonoMessage("OnConnectedToPhoton");
-            EnterMaster();
-            return true;
-        }
-        if (s_State != ClientState.PeerCreated)
+        if (s_Offline && s_Room != null) { Debug.LogWarning("Connect failed: in offline mode, leave the room first."); return false; }
+        if (!s_Offline && s_State != ClientState.PeerCreated)
         {
             Debug.LogWarning("Connect failed: can only connect while disconnected. State: " + s_State);
             return false;
         }
-        // No network on this machine: the connection fails as a socket that cannot reach the server.
-        s_State = ClientState.ConnectingToNameServer;
-        Later(() =>
+        Action connect = () =>
         {
-            s_State = ClientState.PeerCreated;
-            SendMonoMessage("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
-            SendMonoMessage("OnDisconnectedFromPhoton");
-        });
+            s_Connected = true;
+            s_Region = region;
+            SendMonoMessage("OnConnectedToPhoton");
+            EnterMaster();
+        };
+        if (s_Offline) connect();
+        else
+        {
+            s_State = ClientState.ConnectingToNameServer;
+            Later(connect);
+        }
         return true;
     }
 
