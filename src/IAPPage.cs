@@ -316,7 +316,7 @@ public class IAPPage : Page {
 
         if (Singleton<UserManager>.GetInstance().availableAd > 0)
         {
-            Singleton<UserManager>.GetInstance().ShowRewardedAd(AdSuccess, () => Singleton<PageManager>.GetInstance().OpenMessageBox("Ad Unavailable", false, true), false);
+            Singleton<UserManager>.GetInstance().ShowRewardedAd(AdSuccess, null, false);
         }
         else
         {

@@ -139,12 +139,12 @@ public class StoreTests
     public void FreeGoldNeedsAReadyAdAndStopsAtTheSessionLimit()
     {
         InStore();
-        Flows.Do("click Gold/Select", "click GetFreeGold");
-        Assert.Equal("Ad Unavailable", Text("messageText"));
+        Flows.Do("click Gold/Select", "click GetFreeGold", "wait 0.2");
+        Assert.False(Shown("Message Box/Panel"));
         Assert.Equal(100, User.Gold);
 
         AdvertisementTestHook.SetAds(true, ShowResult.Finished);
-        Flows.Do("click Okay", "wait 0.2", "click GetFreeGold");
+        Flows.Do("click GetFreeGold");
         Assert.Equal("Updating...", Text("messageText"));
         Flows.Do("wait 0.3");
         Assert.False(Shown("Message Box/Panel"));
