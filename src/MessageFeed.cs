@@ -191,8 +191,8 @@ public class MessageFeed : MonoBehaviour
 
         if (m_KillFeed.Count > maxMessage)
         {
-            // The widget at the last index is hidden before the oldest entry is dropped.
-            killFeedUI[m_KillFeed.Count - 1].GetGameObject().SetActive(false);
+            // The last widget is hidden before the oldest entry is dropped.
+            killFeedUI[maxMessage - 1].GetGameObject().SetActive(false);
             m_KillFeed.RemoveAt(m_KillFeed.Count - 1);
         }
     }
@@ -213,7 +213,7 @@ public class MessageFeed : MonoBehaviour
         // If there are too many messages destory the oldest message
         if (m_KillFeed.Count > maxMessage)
         {
-            killFeedUI[m_KillFeed.Count - 1].GetGameObject().SetActive(false);
+            killFeedUI[maxMessage - 1].GetGameObject().SetActive(false);
             m_KillFeed.RemoveAt(m_KillFeed.Count - 1);
         }
     }

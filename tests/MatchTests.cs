@@ -195,6 +195,23 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>Five kills in a row: the four widgets show the newest four and the oldest is
+    /// dropped.</summary>
+    [Fact]
+    public void OnceTheFeedIsFullANewKillDropsTheOldestMessage()
+    {
+        PhotonPlayer bob = Join(RougeGameManager.GameMode.FreeForAll);
+        NetworkPlayer bobBody = Body(bob, new Vector3(5, 0, 25));
+        for (int i = 0; i < 5; i++)
+        {
+            Kill(bobBody);
+            bobBody.photonView.RPC("ReviveRemotePlayer", PhotonNetwork.player, bobBody.myTransform.position);
+            EngineLoop.Run(0.2f);
+        }
+        Assert.Equal(new[] { "Bob", "Bob", "Bob", "Bob" }, new[] { 1, 2, 3, 4 }.Select(i => Text("Kill " + i + "/secondText")));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     [Fact]
     public void ATeamKillCountsForTheKillersTeamAndWhenTheTimeRunsOutTheLeadingTeamWins()
     {
