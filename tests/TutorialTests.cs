@@ -160,6 +160,7 @@ public class TutorialTests
         Assert.False(PhotonNetwork.offlineMode);
         Assert.False(RougeGameManager.GetInstance().isTesting);
         Assert.Equal("ConnectionScene", SceneManager.GetActiveScene().name);
+        NoErrors();
 
         World.Restart();
         GameHost.Start();

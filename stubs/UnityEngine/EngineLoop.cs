@@ -336,11 +336,13 @@ namespace UnityEngine
             c.OnDestroyInternal();
         }
 
-        /// <summary>Destroys the scene's objects that were not kept by DontDestroyOnLoad.</summary>
+        /// <summary>Destroys the scene's objects that were not kept by DontDestroyOnLoad: all are disabled
+        /// first, then destroyed, the last made first.</summary>
         internal static void UnloadScene()
         {
-            foreach (GameObject root in Roots())
-                if (!root.m_DontDestroyOnLoad) DestroyNow(root);
+            GameObject[] scene = Roots().Where(r => !r.m_DontDestroyOnLoad).Reverse().ToArray();
+            foreach (GameObject root in scene) root.SetActive(false);
+            foreach (GameObject root in scene) DestroyNow(root);
             s_Destroy.RemoveAll(d => !d.obj);
         }
 
