@@ -154,14 +154,15 @@ public class CharacterSetVariation
     }
 
     /// <summary>
-    /// Resets runtime state only. Enabled, cost and variation are kept.
+    /// Resets runtime state only. Enabled, cost and variation are kept; a free character stays
+    /// unlocked, as a new player has it.
     /// </summary>
     public void ClearData()
     {
         variations.ForEach((w) =>
         {
             w.instanceID = string.Empty;
-            w.unlocked = false;
+            w.unlocked = w.cost == 0;
             w.characterPoint = 0;
         });
     }

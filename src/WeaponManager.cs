@@ -848,8 +848,8 @@ public class WeaponManager : Singleton<WeaponManager>
     }
 
     /// <summary>
-    /// Clears every instance, xp value and part on both lists, then gives back the same defaults as
-    /// SetAsGuest.
+    /// Clears every instance, xp value and part on both lists, so that nothing is owned until the
+    /// next login or SetAsGuest, and selects the same defaults as SetAsGuest.
     /// </summary>
     public void Logout()
     {
@@ -861,18 +861,12 @@ public class WeaponManager : Singleton<WeaponManager>
             primaryWeapons.weapons[i].ClearPartData();
         }
 
-        Weapon primaryWep = GetWeapon("uzi");
-        primaryWep.instanceID = "Guest";
-
         for (int i = 0; i < secondaryWeapons.weapons.Count; i++)
         {
             secondaryWeapons.weapons[i].instanceID = string.Empty;
             secondaryWeapons.weapons[i].weaponXP = 0;
             secondaryWeapons.weapons[i].ClearPartData();
         }
-
-        Weapon secondaryWep = secondaryWeapons.weapons[0];
-        secondaryWep.instanceID = "guest";
 
         weaponIndexSelection.selectedPrimaryWeaponIndex = GetWeaponIndex("uzi", primaryWeapons);
         weaponIndexSelection.selectedSecondaryWeaponIndex = 0;

@@ -1,3 +1,4 @@
+using System.Linq;
 using PlayFab.Internal;
 using TMPro;
 using UnityEngine;
@@ -105,14 +106,34 @@ public class ConnectionTests
         Assert.Equal("ConnectionScene", Flows.Scene);
     }
 
+    /// <summary>What the menu shows locked: the character sets, the primary and the secondary weapons.</summary>
+    static string[] LockedInMenu()
+    {
+        string Locked() => string.Join(",", Object.FindObjectsOfType<IconButton>().Where(b => b.lockGO.activeSelf).Select(b => b.iconName.text));
+        Flows.Do("click Characters/Change", "wait 0.3");
+        string characters = Locked();
+        Flows.Do("click Weapons/Change", "wait 0.3");
+        string primary = Locked();
+        Flows.Do("click Secondary/OpenPanel", "wait 0.3");
+        return new[] { characters, primary, Locked() };
+    }
+
     [Fact]
-    public void LogoutClearsTheManagersAndReturnsToLogin()
+    public void LogoutClearsTheManagersAndTheNextLoginShowsWhatTheAccountOwnsAsAfterARestart()
     {
         Flows.NewAccountInMainMenu("alice", "secret1");
-        RougeGameManager.GetInstance().Logout();
+        Flows.Do("click Settings/Change", "wait 0.3", "click Logout", "click Yes");
         Flows.RunUntilScene("ConnectionScene");
-        Assert.Equal(0, UserManager.GetInstance().Cash);
-        Assert.Equal(0, UserManager.GetInstance().Gold);
+        Assert.Equal((0, 0), (UserManager.GetInstance().Cash, UserManager.GetInstance().Gold));
         Assert.True(Shown("defaultPanel"));
+        Flows.Do("click Connect");
+        Flows.RunUntilScene("MainMenu");
+        string[] afterLogout = LockedInMenu();
+
+        Flows.ToConnectionScene(fresh: false);
+        Flows.Do("click Connect");
+        Flows.RunUntilScene("MainMenu");
+        Assert.Equal(LockedInMenu(), afterLogout);
+        Assert.Empty(EngineLoop.Errors);
     }
 }
