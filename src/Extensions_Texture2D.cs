@@ -24,7 +24,7 @@ public static class Extensions_Texture2D {
     /// Blend two textures according to their aplha value into a new texture
     /// </summary>
     public static Texture2D Blend(this Texture2D tex, Texture2D upperTexture, BlendMode blendMode) {
-        return Blend(tex, upperTexture, blendMode, new Vector2Int(tex.width, tex.height));
+        return Blend(tex, upperTexture, blendMode, tex == null ? Vector2Int.one : new Vector2Int(tex.width, tex.height));
     }
     /// <summary>
     /// Blend two textures according to their aplha value into a new texture
@@ -62,7 +62,7 @@ public static class Extensions_Texture2D {
     /// Blend a texture with a color into a new texture
     /// </summary>
     public static Texture2D Blend(this Texture2D tex, Color color, BlendMode blendMode) {
-        return Blend(tex, color, blendMode, new Vector2Int(tex.width, tex.height));
+        return Blend(tex, color, blendMode, tex == null ? Vector2Int.one : new Vector2Int(tex.width, tex.height));
     }
     /// <summary>
     /// Blend a texture with a color into a new texture

@@ -16,14 +16,14 @@ public static class Extensions_Texture2D_Modify {
         // The output keeps the source size, so rotated corners get clipped.
         Texture2D rotImage = new Texture2D(tex.width, tex.height);
 
-        // (x1, y1) is the source point for output pixel (0,0). The offset from the centre is
-        // rotated, then the centre is added back.
-        float x1 = RotateX(_angle, -tex.width / 2f, -tex.height / 2f) + tex.width / 2f;
+        // (x1, y1) is the source point for the middle of output pixel (0,0). The offset from the
+        // centre is rotated, then the centre is added back.
+        float x1 = RotateX(_angle, 0.5f - tex.width / 2f, 0.5f - tex.height / 2f) + tex.width / 2f;
 
-        float y1 = RotateY(_angle, -tex.width / 2f, -tex.height / 2f) + tex.height / 2f;
+        float y1 = RotateY(_angle, 0.5f - tex.width / 2f, 0.5f - tex.height / 2f) + tex.height / 2f;
 
-        // Rotated unit steps: xxx/xyx are added per output row step, and xxy/xyy per output column
-        // step.
+        // Rotated unit steps: xxx/xyx are added per step of output x, and xxy/xyy per step of
+        // output y.
         float xxx = RotateX(_angle, 1, 0);
 
         float xyx = RotateY(_angle, 1, 0);
@@ -48,15 +48,15 @@ public static class Extensions_Texture2D_Modify {
 
             for (ii = 0; ii < tex.height; ii++)
             {
-                xyxa = xyxa + xxx;
-                xyya = xyya + xyx;
                 rotImage.SetPixel(
                     Mathf.FloorToInt(i),
                     Mathf.FloorToInt(ii),
                     GetPixel(tex, xyxa, xyya, _searchOutside));
+                xyxa = xyxa + xxy;
+                xyya = xyya + xyy;
             }
-            x1a = x1a + xxy;
-            y1a = y1a + xyy;
+            x1a = x1a + xxx;
+            y1a = y1a + xyx;
         }
 
         rotImage.Apply();

@@ -97,14 +97,16 @@ public class UtilityTests
     }
 
     [Fact]
-    public void Texture2DBlendRotateFillAndCopy()
+    public void Texture2DBlendFillAndCopy()
     {
         Texture2D red = Texture2DUtility.CreateFillTexture(2, 2, Color.red);
         Texture2D blended = red.Blend(new Color(0, 0, 1, .5f), BlendMode.Normal, new Vector2Int(4, 4));
         Assert.Equal(4, blended.width);
         Assert.Equal(new Color(.5f, 0, .5f, 1), blended.GetPixel(3, 3));
         Assert.Equal(new Color(0, 0, 0, 1), red.Blend(Texture2DUtility.CreateFillTexture(1, 1, new Color(0, 1, 1, 1)), BlendMode.Multiply).GetPixel(1, 0));
+        Assert.Equal(Color.red, red.Blend(Color.red, BlendMode.Additive).GetPixel(0, 0)); // stored clamped, as RGBA32
         Assert.Same(red, red.Blend((Texture2D)null, BlendMode.Normal));
+        Assert.Equal((Vector2.one, Vector2.one), (((Texture2D)null).Blend(red, BlendMode.Normal).GetSize(), ((Texture2D)null).Blend(Color.red, BlendMode.Normal).GetSize()));
         Assert.Equal(Color.black, Texture2DUtility.blackTexture.GetPixel(0, 0));
 
         Texture2D strip = new Texture2D(4, 4);
@@ -112,10 +114,23 @@ public class UtilityTests
         Texture2D copy = Texture2DUtility.CopyTexture(strip, new Vector2(8, 8));
         Assert.Equal(Color.green, copy.GetPixel(7, 0));
         Assert.Equal(new Vector2(8, 8), copy.GetSize());
-        Texture2D turned = strip.Rotate(0);
-        Assert.Equal(new Vector2(4, 4), turned.GetSize());
-        Assert.Equal(Color.green, turned.GetPixel(3, 3));
-        Assert.Equal(1, turned.GetPixels().Count(c => c == Color.green));
+    }
+
+    /// <summary>Each pixel of a square texture lands where the turn takes it, none lost: Rotate(a)
+    /// turns the image a + 90 degrees anticlockwise (the code maps 0 to -90).</summary>
+    [Fact]
+    public void RotateTurnsEveryPixelOfASquareTexture()
+    {
+        Texture2D tex = new Texture2D(3, 3);
+        for (int x = 0; x < 3; x++)
+            for (int y = 0; y < 3; y++) tex.SetPixel(x, y, new Color(x / 4f, y / 4f, 0, 1));
+        Func<int, int, (int, int)>[] from = { (x, y) => (y, 2 - x), (x, y) => (2 - x, 2 - y), (x, y) => (2 - y, x), (x, y) => (x, y) };
+        for (int turn = 0; turn < 4; turn++)
+        {
+            Texture2D turned = tex.Rotate(turn * 90);
+            for (int x = 0; x < 3; x++)
+                for (int y = 0; y < 3; y++) Assert.Equal(tex.GetPixel(from[turn](x, y).Item1, from[turn](x, y).Item2), turned.GetPixel(x, y));
+        }
     }
 
     [Fact]

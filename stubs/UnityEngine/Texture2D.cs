@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Texture and Texture2D: a real pixel buffer (no GPU; Apply only marks it).
+// Stand-in for UnityEngine.Texture and Texture2D: a real pixel buffer (no GPU; Apply only marks it),
+// each channel kept in 0..1 as the engine's default RGBA32 format stores it.
 using System;
 
 namespace UnityEngine
@@ -52,15 +53,17 @@ namespace UnityEngine
         public void SetPixel(int x, int y, Color color)
         {
             if (x < 0 || y < 0 || x >= width || y >= height) return;
-            m_Pixels[y * width + x] = color;
+            m_Pixels[y * width + x] = Stored(color);
         }
+
+        static Color Stored(Color c) => new Color(Mathf.Clamp01(c.r), Mathf.Clamp01(c.g), Mathf.Clamp01(c.b), Mathf.Clamp01(c.a));
 
         public Color[] GetPixels() => (Color[])m_Pixels.Clone();
 
         public void SetPixels(Color[] colors)
         {
             if (colors.Length != m_Pixels.Length) throw new ArgumentException("Array size must be at least width*height");
-            Array.Copy(colors, m_Pixels, colors.Length);
+            Array.Copy(Array.ConvertAll(colors, Stored), m_Pixels, colors.Length);
         }
 
         public void Apply() { }
