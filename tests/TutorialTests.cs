@@ -162,6 +162,7 @@ public class TutorialTests
         Do("wait 0.5", "click PlayAsGuest");
         Flows.RunUntilScene("MainMenu");
         Assert.Equal((true, "MainMenu"), (PhotonNetwork.connected, SceneManager.GetActiveScene().name));
+        NoErrors();
 
         World.Restart();
         GameHost.Start();
