@@ -631,10 +631,10 @@ public class UserManager : Singleton<UserManager>
                 
                 successMethod(lootBoxItem);
 
+                // The balance holds the crate's cash, which each cash card adds as it flips.
                 if (lootBoxItem.Balance.cash > 0)
                 {
                     Debug.Log(Cash + " = new cash = " + lootBoxItem.Balance.cash);
-                    UpdateLocalCurrency("CA", lootBoxItem.Balance.cash);
                 }
             }
         },
@@ -686,7 +686,7 @@ public class UserManager : Singleton<UserManager>
                     Debug.Log(Cash + " = new cash = " + lootBoxItem.Balance.cash);
                 }
 
-                if (lootBoxItem.Balance.gold > 0)
+                if (lootBoxItem.Balance.gold >= 0)
                 {
                     Debug.Log(Gold + " = new gold = " + lootBoxItem.Balance.gold);
                     UpdateLocalCurrency("GO", lootBoxItem.Balance.gold);
