@@ -173,7 +173,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void BuyingACharacterGoesToTheStoreWithoutCashElseAsksTheServer()
+    public void BuyingACharacterGoesToTheStoreWithoutCashElseTheServerSellsIt()
     {
         Flows.NewAccountInMainMenu();
         Tab("Characters");
@@ -196,9 +196,8 @@ public class MainMenuTests
         GameHost.Find<Button>("Yes").onClick.Invoke(); // the answer comes with the next frame
         Assert.Equal("Buying Delta", Text("messageText"));
         EngineLoop.Run(0.2f);
-        Assert.Equal("Character is currently LOCKED, Try again later", Text("messageText"));
-        Assert.False(Set("Delta_1").unlocked);
-        Assert.Equal(("TryBuy", 1000), (StateButton, UserManager.GetInstance().Cash));
+        Assert.True(Set("Delta_1").unlocked);
+        Assert.Equal(("Select", 0), (StateButton, UserManager.GetInstance().Cash));
         Assert.Empty(EngineLoop.Errors);
     }
 

@@ -288,7 +288,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void TheResultsAskTheServerForTheMatchUpdateAndItsAnswerLeadsBackToTheMenu()
+    public void TheResultsSaveTheMatchOnTheServerAndShowItsRewardsAndCrateThenTheMenuHasThem()
     {
         PhotonPlayer bob = Join(RougeGameManager.GameMode.FreeForAll, guest: false, settings: s => s.MaxScore = 1);
         Kill(Body(bob, new Vector3(5, 0, 25)));
@@ -298,10 +298,19 @@ public class MatchTests
         Flows.Do("click Continue");
         EngineLoop.RunUntil(() => Flows.Scene == "StatsMenu", 3f);
         Assert.Equal("Saving match results...", Text("Waiting Panel/Label"));
-        // The stand-in has no UpdateMatchStatistics: the failure path skips the stats to the menu.
+        EngineLoop.Run(0.5f);
+        // A won match's kill: 50 XP, 25 cash and the game's 100, 25 XP for the ACR; a WINNER crate.
+        Assert.True(Shown("Crate Panel") && !Shown("Waiting Panel"));
+        Assert.Equal("Crate_Winner", GameHost.Find<Image>("crateImage").sprite.name);
+        Flows.Do("click OpenMainStat");
+        Assert.Equal(new[] { "+1", "+0", "+0", "+125", "1", "ACR", "+1", "1" }, new[] { "killAmountText", "deathAmountText", "assistAmountText",
+            "resourceEarnedText", "levelAmountText", "pWeaponName", "pKillAmountText", "pLevelAmountText" }.Select(Text));
+        Assert.Equal(0.05f, GameHost.Find<Slider>("xpSlider").value, 3);
+        Flows.Do("click TryContinue");
         Flows.RunUntilScene("MainMenu");
-        Assert.Equal("MainMenu", Flows.Scene);
-        Assert.Equal(0, UserManager.GetInstance().playerMatchStatData.killCount);
+        UserManager user = UserManager.GetInstance();
+        Assert.Equal((50, 1, 1125, MatchCrateType.WINNER), (user.XP, user.KillCount, user.Cash, user.matchCrates[0]));
+        Assert.Equal(25, WeaponManager.GetInstance().GetWeapon("ACR").weaponXP);
         Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -196,7 +196,7 @@ public class SettingsSocialTests
     }
 
     [Fact]
-    public void SendingAcceptingAndRemovingGoToTheServerAndShowItsAnswer()
+    public void SendingAcceptingAndRemovingChangeBothPlayersListsOnTheServer()
     {
         TesterWithFriends();
         Tab("Social");
@@ -205,13 +205,23 @@ public class SettingsSocialTests
         Flows.Do("wait 0.1");
         Assert.Equal("erin", Text("username_Text"));
         Flows.Do("click SendFriendRequest", "wait 0.1");
-        Assert.Equal("No function named SendFriendRequest was found to execute", Text("messageText"));
+        Assert.Equal(new[] { "carol requested", "dave request pending...", "erin request pending..." }, Rows("Request List"));
 
-        Flows.Do("click Okay", "click carol", "click AcceptFriendRequest", "wait 0.1");
-        Assert.Equal("No function named AcceptFriendRequest was found to execute", Text("messageText"));
-        Flows.Do("click Okay", "click RemoveFriend", "wait 0.1");
-        Assert.Equal("No function named RemoveFriend was found to execute", Text("messageText"));
+        Flows.Do("click carol", "click AcceptFriendRequest", "wait 0.1");
+        Assert.Equal(new[] { "bob (Online)", "alice (Offline)", "carol (Offline)" }, Rows("Friend List"));
+        Flows.Do("click RemoveFriend", "wait 0.1");
         Assert.Equal(new[] { "bob (Online)", "alice (Offline)" }, Rows("Friend List"));
+
+        // erin, logged in on this device (the saved login cleared first), finds the request and accepts it
+        Tab("Home");
+        Tab("Settings");
+        Flows.Do("click clearPlayerPrefs", "click Logout", "click Yes", "wait 0.5");
+        Flows.Login("erin", "secret1");
+        Flows.RunUntilScene("MainMenu");
+        Tab("Social");
+        Assert.Equal(new[] { "tester requested" }, Rows("Request List"));
+        Flows.Do("click tester", "click AcceptFriendRequest", "wait 0.1");
+        Assert.Equal(new[] { "tester (Offline)" }, Rows("Friend List"));
         Assert.Empty(EngineLoop.Errors);
     }
 }

@@ -114,21 +114,38 @@ public class StoreTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>Flips the loot page's four cards; their texts, and the cash they hold.</summary>
+    static (string[] texts, int cash) FlipAll()
+    {
+        Flows.Do("click Card1/Flip", "click Card2/Flip", "click Card3/Flip", "click Card4/Flip", "wait 1");
+        LootCardComponent[] cards = Object.FindObjectsOfType<LootCardComponent>();
+        return (cards.Select(c => c.cashGO.activeSelf ? c.cashAmount.text : c.characterAmount.text).ToArray(),
+            cards.Where(c => c.cashGO.activeSelf).Sum(c => int.Parse(c.cashAmount.text.Substring(1))));
+    }
+
+    static int ServerCash()
+    {
+        int cash = -1;
+        PlayFab.PlayFabClientAPI.GetUserInventory(new PlayFab.ClientModels.GetUserInventoryRequest(), r => cash = r.VirtualCurrency["CA"], null);
+        EngineLoop.Frame();
+        return cash;
+    }
+
     [Fact]
-    public void ALootBoxAsksTheServerElseTheStoreWhenGoldIsShort()
+    public void ALootBoxIsPaidInGoldToTheServerAndItsCardsFlipElseTheStoreWhenGoldIsShort()
     {
         InStore();
         Flows.Do("click epic_box/BuyLootBox");
         Assert.Equal(("Open Epic Crate", "50"), (Text("messageText"), Text("costText")));
         Press("Yes");
         Assert.Equal("Getting Crate", Text("messageText"));
-        EngineLoop.Run(0.2f);
-        Assert.Equal("No function named PurchaseLootBox was found to execute", Text("messageText"));
-        Assert.Equal(100, User.Gold);
+        EngineLoop.Run(1.5f);
+        Assert.Equal(("Loot Page", 50), (Pages.currentPage.name, User.Gold));
+        var (texts, cash) = FlipAll();
+        Assert.Equal(new[] { "x250", "x250", "x250", "x250" }, texts); // a quarter of 50 gold's worth in cash
+        Assert.Equal((1000 + cash, 1000 + cash), (User.Cash, ServerCash()));
 
-        Flows.Do("click Okay");
-        NetworkConnector.GetInstance().removeVirtualCurrency(null, "GO", 60);
-        Flows.Do("wait 0.2", "click legendary_box/BuyLootBox");
+        Flows.Do("wait 1.6", "click legendary_box/BuyLootBox");
         Assert.Equal("Not enough Gold\n Go to store", Text("messageText"));
         Flows.Do("click Yes", "wait 0.3");
         Assert.Equal(("IAP Page", 2), (Pages.currentPage.name, StoreTab));
@@ -156,14 +173,24 @@ public class StoreTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>A match's results as the results scene sends them to the server.</summary>
+    static void MatchResults(bool won)
+    {
+        User.playerMatchStatData.WinFlag = won ? 1 : 0;
+        User.UpdatePlayerStatistics((update, match) => { }, null);
+        EngineLoop.Run(0.2f);
+    }
+
     [Fact]
-    public void MatchCratesOpenForAnAdOrTenGoldAndShowTheServersAnswer()
+    public void MatchCratesFromMatchesOpenForAnAdOrTenGoldThroughTheServer()
     {
         Flows.NewAccountInMainMenu();
         Flows.Do("click Crate1/OpenCrate");
         Assert.Equal("Play matches to get more Match crates!", Text("messageText"));
 
-        User.matchCrates[0] = MatchCrateType.WINNER; // as a match win leaves it
+        MatchResults(won: true);
+        MatchResults(won: false);
+        Assert.Equal(new[] { MatchCrateType.WINNER, MatchCrateType.DEFAULT, "", "" }, User.matchCrates);
         Flows.Do("click Okay");
         Tab("Characters");
         Tab("Home");
@@ -177,17 +204,20 @@ public class StoreTests
         Assert.Equal("Unlocking with gold", Text("messageText"));
         EngineLoop.Frame();
         Assert.Equal(("Getting Crate", "90"), (Text("messageText"), Text("goldAmountText")));
-        EngineLoop.Run(0.2f);
-        Assert.Equal("No function named OpenMatchCrate was found to execute", Text("messageText"));
-        Assert.Equal(MatchCrateType.WINNER, User.matchCrates[0]);
+        EngineLoop.Run(1.5f);
+        int before = User.Cash;
+        var (texts, cash) = FlipAll();
+        Assert.Equal(new[] { "x50", "x50", "x50", "x50" }, texts); // a quarter of the 10 gold's worth in cash
+        Assert.Equal((before + cash, before + cash), (User.Cash, ServerCash()));
+        Flows.Do("wait 1.6");
+        Assert.Equal(("Main Page", MatchCrateType.DEFAULT, ""), (Pages.currentPage.name, User.matchCrates[0], User.matchCrates[1]));
 
         NetworkConnector.GetInstance().removeVirtualCurrency(null, "GO", 85);
         AdvertisementTestHook.SetAds(true, ShowResult.Finished);
-        Flows.Do("wait 0.2", "click Okay", "click Crate1/OpenCrate");
+        Flows.Do("wait 0.2", "click Crate1/OpenCrate");
         Assert.True(Shown("Crate Dialog/Panel/Ad") && !Shown("Crate Dialog/Panel/Gold"));
-        Flows.Do("click Ad/UnlockCrate", "wait 0.2");
-        Assert.Equal("No function named OpenMatchCrate was found to execute", Text("messageText"));
-        Assert.Equal(5, User.Gold);
+        Flows.Do("click Ad/UnlockCrate", "wait 1.5");
+        Assert.Equal(("Loot Page", "", 5), (Pages.currentPage.name, User.matchCrates[0], User.Gold));
         Assert.Empty(EngineLoop.Errors);
     }
 

@@ -50,7 +50,7 @@ public class WeaponMenuTests
         Flows.NewAccountInMainMenu();
         Do("click Weapons/Change");
         Assert.Equal(new[] { "ACR", "Uzi", "AK-47" }, Names("Weapon List")); // M4 is disabled in the catalog
-        Assert.Equal(("ACR", "ACR", "ACR,Uzi,AK-47"), (Marked("Weapon List", b => b.activeGO), Marked("Weapon List", b => b.selectedGO), Marked("Weapon List", b => b.lockGO)));
+        Assert.Equal(("ACR", "ACR", "Uzi,AK-47"), (Marked("Weapon List", b => b.activeGO), Marked("Weapon List", b => b.selectedGO), Marked("Weapon List", b => b.lockGO)));
         Assert.Equal(new[] { "1", "1", "3" }, Rows("Weapon List").Select(b => b.unlockLevelText.text));
         Assert.Equal(("ACR(Clone)", 0.8f), (Model, Page.weaponHolder.localScale.x));
         Assert.False(Shown("Weapon Selection Page/Panel/Loading"));
@@ -58,13 +58,13 @@ public class WeaponMenuTests
         Assert.Equal(33.33f, Bar(Page.powerStats) * 100, 2);
         Assert.Equal(57.5f, Bar(Page.fireSpeedStats) * 100, 2); // 600 rounds a minute in the catalog
         Assert.Equal((90f, 64f), (Bar(Page.accuracyStats) * 100, Bar(Page.rangeStats) * 100), new Near());
-        Assert.Empty(Rows("Part List")); // a new account owns no weapon yet
-        Assert.Equal(("TryBuy", "0"), (State(), GameHost.Find<Text>("weaponCostText").text));
+        Assert.Equal(new[] { "Camo", "Muzzle", "Sight", "Grip" }, Names("Part List")); // a new account owns the free ACR
+        Assert.Equal("Equipped", State());
         Assert.Equal(("1000", "100"), (Text("cashAmountText"), Text("goldAmountText")));
 
         Do("click Secondary/OpenPanel");
         Assert.Equal(new[] { "Makarych" }, Names("Weapon List"));
-        Assert.Equal(("Makarych", "Makarych(Clone)", 1.35f), (Marked("Weapon List", b => b.activeGO), Model, Page.weaponHolder.localScale.x));
+        Assert.Equal(("Makarych", "Makarych(Clone)", 1.35f, ""), (Marked("Weapon List", b => b.activeGO), Model, Page.weaponHolder.localScale.x, Marked("Weapon List", b => b.lockGO)));
         Assert.Equal(25f, Bar(Page.powerStats) * 100, 2);
         Assert.Empty(EngineLoop.Errors);
     }
@@ -143,15 +143,19 @@ public class WeaponMenuTests
 
         Do("click Sight", "click Kobra");
         Assert.Equal("SelectPart", State(Parts));
-        Do("click SelectPart"); // sent to the server stand-in, which has no such script; the choice holds here
+        Do("click SelectPart");
         Assert.Equal(("Equipped", "Kobra"), (State(Parts), Marked("Panel", b => b.selectedGO)));
         Assert.Equal(75f, Bar(Page.accuracyStats) * 100, 2);
+
+        Flows.ToConnectionScene(fresh: false); // the server keeps the choice on the weapon
+        Flows.Login("tester", "secret1");
+        Flows.RunUntilScene("MainMenu");
         Assert.True(WeaponManager.GetInstance().isPartSelected("uzi", WeaponPartType.Sight, "Kobra"));
         Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
-    public void BuyingAWeaponChecksMoneyAndLevelThenAsksTheServer()
+    public void BuyingAWeaponChecksMoneyAndLevelThenTheServerChargesAndGrantsIt()
     {
         Flows.NewAccountInMainMenu();
         MainMenuPageManager pages = (MainMenuPageManager)PageManager.GetInstance();
@@ -160,48 +164,46 @@ public class WeaponMenuTests
         GameHost.Find<Button>("Yes").onClick.Invoke();
         Assert.Equal("Buying Uzi", Text("messageText"));
         EngineLoop.Run(0.3f);
-        Assert.Equal("Weapon is currently LOCKED, Try again later", Text("messageText"));
-        Assert.Equal(("ACR,Uzi,AK-47", "TryBuy"), (Marked("Weapon List", b => b.lockGO), State()));
+        Assert.False(Shown("Message Box/Panel"));
+        Assert.Equal(("AK-47", "Select", "500"), (Marked("Weapon List", b => b.lockGO), State(), Text("cashAmountText")));
 
-        Do("click Okay", "click AK-47");
+        Do("click AK-47");
         Assert.Equal(("TryBuy_Gold", "125", "3"), (State(), GameHost.Find<Text>("weaponGoldCostText").text, Text("weaponLockText")));
         Do("click TryBuy_Gold");
         Assert.Equal("Not enough Gold\n Go to store", Text("messageText"));
         Do("click Yes");
         Assert.Equal(("IAP Page", 2), (pages.currentPage.name, GameHost.Find<ChoiceSelector>("Store Tabs").Value));
 
-        UserManager.GetInstance().updateCash(100); // the currency labels follow onUpdateCurrency
-        Do("click Weapons/Change");
-        UserManager.GetInstance().AddCurrency("GO", 25);
-        Assert.Equal(("100", "125"), (Text("cashAmountText"), Text("goldAmountText")));
-        Do("click Uzi", "click TryBuy");
-        Assert.Equal("Not enough cash\n Go to store", Text("messageText"));
-        Do("click Yes");
-        Assert.Equal(("IAP Page", 1), (pages.currentPage.name, GameHost.Find<ChoiceSelector>("Store Tabs").Value));
+        UserManager.GetInstance().AddCurrency("GO", 25); // the page counts 125 gold, the server holds 100
+        Do("click Weapons/Change", "click AK-47", "click TryBuy_Gold", "click Yes");
+        Assert.Equal("Not enough Gold\n Go to store", Text("messageText"));
+        Do("click No");
+        NetworkConnector.GetInstance().addVirtualCurrency(null, "GO", 25); // as a paid gold pack is credited
+        Do("click TryBuy_Gold", "click Yes");
+        Assert.Equal(("", "Select", "0"), (Marked("Weapon List", b => b.lockGO), State(), Text("goldAmountText")));
         Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
-    public void BuyingAPartWithCashNeedsTheWeaponLevelElseGoldAndAsksTheServer()
+    public void BuyingAPartWithCashNeedsTheWeaponLevelElseGoldAndTheServerChargesAndUnlocksIt()
     {
-        Flows.NewAccountInMainMenu("tester", "secret1");
-        OwnAndLogBackIn("uzi");
-        Do("click Weapons/Change", "click Uzi", "click Muzzle", "click Compensator");
+        Flows.NewAccountInMainMenu();
+        Do("click Weapons/Change", "click Muzzle", "click Compensator"); // on the ACR a new account owns
         Assert.Equal(("BuyPart_WithCash", "200"), (State(Parts), Text("partCostText")));
         Do("click BuyPart_WithCash");
         Assert.Equal(("Buy Compensator", "200"), (Text("messageText"), Text("costText")));
         Do("click Yes");
-        Assert.Equal("Part is currently LOCKED, Try again later", Text("messageText"));
+        Assert.Equal(("SelectPart", "800"), (State(Parts), Text("cashAmountText")));
 
-        Do("click Okay", "click Camo", "click UZI-Silver");
+        Do("click Camo", "click ACR-Silver");
         Assert.Equal(("BuyPart_WithGold", "50", "2"), (State(Parts), Text("partGoldCostText"), Text("partLevelText")));
         Do("click BuyPart_WithGold");
-        Assert.Equal(("Buy UZI-Silver", "50"), (Text("messageText"), Text("costText")));
+        Assert.Equal(("Buy ACR-Silver", "50"), (Text("messageText"), Text("costText")));
         Assert.True(Shown("Cost/Gold"));
         Do("click Yes");
-        Assert.Equal("Part is currently LOCKED, Try again later", Text("messageText"));
+        Assert.Equal(("SelectPart", "50"), (State(Parts), Text("goldAmountText")));
 
-        Do("click Okay", "click UZI-Gold", "click BuyPart_WithGold");
+        Do("click ACR-Gold", "click BuyPart_WithGold");
         Assert.Equal("Not enough Gold\n Go to store", Text("messageText"));
         Do("click Yes");
         Assert.Equal(2, GameHost.Find<ChoiceSelector>("Store Tabs").Value);

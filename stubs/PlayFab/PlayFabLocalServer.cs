@@ -1,8 +1,8 @@
 // Stand-in for the PlayFab service behind the client SDK (PlayFab.Internal): a plain in-process
 // service. Accounts, user data, statistics, currency, inventory and friends are saved to
 // playfab.json under Application.persistentDataPath after each change. Calls are answered on the
-// next frame. The game's cloud script is not in the project, so every function answers as a
-// function that does not exist. The title's data ships with the game, under Resources.root:
+// next frame. The game's cloud script functions have a plain stand-in in
+// PlayFabLocalServer.CloudScript.cs. The title's data ships with the game, under Resources.root:
 //   PlayFab/TitleData.json: { "VirtualCurrencies": { code: starting balance }, "TitleData": { key: value } }
 //   PlayFab/Catalog.json:   [ CatalogItem, ... ]
 // A title data value or a CustomData that is not a JSON string is served as its compact JSON text.
@@ -20,7 +20,7 @@ namespace PlayFab.Internal
 {
     using FriendInfo = PlayFab.ClientModels.FriendInfo; // PUN classic declares a global FriendInfo too
 
-    public static class PlayFabLocalServer
+    public static partial class PlayFabLocalServer
     {
         /// <summary>
         /// TEST HOOK (host/tests only; no game code sets it): while true every call fails with
@@ -50,8 +50,7 @@ namespace PlayFab.Internal
         public static void GrantItem(string playFabId, string itemId, Dictionary<string, string> customData)
         {
             Account acc = Find(playFabId) ?? throw new ArgumentException("No account " + playFabId);
-            JToken item = Catalog.FirstOrDefault(i => (string)i["ItemId"] == itemId) ?? throw new ArgumentException("No catalog item " + itemId);
-            acc.Inventory.Add(new ItemInstance { ItemId = itemId, ItemInstanceId = NewId(16), ItemClass = (string)item["ItemClass"], DisplayName = (string)item["DisplayName"], CustomData = customData });
+            Grant(acc, CatalogItem(itemId) ?? throw new ArgumentException("No catalog item " + itemId), customData);
             Save();
         }
 
@@ -285,6 +284,7 @@ namespace PlayFab.Internal
             do id = NewId(16); while (Find(id) != null);
             Account acc = new Account { PlayFabId = id, Created = DateTime.UtcNow };
             Data.Accounts.Add(acc);
+            GrantFreeItems(acc);
             return acc;
         }
 
@@ -666,20 +666,7 @@ namespace PlayFab.Internal
             return new GetFriendsListResult { Friends = friends };
         }
 
-        // ---------------------------------------------------------------- cloud script and Photon
-
-        /// <summary>The game's cloud script is not in the project: every function is one that does not exist.</summary>
-        internal static ExecuteCloudScriptResult ExecuteCloudScript(ExecuteCloudScriptRequest r)
-        {
-            Me();
-            return new ExecuteCloudScriptResult
-            {
-                FunctionName = r.FunctionName,
-                FunctionResult = null,
-                Error = new ScriptExecutionError { Error = "CloudScriptNotFound", Message = "No function named " + r.FunctionName + " was found to execute" },
-                Logs = new List<LogStatement>(),
-            };
-        }
+        // ---------------------------------------------------------------- Photon
 
         internal static GetPhotonAuthenticationTokenResult GetPhotonAuthenticationToken(GetPhotonAuthenticationTokenRequest r)
         {
