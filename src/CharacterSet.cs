@@ -154,15 +154,14 @@ public class CharacterSetVariation
     }
 
     /// <summary>
-    /// Resets runtime state only. Enabled, cost and variation are kept; a free character stays
-    /// unlocked, as a new player has it.
+    /// Resets runtime state only. Enabled, cost and variation are kept.
     /// </summary>
     public void ClearData()
     {
         variations.ForEach((w) =>
         {
             w.instanceID = string.Empty;
-            w.unlocked = w.cost == 0;
+            w.unlocked = false;
             w.characterPoint = 0;
         });
     }
