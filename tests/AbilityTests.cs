@@ -1,4 +1,3 @@
-using System.IO;
 using Unbounded;
 using UnityEngine;
 using Xunit;
@@ -6,6 +5,7 @@ using Cover = CoverAbility.CoverState;
 using Climb = ClimbAbility.ClimbStates;
 using Kind = PlayerController.AbilityType;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
+using static Flows;
 
 /// <summary>
 /// Cover, ledges and vaults on the map's course (host/Scenes/Maps.Course.cs) in the test match. The
@@ -23,11 +23,7 @@ public class AbilityTests
 
     void StartMatch()
     {
-        World.Fresh();
-        GameHost.Start();
-        Do("load DesertMap");
-        EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility?.movementState == LocomotiveAbility.MovementState.Stationary, 3f);
-        player = Object.FindObjectOfType<PlayerController>();
+        player = Flows.StartMatch().GetComponent<PlayerController>();
         body = player.myTransform;
     }
 
@@ -39,18 +35,6 @@ public class AbilityTests
         body.rotation = Quaternion.Euler(0, yaw, 0);
         EngineLoop.Run(0.5f);
         return b;
-    }
-
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) GameHost.Execute(line, TextWriter.Null);
-    }
-
-    static void Hold(string axis, float seconds, float value = 1)
-    {
-        Input.SetAxis(axis, value);
-        EngineLoop.Run(seconds);
-        Input.SetAxis(axis, 0);
     }
 
     /// <summary>Jump held while the stick points: the jump to a neighbouring ledge.</summary>

@@ -3,11 +3,11 @@ using PlayFab.Internal;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Flows;
 
 public class ConnectionTests
 {
     static string Info => GameHost.Find<TextMeshProUGUI>("infoMessage")?.text;
-    static bool Shown(string panel) => GameObject.Find("ConnectionCanvas/" + panel) != null;
 
     [Fact]
     public void RegisterCreatesTheAccountAndConnectsThroughTheStateMessages()

@@ -17,6 +17,34 @@ public static class Flows
         foreach (string line in lines) GameHost.Execute(line, TextWriter.Null);
     }
 
+    public static string Text(string name) => GameHost.Find<TMP_Text>(name)?.text;
+    public static bool Shown(string name) => GameHost.Find<Transform>(name) != null;
+
+    /// <summary>A footer tab of the main menu, and the page's fade.</summary>
+    public static void Tab(string tab)
+    {
+        Do("click " + tab + "/Change");
+        EngineLoop.Run(0.2f);
+    }
+
+    public static void Hold(string axis, float seconds, float value = 1)
+    {
+        Input.SetAxis(axis, value);
+        EngineLoop.Run(seconds);
+        Input.SetAxis(axis, 0);
+    }
+
+    /// <summary>The test match, as `load DesertMap` plays it: the player lands where it spawns and then
+    /// stands still.</summary>
+    public static NetworkPlayer StartMatch()
+    {
+        World.Fresh();
+        GameHost.Start();
+        Do("load DesertMap");
+        EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility?.movementState == LocomotiveAbility.MovementState.Stationary, 3f);
+        return Object.FindObjectOfType<NetworkPlayer>();
+    }
+
     /// <summary>A start with the tutorial done: the splash leads to the connection screen.</summary>
     public static void ToConnectionScene(bool fresh = true)
     {

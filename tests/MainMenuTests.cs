@@ -5,20 +5,13 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Flows;
 
 public class MainMenuTests
 {
     static MainMenuPageManager Pages => (MainMenuPageManager)PageManager.GetInstance();
-    static string Text(string name) => GameHost.Find<TMP_Text>(name)?.text;
-    static bool Shown(string name) => GameHost.Find<Transform>(name) != null;
     static bool Fading(string state) => Pages.screenFadeComponent.animator.GetCurrentAnimatorStateInfo(0).IsName(state);
     static CharacterSet Set(string id) => CharacterManager.GetInstance().GetCharacterSet(id);
-
-    static void Tab(string tab)
-    {
-        Flows.Do("click " + tab + "/Change");
-        EngineLoop.Run(0.2f);
-    }
 
     /// <summary>A click on the character list's row of that set.</summary>
     static void Row(string set)

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
+using static Flows;
 
 /// <summary>
 /// Matchmaking from the battle page, the networked match (a second player's client is played by
@@ -14,8 +15,6 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 public class MatchTests
 {
     static MatchNetworkManager Match => MatchNetworkManager.GetInstance();
-    static string Text(string name) => GameHost.Find<TMP_Text>(name)?.text;
-    static bool Shown(string name) => GameHost.Find<Transform>(name) != null;
     static Hashtable Props(PhotonPlayer p) => p.CustomProperties;
 
     static void ChooseMode(RougeGameManager.GameMode mode)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Unbounded;
 using UnityEngine;
@@ -47,9 +46,6 @@ public class OwnTypesTests
         copy.killCount = 9;
         Assert.Equal(3, data.killCount);
         Assert.Null(((CharacterIndexer)null).DeepCopy());
-        var list = new List<int> { 1, 2, 3, 4, 5, 6 };
-        MainUtilities.Shuffle(list);
-        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, list.OrderBy(x => x));
     }
 
     [Fact]

@@ -1,33 +1,17 @@
-using System.IO;
 using System.Linq;
 using TMPro;
 using Unbounded;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
+using static Flows;
 
 /// <summary>The player in the test match (DesertMap with isTesting: MatchInitializer's test game),
 /// and in the networked match where another player is needed.</summary>
 public class PlayerTests
 {
-    static NetworkPlayer StartMatch()
-    {
-        World.Fresh();
-        GameHost.Start();
-        Do("load DesertMap");
-        // The player lands where it spawns and then stands still.
-        EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility?.movementState == LocomotiveAbility.MovementState.Stationary, 3f);
-        return Object.FindObjectOfType<NetworkPlayer>();
-    }
-
     static string Hud(string name) => GameHost.Find<TMP_Text>(name)?.text ?? GameHost.Find<Text>(name).text;
-
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) GameHost.Execute(line, TextWriter.Null);
-    }
 
     /// <summary>Moves the mouse by (x, y) each frame for the given frames, then lets the camera settle.</summary>
     static void Mouse(float x, float y, int frames = 1)

@@ -7,18 +7,10 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Flows;
 
 public class SettingsSocialTests
 {
-    static string Text(string name) => GameHost.Find<TMP_Text>(name)?.text;
-    static bool Shown(string name) => GameHost.Find<Transform>(name) != null;
-
-    static void Tab(string tab)
-    {
-        Flows.Do("click " + tab + "/Change");
-        EngineLoop.Run(0.2f);
-    }
-
     /// <summary>The texts of the shown rows of a list, each row's labels joined.</summary>
     static string[] Rows(string list) => GameHost.Find<Transform>(list + "/Content").Cast<Transform>()
         .Where(r => r.gameObject.activeSelf)

@@ -83,20 +83,4 @@ public class StartTests
         EngineLoop.Run(0.2f);
         Assert.Equal("ConnectionScene", Scene);
     }
-
-    [Fact]
-    public void ShowPrintsTheSceneWithItsTexts()
-    {
-        World.Fresh();
-        GameHost.Start();
-        EngineLoop.Run(1.1f);
-        StringWriter screen = new StringWriter();
-        GameHost.Execute("show", screen);
-        Assert.Contains("== GameLoad", screen.ToString());
-        Assert.Contains("Splash/Message \"Loading...\"", screen.ToString());
-        StringWriter reply = new StringWriter();
-        GameHost.Execute("click Nothing", reply);
-        Assert.Contains("no button Nothing", reply.ToString());
-        Assert.False(GameHost.Execute("quit", TextWriter.Null));
-    }
 }

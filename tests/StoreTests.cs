@@ -7,21 +7,14 @@ using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static Flows;
 
 public class StoreTests
 {
     static MainMenuPageManager Pages => (MainMenuPageManager)PageManager.GetInstance();
     static UserManager User => UserManager.GetInstance();
-    static string Text(string name) => GameHost.Find<TMP_Text>(name)?.text;
     static string Label(string name) => GameHost.Find<Text>(name)?.text;
-    static bool Shown(string name) => GameHost.Find<Transform>(name) != null;
     static int StoreTab => GameHost.Find<ChoiceSelector>("Store Tabs").Value;
-
-    static void Tab(string tab)
-    {
-        Flows.Do("click " + tab + "/Change");
-        EngineLoop.Run(0.2f);
-    }
 
     /// <summary>Presses a button without playing a frame: the answers come with the next one.</summary>
     static void Press(string name) => GameHost.Find<Button>(name).onClick.Invoke();
@@ -233,7 +226,14 @@ public class StoreTests
         } };
         LootPage page = (LootPage)Pages.GetPage(MainMenuPageManager.Pages.Loot_Page);
         page.SetLootType(2);
-        page.SetLootItem(loot, MainMenuPageManager.Pages.IAP_Page);
+        // Each opening shuffles the cards: every item comes first in some opening, none is lost.
+        HashSet<string> first = new HashSet<string>();
+        for (int i = 0; i < 40; i++)
+        {
+            page.SetLootItem(loot, MainMenuPageManager.Pages.IAP_Page);
+            first.Add(loot.Result[0].ID + loot.Result[0].Amount);
+        }
+        Assert.Equal((4, 4), (first.Count, loot.Result.Count));
         Pages.OpenPage(MainMenuPageManager.Pages.Loot_Page);
         EngineLoop.Run(0.5f);
         Assert.Equal("Loot Page", Pages.currentPage.name);

@@ -322,16 +322,6 @@ public class ToolsTests : IDisposable
         Assert.Empty(EngineLoop.Errors);
     }
 
-    static LedgeObject Ledge(string name, Vector3 position, float yaw, int layer = 8, bool canMove = true)
-    {
-        GameObject go = new GameObject(name);
-        (go.layer, go.transform.position, go.transform.rotation, go.transform.localScale) = (layer, position, Quaternion.Euler(0, yaw, 0), new Vector3(1, 0.1f, 0.1f));
-        go.AddComponent<BoxCollider>();
-        LedgeObject ledge = go.AddComponent<LedgeObject>();
-        ledge.canMoveOnLedge = canMove;
-        return ledge;
-    }
-
     [Fact]
     public void LedgeToolsFindTheNeighboursAndCornersAndSetTheMesh()
     {

@@ -6,12 +6,12 @@ using System.Linq;
 using System.Text;
 using OneClickLocalization;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using State = NewUserSceneControl.GameState;
 using Rig = ControlRigController.RigElement;
+using static Flows;
 
 /// <summary>
 /// The first-run tutorial (host/Scenes/Tutorial.cs) from a first start, driven by input as the host
@@ -26,18 +26,6 @@ public class TutorialTests
         StringWriter screen = new StringWriter();
         GameHost.Show(screen);
         return screen.ToString();
-    }
-
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) GameHost.Execute(line, TextWriter.Null);
-    }
-
-    static void Hold(string axis, float seconds)
-    {
-        Input.SetAxis(axis, 1);
-        EngineLoop.Run(seconds);
-        Input.SetAxis(axis, 0);
     }
 
     /// <summary>The on-screen controls shown now.</summary>

@@ -5,12 +5,11 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Flows;
 
 public class WeaponMenuTests
 {
     static WeaponSelectionPage Page => GameHost.Find<WeaponSelectionPage>("Weapon Selection Page");
-    static string Text(string name) => GameHost.Find<TMP_Text>(name)?.text;
-    static bool Shown(string name) => GameHost.Find<Transform>(name) != null;
     static IconButton[] Rows(string list) => Object.FindObjectsOfType<IconButton>().Where(b => b.transform.parent.parent.name == list).ToArray();
     static string[] Names(string list) => Rows(list).Select(b => b.iconName.text).ToArray();
     static string Marked(string list, System.Func<IconButton, GameObject> mark) => string.Join(",", Rows(list).Where(b => mark(b).activeSelf).Select(b => b.iconName.text));
