@@ -45,7 +45,7 @@ public static class PhotonNetwork
         s_Offline = s_Connected = s_InLobby = s_Joining = false;
         s_State = ClientState.PeerCreated;
         s_Room = null;
-        s_Local = new PhotonPlayer(true, -1, "");
+        s_Local = new PhotonPlayer(-1, "");
         s_Region = CloudRegionCode.none;
         s_Settings = new ServerSettings();
         s_Epoch++;
@@ -355,7 +355,6 @@ public static class PhotonNetwork
             foreach (PhotonView view in go.GetComponentsInChildren<PhotonView>(true))
             {
                 view.viewID = AllocateViewId(owner.ID);
-                view.m_Instantiated = true;
             }
         });
         s_Instantiated.Add(go);
@@ -498,38 +497,11 @@ public static class PhotonNetwork
     public static PhotonPlayer AddRemotePlayer(string nickName, Hashtable customProperties = null)
     {
         if (s_Room == null) throw new InvalidOperationException("AddRemotePlayer: the local player is in no room.");
-        PhotonPlayer p = new PhotonPlayer(false, 0, nickName ?? "");
+        PhotonPlayer p = new PhotonPlayer(0, nickName ?? "");
         if (customProperties != null) p.CustomProperties.Merge(customProperties.StripToStringKeys());
         s_Room.AddPlayer(p);
         SendMonoMessage("OnPhotonPlayerConnected", p);
         return p;
-    }
-
-    /// <summary>Test hook: a remote player leaves the room. A leaving master passes the role to the lowest
-    /// actor number (OnMasterClientSwitched); the player's networked objects are destroyed; then
-    /// OnPhotonPlayerDisconnected.</summary>
-    public static void RemoveRemotePlayer(PhotonPlayer remote)
-    {
-        if (s_Room == null || remote == null || remote.IsLocal || !s_Room.Players.Contains(remote))
-            throw new InvalidOperationException("RemoveRemotePlayer: not a remote player of the current room.");
-        s_Room.Players.Remove(remote);
-        if (s_Room.MasterClientId == remote.ID)
-        {
-            PhotonPlayer next = s_Room.Players.OrderBy(p => p.ID).First();
-            s_Room.MasterClientId = next.ID;
-            SendMonoMessage("OnMasterClientSwitched", next);
-        }
-        if (s_Room.AutoCleanUp)
-        {
-            foreach (GameObject go in s_Instantiated.ToArray())
-            {
-                PhotonView view = go ? go.GetComponent<PhotonView>() : null;
-                if (view != null && view.ownerId != remote.ID) continue;
-                s_Instantiated.Remove(go);
-                if (go) Object.Destroy(go);
-            }
-        }
-        SendMonoMessage("OnPhotonPlayerDisconnected", remote);
     }
 
     /// <summary>Test hook: builds the Resources prefab owned by a remote player of the room (isMine false).</summary>
@@ -543,22 +515,12 @@ public static class PhotonNetwork
     /// <summary>Test hook: FindFriends finds this user online, in that room ("" for none).</summary>
     public static void SetFriendOnline(string userId, string room) => s_OnlineFriends[userId] = room;
 
-    /// <summary>Test hook: makes a player of the room the master client (OnMasterClientSwitched).</summary>
-    public static bool SetMasterClient(PhotonPlayer masterClientPlayer)
-    {
-        if (s_Room == null || masterClientPlayer == null || !s_Room.Players.Contains(masterClientPlayer)) return false;
-        if (s_Room.MasterClientId == masterClientPlayer.ID) return true;
-        s_Room.MasterClientId = masterClientPlayer.ID;
-        SendMonoMessage("OnMasterClientSwitched", masterClientPlayer);
-        return true;
-    }
-
     /// <summary>Test hook: lists a room held by other players in the lobby (GetRoomList shows it; JoinRoom,
     /// JoinOrCreateRoom and JoinRandomRoom can join it; its first player is the master client).</summary>
     public static RoomInfo AddLobbyRoom(string roomName, byte maxPlayers, Hashtable customProperties, params string[] playerNames)
     {
         Room r = new Room(roomName, new RoomOptions { MaxPlayers = maxPlayers, CustomRoomProperties = customProperties });
-        foreach (string name in playerNames ?? new string[0]) r.AddPlayer(new PhotonPlayer(false, 0, name));
+        foreach (string name in playerNames ?? new string[0]) r.AddPlayer(new PhotonPlayer(0, name));
         s_Lobby.RemoveAll(x => x.Name == roomName);
         s_Lobby.Add(r);
         if (s_InLobby) SendMonoMessage("OnReceivedRoomListUpdate");

@@ -4,11 +4,8 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class PhotonPlayer
 {
-    internal readonly bool IsLocal;
-
-    internal PhotonPlayer(bool isLocal, int id, string nickName)
+    internal PhotonPlayer(int id, string nickName)
     {
-        IsLocal = isLocal;
         ID = id;
         NickName = nickName;
     }

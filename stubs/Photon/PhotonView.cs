@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum PhotonTargets { All = 0, Others = 1, MasterClient = 2, AllBuffered = 3, OthersBuffered = 4, AllViaServer = 5, AllBufferedViaServer = 6 }
+public enum PhotonTargets { All = 0, Others = 1, MasterClient = 2, OthersBuffered = 4 }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
@@ -17,7 +17,6 @@ public class PhotonView : Photon.MonoBehaviour
     // Set by the host for scene views (1..999, as the editor assigns them), by PhotonNetwork.Instantiate otherwise.
     [SerializeField] int m_ViewID;
     int m_OwnerId;
-    internal bool m_Instantiated;
 
     /// <summary>ownerId * 1000 + a number per owner; setting it sets ownerId (0 for a scene view).</summary>
     public int viewID
@@ -60,14 +59,6 @@ public class PhotonStream
     readonly List<object> m_Data;
     int m_Read;
 
-    /// <summary>A writing stream collects SendNext; a reading stream hands out incomingData (a test may feed
-    /// a remote update this way).</summary>
-    public PhotonStream(bool write, object[] incomingData)
-    {
-        m_Write = write;
-        m_Data = incomingData == null ? new List<object>() : new List<object>(incomingData);
-    }
-
     public bool isWriting => m_Write;
 
     public void SendNext(object obj)
@@ -82,6 +73,4 @@ public class PhotonStream
         if (m_Read >= m_Data.Count) { Debug.LogError("Error: the stream has no more items to read."); return null; }
         return m_Data[m_Read++];
     }
-
-    public object[] ToArray() => m_Data.ToArray();
 }

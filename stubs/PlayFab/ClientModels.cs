@@ -6,12 +6,9 @@ using PlayFab.SharedModels;
 
 namespace PlayFab.SharedModels
 {
-    /// <summary>Base of every result: the customData given to the call comes back here.</summary>
+    /// <summary>Base of every result.</summary>
     [Serializable]
-    public class PlayFabResultCommon
-    {
-        public object CustomData;
-    }
+    public class PlayFabResultCommon { }
 }
 
 namespace PlayFab.ClientModels
@@ -34,8 +31,6 @@ namespace PlayFab.ClientModels
         public bool GetUserInventory;
         public bool GetTitleData;
         public List<string> TitleDataKeys;
-        public bool GetPlayerProfile;
-        public PlayerProfileViewConstraints ProfileConstraints;
     }
 
     [Serializable]
@@ -48,13 +43,11 @@ namespace PlayFab.ClientModels
         public Dictionary<string, int> UserVirtualCurrency;
         public List<ItemInstance> UserInventory;
         public Dictionary<string, string> TitleData;
-        public PlayerProfileModel PlayerProfile;
     }
 
     [Serializable]
     public class LoginWithPlayFabRequest
     {
-        public string TitleId;
         public string Username;
         public string Password;
         public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
@@ -72,8 +65,6 @@ namespace PlayFab.ClientModels
     public class LoginResult : PlayFabResultCommon
     {
         public string PlayFabId;
-        public string SessionTicket;
-        public bool NewlyCreated;
         public GetPlayerCombinedInfoResultPayload InfoResultPayload;
     }
 
@@ -92,8 +83,6 @@ namespace PlayFab.ClientModels
     public class RegisterPlayFabUserResult : PlayFabResultCommon
     {
         public string PlayFabId;
-        public string SessionTicket;
-        public string Username;
     }
 
     [Serializable]
@@ -130,7 +119,6 @@ namespace PlayFab.ClientModels
     {
         public string PlayFabId;
         public string Username;
-        public DateTime Created;
         public UserTitleInfo TitleInfo;
     }
 
@@ -168,8 +156,6 @@ namespace PlayFab.ClientModels
     {
         public string PlayerId;
         public string DisplayName;
-        public DateTime? Created;
-        public DateTime? LastLogin;
         public List<StatisticModel> Statistics;
     }
 
@@ -186,18 +172,6 @@ namespace PlayFab.ClientModels
         public PlayerProfileModel PlayerProfile;
     }
 
-    [Serializable]
-    public class UpdateUserTitleDisplayNameRequest
-    {
-        public string DisplayName;
-    }
-
-    [Serializable]
-    public class UpdateUserTitleDisplayNameResult : PlayFabResultCommon
-    {
-        public string DisplayName;
-    }
-
     // ---------------------------------------------------------------- user data
 
     [Serializable]
@@ -206,19 +180,6 @@ namespace PlayFab.ClientModels
         public string Value;
         public DateTime LastUpdated;
         public UserDataPermission? Permission;
-    }
-
-    [Serializable]
-    public class GetUserDataRequest
-    {
-        public string PlayFabId;
-        public List<string> Keys;
-    }
-
-    [Serializable]
-    public class GetUserDataResult : PlayFabResultCommon
-    {
-        public Dictionary<string, UserDataRecord> Data;
     }
 
     [Serializable]
@@ -249,12 +210,6 @@ namespace PlayFab.ClientModels
     }
 
     [Serializable]
-    public class GetPlayerStatisticsRequest
-    {
-        public List<string> StatisticNames;
-    }
-
-    [Serializable]
     public class GetPlayerStatisticsResult : PlayFabResultCommon
     {
         public List<StatisticValue> Statistics;
@@ -275,7 +230,6 @@ namespace PlayFab.ClientModels
         public string StatisticName;
         public int? MaxResultsCount;
         public string PlayFabId;
-        public PlayerProfileViewConstraints ProfileConstraints;
     }
 
     [Serializable]
@@ -285,7 +239,6 @@ namespace PlayFab.ClientModels
         public string DisplayName;
         public int StatValue;
         public int Position;
-        public PlayerProfileModel Profile;
     }
 
     [Serializable]
@@ -314,7 +267,6 @@ namespace PlayFab.ClientModels
     public class ModifyUserVirtualCurrencyResult : PlayFabResultCommon
     {
         public string VirtualCurrency;
-        public int BalanceChange;
         public int Balance;
     }
 
@@ -334,7 +286,6 @@ namespace PlayFab.ClientModels
     [Serializable]
     public class GetUserInventoryResult : PlayFabResultCommon
     {
-        public List<ItemInstance> Inventory;
         public Dictionary<string, int> VirtualCurrency;
     }
 
@@ -343,34 +294,18 @@ namespace PlayFab.ClientModels
     {
         public string ItemId;
         public string ItemClass;
-        public string DisplayName;
         public List<string> Tags;
         public string CustomData;
         public Dictionary<string, uint> VirtualCurrencyPrices;
     }
 
     [Serializable]
-    public class GetCatalogItemsRequest
-    {
-        public string CatalogVersion;
-    }
+    public class GetCatalogItemsRequest { }
 
     [Serializable]
     public class GetCatalogItemsResult : PlayFabResultCommon
     {
         public List<CatalogItem> Catalog;
-    }
-
-    [Serializable]
-    public class GetTitleDataRequest
-    {
-        public List<string> Keys;
-    }
-
-    [Serializable]
-    public class GetTitleDataResult : PlayFabResultCommon
-    {
-        public Dictionary<string, string> Data;
     }
 
     // ---------------------------------------------------------------- friends
@@ -383,10 +318,7 @@ namespace PlayFab.ClientModels
     }
 
     [Serializable]
-    public class AddFriendResult : PlayFabResultCommon
-    {
-        public bool Created;
-    }
+    public class AddFriendResult : PlayFabResultCommon { }
 
     [Serializable]
     public class GetFriendsListRequest
@@ -400,8 +332,6 @@ namespace PlayFab.ClientModels
     public class FriendInfo
     {
         public string FriendPlayFabId;
-        public string Username;
-        public string TitleDisplayName;
         public List<string> Tags;
         public PlayerProfileModel Profile;
     }
@@ -424,25 +354,15 @@ namespace PlayFab.ClientModels
     [Serializable]
     public class ScriptExecutionError
     {
-        public string Error;
         public string Message;
         public string StackTrace;
     }
 
     [Serializable]
-    public class LogStatement
-    {
-        public string Level;
-        public string Message;
-    }
-
-    [Serializable]
     public class ExecuteCloudScriptResult : PlayFabResultCommon
     {
-        public string FunctionName;
         public object FunctionResult;
         public ScriptExecutionError Error;
-        public List<LogStatement> Logs;
     }
 
     [Serializable]
@@ -452,8 +372,5 @@ namespace PlayFab.ClientModels
     }
 
     [Serializable]
-    public class GetPhotonAuthenticationTokenResult : PlayFabResultCommon
-    {
-        public string PhotonCustomAuthenticationToken;
-    }
+    public class GetPhotonAuthenticationTokenResult : PlayFabResultCommon { }
 }

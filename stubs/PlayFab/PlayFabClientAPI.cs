@@ -10,86 +10,70 @@ namespace PlayFab
 {
     public static class PlayFabClientAPI
     {
-        public static bool IsClientLoggedIn() => PlayFabLocalServer.IsLoggedIn;
-
-        public static void ForgetAllCredentials() => PlayFabLocalServer.Logout();
-
         // ---------------------------------------------------------------- login and account
 
         public static void LoginWithPlayFab(LoginWithPlayFabRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("LoginWithPlayFab", false, () => PlayFabLocalServer.LoginWithPlayFab(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("LoginWithPlayFab", false, () => PlayFabLocalServer.LoginWithPlayFab(request), resultCallback, errorCallback);
 
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("LoginWithCustomID", false, () => PlayFabLocalServer.LoginWithCustomID(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("LoginWithCustomID", false, () => PlayFabLocalServer.LoginWithCustomID(request), resultCallback, errorCallback);
 
         public static void RegisterPlayFabUser(RegisterPlayFabUserRequest request, Action<RegisterPlayFabUserResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("RegisterPlayFabUser", false, () => PlayFabLocalServer.RegisterPlayFabUser(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("RegisterPlayFabUser", false, () => PlayFabLocalServer.RegisterPlayFabUser(request), resultCallback, errorCallback);
 
         public static void AddUsernamePassword(AddUsernamePasswordRequest request, Action<AddUsernamePasswordResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("AddUsernamePassword", true, () => PlayFabLocalServer.AddUsernamePassword(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("AddUsernamePassword", true, () => PlayFabLocalServer.AddUsernamePassword(request), resultCallback, errorCallback);
 
         public static void UnlinkCustomID(UnlinkCustomIDRequest request, Action<UnlinkCustomIDResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("UnlinkCustomID", true, () => PlayFabLocalServer.UnlinkCustomID(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("UnlinkCustomID", true, () => PlayFabLocalServer.UnlinkCustomID(request), resultCallback, errorCallback);
 
         public static void GetAccountInfo(GetAccountInfoRequest request, Action<GetAccountInfoResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("GetAccountInfo", true, () => PlayFabLocalServer.GetAccountInfo(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("GetAccountInfo", true, () => PlayFabLocalServer.GetAccountInfo(request), resultCallback, errorCallback);
 
         public static void GetPlayerProfile(GetPlayerProfileRequest request, Action<GetPlayerProfileResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("GetPlayerProfile", true, () => PlayFabLocalServer.GetPlayerProfile(request), resultCallback, errorCallback, customData);
-
-        public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest request, Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("UpdateUserTitleDisplayName", true, () => PlayFabLocalServer.UpdateUserTitleDisplayName(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("GetPlayerProfile", true, () => PlayFabLocalServer.GetPlayerProfile(request), resultCallback, errorCallback);
 
         // ---------------------------------------------------------------- user data
 
-        public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("GetUserData", true, () => PlayFabLocalServer.GetUserData(request), resultCallback, errorCallback, customData);
-
         public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("UpdateUserData", true, () => PlayFabLocalServer.UpdateUserData(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("UpdateUserData", true, () => PlayFabLocalServer.UpdateUserData(request), resultCallback, errorCallback);
 
         // ---------------------------------------------------------------- statistics and leaderboard
 
-        public static void GetPlayerStatistics(GetPlayerStatisticsRequest request, Action<GetPlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("GetPlayerStatistics", true, () => PlayFabLocalServer.GetPlayerStatistics(request), resultCallback, errorCallback, customData);
-
         public static void UpdatePlayerStatistics(UpdatePlayerStatisticsRequest request, Action<UpdatePlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("UpdatePlayerStatistics", true, () => PlayFabLocalServer.UpdatePlayerStatistics(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("UpdatePlayerStatistics", true, () => PlayFabLocalServer.UpdatePlayerStatistics(request), resultCallback, errorCallback);
 
         public static void GetLeaderboardAroundPlayer(GetLeaderboardAroundPlayerRequest request, Action<GetLeaderboardAroundPlayerResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("GetLeaderboardAroundPlayer", true, () => PlayFabLocalServer.GetLeaderboardAroundPlayer(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("GetLeaderboardAroundPlayer", true, () => PlayFabLocalServer.GetLeaderboardAroundPlayer(request), resultCallback, errorCallback);
 
         // ---------------------------------------------------------------- currency, inventory, catalog, title data
 
         public static void AddUserVirtualCurrency(AddUserVirtualCurrencyRequest request, Action<ModifyUserVirtualCurrencyResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("AddUserVirtualCurrency", true, () => PlayFabLocalServer.ModifyCurrency(request.VirtualCurrency, request.Amount, +1), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("AddUserVirtualCurrency", true, () => PlayFabLocalServer.ModifyCurrency(request.VirtualCurrency, request.Amount, +1), resultCallback, errorCallback);
 
         public static void SubtractUserVirtualCurrency(SubtractUserVirtualCurrencyRequest request, Action<ModifyUserVirtualCurrencyResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("SubtractUserVirtualCurrency", true, () => PlayFabLocalServer.ModifyCurrency(request.VirtualCurrency, request.Amount, -1), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("SubtractUserVirtualCurrency", true, () => PlayFabLocalServer.ModifyCurrency(request.VirtualCurrency, request.Amount, -1), resultCallback, errorCallback);
 
         public static void GetUserInventory(GetUserInventoryRequest request, Action<GetUserInventoryResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("GetUserInventory", true, () => PlayFabLocalServer.GetUserInventory(), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("GetUserInventory", true, () => PlayFabLocalServer.GetUserInventory(), resultCallback, errorCallback);
 
         public static void GetCatalogItems(GetCatalogItemsRequest request, Action<GetCatalogItemsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("GetCatalogItems", true, () => PlayFabLocalServer.GetCatalogItems(), resultCallback, errorCallback, customData);
-
-        public static void GetTitleData(GetTitleDataRequest request, Action<GetTitleDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("GetTitleData", true, () => new GetTitleDataResult { Data = PlayFabLocalServer.TitleData(request?.Keys) }, resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("GetCatalogItems", true, () => PlayFabLocalServer.GetCatalogItems(), resultCallback, errorCallback);
 
         // ---------------------------------------------------------------- friends
 
         public static void AddFriend(AddFriendRequest request, Action<AddFriendResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("AddFriend", true, () => PlayFabLocalServer.AddFriend(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("AddFriend", true, () => PlayFabLocalServer.AddFriend(request), resultCallback, errorCallback);
 
         public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("GetFriendsList", true, () => PlayFabLocalServer.GetFriendsList(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("GetFriendsList", true, () => PlayFabLocalServer.GetFriendsList(request), resultCallback, errorCallback);
 
         // ---------------------------------------------------------------- cloud script and Photon
 
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("ExecuteCloudScript", true, () => PlayFabLocalServer.ExecuteCloudScript(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("ExecuteCloudScript", true, () => PlayFabLocalServer.ExecuteCloudScript(request), resultCallback, errorCallback);
 
         public static void GetPhotonAuthenticationToken(GetPhotonAuthenticationTokenRequest request, Action<GetPhotonAuthenticationTokenResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-            => PlayFabLocalServer.Call("GetPhotonAuthenticationToken", true, () => PlayFabLocalServer.GetPhotonAuthenticationToken(request), resultCallback, errorCallback, customData);
+            => PlayFabLocalServer.Call("GetPhotonAuthenticationToken", true, () => PlayFabLocalServer.GetPhotonAuthenticationToken(request), resultCallback, errorCallback);
     }
 }

@@ -8,10 +8,8 @@ namespace PlayFab
 {
     public enum PlayFabErrorCode
     {
-        Success = 0,
         Unknown = 1,
         ConnectionError = 2,
-        JsonParseError = 3,
         InvalidParams = 1000,
         AccountNotFound = 1001,
         InvalidUsernameOrPassword = 1003,
@@ -32,11 +30,9 @@ namespace PlayFab
         public string ApiEndpoint;
         /// <summary>The HTTP status code; 0 only when the connection is lost.</summary>
         public int HttpCode;
-        public string HttpStatus;
         public PlayFabErrorCode Error;
         public string ErrorMessage;
         public Dictionary<string, List<string>> ErrorDetails;
-        public object CustomData;
 
         public override string ToString() => GenerateErrorReport();
 

@@ -41,10 +41,10 @@ namespace PlayFab.Internal
         internal static ExecuteCloudScriptResult ExecuteCloudScript(ExecuteCloudScriptRequest r)
         {
             Account acc = Me();
-            ExecuteCloudScriptResult result = new ExecuteCloudScriptResult { FunctionName = r.FunctionName, Logs = new List<LogStatement>() };
+            ExecuteCloudScriptResult result = new ExecuteCloudScriptResult();
             if (r.FunctionName == null || !s_Functions.TryGetValue(r.FunctionName, out Func<Account, JObject, JObject> function))
             {
-                result.Error = new ScriptExecutionError { Error = "CloudScriptNotFound", Message = "No function named " + r.FunctionName + " was found to execute" };
+                result.Error = new ScriptExecutionError { Message = "No function named " + r.FunctionName + " was found to execute" };
                 return result;
             }
             try
@@ -54,7 +54,7 @@ namespace PlayFab.Internal
             }
             catch (ScriptError e)
             {
-                result.Error = new ScriptExecutionError { Error = "JavascriptException", Message = e.Message };
+                result.Error = new ScriptExecutionError { Message = e.Message };
             }
             return result;
         }

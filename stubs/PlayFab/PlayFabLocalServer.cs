@@ -64,8 +64,6 @@ namespace PlayFab.Internal
         class Account
         {
             public string PlayFabId, Username, Password, Email, DisplayName, CustomId;
-            public DateTime Created;
-            public DateTime? LastLogin;
             public Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
             public Dictionary<string, UserDataRecord> ReadOnlyData = new Dictionary<string, UserDataRecord>();
             public Dictionary<string, int> Statistics = new Dictionary<string, int>();
@@ -166,19 +164,15 @@ namespace PlayFab.Internal
 
         // ---------------------------------------------------------------- calls and answers
 
-        internal static bool IsLoggedIn => s_SessionId != null;
-
-        internal static void Logout() => s_SessionId = null;
-
         internal static void Call<TResult>(string api, bool needsLogin, Func<TResult> handle, Action<TResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData) where TResult : PlayFabResultCommon
+            Action<PlayFabError> errorCallback) where TResult : PlayFabResultCommon
         {
             s_Pending.Add(() =>
             {
                 TResult result = null;
                 PlayFabError error = null;
                 if (ConnectionLost)
-                    error = new PlayFabError { Error = PlayFabErrorCode.ConnectionError, HttpCode = 0, HttpStatus = "ConnectionError", ErrorMessage = "Cannot resolve destination host" };
+                    error = new PlayFabError { Error = PlayFabErrorCode.ConnectionError, HttpCode = 0, ErrorMessage = "Cannot resolve destination host" };
                 else if (needsLogin && s_SessionId == null)
                     error = Error(PlayFabErrorCode.NotAuthenticated, "This API method does not allow anonymous callers.", 401);
                 else
@@ -196,13 +190,11 @@ namespace PlayFab.Internal
                     if (error != null)
                     {
                         error.ApiEndpoint = "/Client/" + api;
-                        error.CustomData = customData;
                         if (errorCallback != null) errorCallback(error);
                         else Debug.LogWarning("PlayFab error: " + error.GenerateErrorReport());
                     }
                     else
                     {
-                        result.CustomData = customData;
                         resultCallback?.Invoke(result);
                     }
                 }
@@ -220,8 +212,7 @@ namespace PlayFab.Internal
 
         static PlayFabError Error(PlayFabErrorCode code, string message, int httpCode = 400, Dictionary<string, List<string>> details = null)
         {
-            string status = httpCode == 400 ? "BadRequest" : httpCode == 401 ? "Unauthorized" : httpCode == 500 ? "InternalServerError" : null;
-            return new PlayFabError { Error = code, ErrorMessage = message, HttpCode = httpCode, HttpStatus = status, ErrorDetails = details };
+            return new PlayFabError { Error = code, ErrorMessage = message, HttpCode = httpCode, ErrorDetails = details };
         }
 
         static ServerError Fail(PlayFabErrorCode code, string message, int httpCode = 400) => new ServerError(Error(code, message, httpCode));
@@ -282,21 +273,18 @@ namespace PlayFab.Internal
         {
             string id;
             do id = NewId(16); while (Find(id) != null);
-            Account acc = new Account { PlayFabId = id, Created = DateTime.UtcNow };
+            Account acc = new Account { PlayFabId = id };
             Data.Accounts.Add(acc);
             GrantFreeItems(acc);
             return acc;
         }
 
-        static LoginResult LogIn(Account acc, bool created, GetPlayerCombinedInfoRequestParams info)
+        static LoginResult LogIn(Account acc, GetPlayerCombinedInfoRequestParams info)
         {
             s_SessionId = acc.PlayFabId;
-            acc.LastLogin = DateTime.UtcNow;
             LoginResult result = new LoginResult
             {
                 PlayFabId = acc.PlayFabId,
-                SessionTicket = acc.PlayFabId + "-" + NewId(16) + "-" + NewId(16),
-                NewlyCreated = created,
                 InfoResultPayload = Payload(acc, info),
             };
             Save();
@@ -315,7 +303,6 @@ namespace PlayFab.Internal
                 UserVirtualCurrency = p.GetUserVirtualCurrency ? Balances(acc) : null,
                 UserInventory = p.GetUserInventory ? Inventory(acc) : null,
                 TitleData = p.GetTitleData ? TitleData(p.TitleDataKeys) : null,
-                PlayerProfile = p.GetPlayerProfile ? Profile(acc, p.ProfileConstraints) : null,
             };
         }
 
@@ -323,7 +310,6 @@ namespace PlayFab.Internal
         {
             PlayFabId = acc.PlayFabId,
             Username = acc.Username,
-            Created = acc.Created,
             TitleInfo = new UserTitleInfo { DisplayName = acc.DisplayName },
         };
 
@@ -335,8 +321,6 @@ namespace PlayFab.Internal
             {
                 PlayerId = acc.PlayFabId,
                 DisplayName = c.ShowDisplayName ? acc.DisplayName : null,
-                Created = c.ShowCreated ? acc.Created : (DateTime?)null,
-                LastLogin = c.ShowLastLogin ? acc.LastLogin : null,
                 Statistics = c.ShowStatistics ? acc.Statistics.Select(s => new StatisticModel { Name = s.Key, Value = s.Value }).ToList() : null,
             };
         }
@@ -401,7 +385,7 @@ namespace PlayFab.Internal
             Account acc = Data.Accounts.FirstOrDefault(a => Same(a.Username, r.Username))
                 ?? throw Fail(PlayFabErrorCode.AccountNotFound, "User not found");
             if (acc.Password != r.Password) throw Fail(PlayFabErrorCode.InvalidUsernameOrPassword, "Invalid username or password", 401);
-            return LogIn(acc, false, r.InfoRequestParameters);
+            return LogIn(acc, r.InfoRequestParameters);
         }
 
         internal static LoginResult LoginWithCustomID(LoginWithCustomIDRequest r)
@@ -410,15 +394,13 @@ namespace PlayFab.Internal
             p.Required("CustomId", r.CustomId);
             p.Check();
             Account acc = Data.Accounts.FirstOrDefault(a => a.CustomId == r.CustomId);
-            bool created = false;
             if (acc == null)
             {
                 if (r.CreateAccount != true) throw Fail(PlayFabErrorCode.AccountNotFound, "User not found");
                 acc = Create();
                 acc.CustomId = r.CustomId;
-                created = true;
             }
-            return LogIn(acc, created, r.InfoRequestParameters);
+            return LogIn(acc, r.InfoRequestParameters);
         }
 
         internal static RegisterPlayFabUserResult RegisterPlayFabUser(RegisterPlayFabUserRequest r)
@@ -438,8 +420,8 @@ namespace PlayFab.Internal
             acc.Password = r.Password;
             acc.Email = string.IsNullOrEmpty(r.Email) ? null : r.Email;
             acc.DisplayName = string.IsNullOrEmpty(r.DisplayName) ? null : r.DisplayName;
-            LoginResult login = LogIn(acc, true, null);
-            return new RegisterPlayFabUserResult { PlayFabId = acc.PlayFabId, SessionTicket = login.SessionTicket, Username = acc.Username };
+            LogIn(acc, null);
+            return new RegisterPlayFabUserResult { PlayFabId = acc.PlayFabId };
         }
 
         static void CheckAvailable(string username, string email, string displayName, Account self)
@@ -497,27 +479,7 @@ namespace PlayFab.Internal
             return new GetPlayerProfileResult { PlayerProfile = Profile(acc, r.ProfileConstraints) };
         }
 
-        internal static UpdateUserTitleDisplayNameResult UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest r)
-        {
-            Account acc = Me();
-            Params p = new Params();
-            p.Required("DisplayName", r.DisplayName);
-            p.Length("DisplayName", r.DisplayName, 3, 25);
-            p.Check();
-            CheckAvailable(null, null, r.DisplayName, acc);
-            acc.DisplayName = r.DisplayName;
-            Save();
-            return new UpdateUserTitleDisplayNameResult { DisplayName = acc.DisplayName };
-        }
-
         // ---------------------------------------------------------------- user data
-
-        internal static GetUserDataResult GetUserData(GetUserDataRequest r)
-        {
-            Account me = Me();
-            Account acc = string.IsNullOrEmpty(r.PlayFabId) ? me : Other(r.PlayFabId);
-            return new GetUserDataResult { Data = Records(acc.Data, r.Keys, acc == me) };
-        }
 
         internal static UpdateUserDataResult UpdateUserData(UpdateUserDataRequest r)
         {
@@ -536,9 +498,6 @@ namespace PlayFab.Internal
         }
 
         // ---------------------------------------------------------------- statistics and leaderboard
-
-        internal static GetPlayerStatisticsResult GetPlayerStatistics(GetPlayerStatisticsRequest r)
-            => new GetPlayerStatisticsResult { Statistics = Statistics(Me(), r?.StatisticNames) };
 
         internal static UpdatePlayerStatisticsResult UpdatePlayerStatistics(UpdatePlayerStatisticsRequest r)
         {
@@ -573,7 +532,6 @@ namespace PlayFab.Internal
                     DisplayName = ranked[i].DisplayName,
                     StatValue = ranked[i].Statistics[r.StatisticName],
                     Position = i,
-                    Profile = r.ProfileConstraints != null ? Profile(ranked[i], r.ProfileConstraints) : null,
                 });
             return new GetLeaderboardAroundPlayerResult { Leaderboard = board };
         }
@@ -594,7 +552,6 @@ namespace PlayFab.Internal
             return new ModifyUserVirtualCurrencyResult
             {
                 VirtualCurrency = code,
-                BalanceChange = acc.Currency[code] - balance,
                 Balance = acc.Currency[code],
             };
         }
@@ -602,7 +559,7 @@ namespace PlayFab.Internal
         internal static GetUserInventoryResult GetUserInventory()
         {
             Account acc = Me();
-            GetUserInventoryResult result = new GetUserInventoryResult { Inventory = Inventory(acc), VirtualCurrency = Balances(acc) };
+            GetUserInventoryResult result = new GetUserInventoryResult { VirtualCurrency = Balances(acc) };
             Save();
             return result;
         }
@@ -644,7 +601,7 @@ namespace PlayFab.Internal
             if (me.Friends.Any(f => f.PlayFabId == friend.PlayFabId)) throw Fail(PlayFabErrorCode.UsersAlreadyFriends, "Users are already friends");
             me.Friends.Add(new Friend { PlayFabId = friend.PlayFabId });
             Save();
-            return new AddFriendResult { Created = true };
+            return new AddFriendResult();
         }
 
         internal static GetFriendsListResult GetFriendsList(GetFriendsListRequest r)
@@ -657,8 +614,6 @@ namespace PlayFab.Internal
                 friends.Add(new FriendInfo
                 {
                     FriendPlayFabId = acc.PlayFabId,
-                    Username = acc.Username,
-                    TitleDisplayName = acc.DisplayName,
                     Tags = f.Tags != null && f.Tags.Count > 0 ? new List<string>(f.Tags) : null,
                     Profile = r?.ProfileConstraints != null ? Profile(acc, r.ProfileConstraints) : null,
                 });
@@ -674,7 +629,7 @@ namespace PlayFab.Internal
             Params p = new Params();
             p.Required("PhotonApplicationId", r.PhotonApplicationId);
             p.Check();
-            return new GetPhotonAuthenticationTokenResult { PhotonCustomAuthenticationToken = NewId(32) };
+            return new GetPhotonAuthenticationTokenResult();
         }
     }
 }

@@ -73,15 +73,12 @@ namespace UnityEngine
 
         public static int vSyncCount { get; set; }
         public static int masterTextureLimit { get; set; }
-        public static string[] names => new[] { "Low", "Medium", "High" };
         public static int GetQualityLevel() => s_Level;
-        public static void SetQualityLevel(int index) => s_Level = index;
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_Level = index;
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier => Environment.MachineName.ToLowerInvariant() + "-device";
-        public static string deviceModel => "Headless";
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the engine's coroutine and async types: YieldInstruction, WaitForSeconds(Realtime),
-// WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil/WaitWhile, Coroutine and AsyncOperation.
+// Stand-in for the engine's coroutine and async types: YieldInstruction, WaitForSeconds,
+// WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil, Coroutine and AsyncOperation.
 using System;
 using System.Collections;
 
@@ -11,13 +11,6 @@ namespace UnityEngine
     {
         internal readonly float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_Until;
-        public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < m_Until;
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
@@ -39,13 +32,6 @@ namespace UnityEngine
         public override bool keepWaiting => !m_Predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour Owner;
@@ -54,14 +40,12 @@ namespace UnityEngine
         internal bool Done;
         internal object Waiting;
         internal float ResumeTime;
-        internal Coroutine Child;
     }
 
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
 

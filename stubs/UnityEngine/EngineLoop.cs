@@ -45,7 +45,7 @@ namespace UnityEngine
         {
             public MonoBehaviour Owner;
             public string Method;
-            public float At, Repeat;
+            public float At;
         }
 
         // ---------------------------------------------------------------- frames
@@ -201,7 +201,7 @@ namespace UnityEngine
             catch (Exception e) { Report(e); return null; }
         }
 
-        /// <summary>Calls a message method by name (SendMessage); says whether the behaviour has it.</summary>
+        /// <summary>Calls a message method by name (as SendMessage does); says whether the behaviour has it.</summary>
         internal static bool CallMessage(MonoBehaviour mb, string name, object value)
         {
             MethodInfo mi = value != null ? Find(mb.GetType(), name, 1) ?? Find(mb.GetType(), name) : Find(mb.GetType(), name) ?? Find(mb.GetType(), name, 1);
@@ -393,23 +393,20 @@ namespace UnityEngine
             foreach (Coroutine c in s_Coroutines.Where(c => c.Owner == owner && match(c)).ToArray()) Finish(c);
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            s_Invokes.Add(new Invocation { Owner = owner, Method = method, At = Time.time + time, Repeat = repeat });
+            s_Invokes.Add(new Invocation { Owner = owner, Method = method, At = Time.time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
             => s_Invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-            => s_Invokes.Any(i => i.Owner == owner && (method == null || i.Method == method));
 
         static void RunInvokes()
         {
             foreach (Invocation inv in s_Invokes.Where(i => i.At <= Time.time + 1e-5f).OrderBy(i => i.At).ToArray())
             {
                 if (!s_Invokes.Contains(inv)) continue;
-                if (inv.Repeat > 0f) inv.At += inv.Repeat; else s_Invokes.Remove(inv);
+                s_Invokes.Remove(inv);
                 if (inv.Owner == null || inv.Owner.m_Destroyed) { s_Invokes.Remove(inv); continue; }
                 MethodInfo mi = Find(inv.Owner.GetType(), inv.Method);
                 if (mi == null) Debug.LogError("Trying to Invoke method: " + inv.Owner.GetType().Name + "." + inv.Method + " couldn't be called.");

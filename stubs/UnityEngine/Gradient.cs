@@ -6,16 +6,14 @@ namespace UnityEngine
     [Serializable]
     public struct GradientAlphaKey
     {
-        public float alpha, time;
-        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
+        public float alpha;
+        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; }
     }
 
     [Serializable]
     public struct GradientColorKey
     {
-        public Color color;
-        public float time;
-        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+        public GradientColorKey(Color col, float time) { }
     }
 
     [Serializable]

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Mesh: vertices, triangles and UV channels held as data.
+// Stand-in for UnityEngine.Mesh: triangles and UV channels held as data.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,14 +7,7 @@ namespace UnityEngine
     {
         readonly List<Vector2>[] m_Uvs = new List<Vector2>[8];
 
-        public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
-
-        public Vector2[] uv
-        {
-            get => m_Uvs[0]?.ToArray() ?? new Vector2[0];
-            set => m_Uvs[0] = new List<Vector2>(value);
-        }
 
         public void SetUVs(int channel, List<Vector2> uvs) => m_Uvs[channel] = new List<Vector2>(uvs);
 

@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         static System.Random s_Random = new System.Random(12345);
 
-        public static void InitState(int seed) => s_Random = new System.Random(seed);
-
         public static float value => (float)s_Random.NextDouble();
 
         /// <summary>A float in [min, max], both ends included.</summary>

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Resources: GameObject prefabs and other assets come from builders the
-// host registers under their Resources path; a TextAsset is read from the files under
+// Stand-in for UnityEngine.Resources: GameObject prefabs come from builders the host registers under
+// their Resources path; a TextAsset is read from the files under
 // src/Resources/ (copied next to the program) at each load, so a file written since reads as it now
 // is (as the editor reimports a changed asset); any other asset type is a blank placeholder named
 // after its path.
@@ -31,14 +31,6 @@ namespace UnityEngine
             s_Loaded.Keys.Where(k => k.Item1 == path).ToList().ForEach(k => s_Loaded.Remove(k));
         }
 
-        /// <summary>The host's other assets (settings objects and the like).</summary>
-        public static void RegisterAsset(string path, Func<Object> build)
-        {
-            s_Builders[path] = build;
-            s_Loaded.Keys.Where(k => k.Item1 == path).ToList().ForEach(k => s_Loaded.Remove(k));
-        }
-
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         public static Object Load(string path, Type systemTypeInstance)
@@ -76,7 +68,6 @@ namespace UnityEngine
             return blank;
         }
 
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
 
         public static ResourceRequest LoadAsync(string path, Type type)
@@ -87,13 +78,6 @@ namespace UnityEngine
         }
 
         public static void UnloadAsset(Object assetToUnload) { }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
     }
 
     public class ResourceRequest : AsyncOperation
@@ -111,7 +95,6 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
         public string text => System.Text.Encoding.UTF8.GetString(m_Bytes);
-        public byte[] bytes => m_Bytes;
         public override string ToString() => text;
     }
 

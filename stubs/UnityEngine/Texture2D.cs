@@ -4,18 +4,13 @@ using System;
 
 namespace UnityEngine
 {
-    public enum TextureWrapMode { Repeat, Clamp }
-
-    public enum FilterMode { Point, Bilinear, Trilinear }
-
-    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5, RGB24 = 3 }
+    public enum TextureWrapMode { Repeat }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
     public class Texture2D : Texture
@@ -30,8 +25,6 @@ namespace UnityEngine
             this.height = height;
             m_Pixels = new Color[Math.Max(0, width * height)];
         }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 
         int Index(int x, int y)
         {
@@ -67,6 +60,5 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
     }
 }

@@ -3,21 +3,15 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static float s_Time, s_Unscaled, s_FixedTime, s_FixedDelta = 0.02f, s_LevelLoad;
+        static float s_Time, s_Unscaled, s_FixedTime, s_FixedDelta = 0.02f;
         static bool s_InFixed;
 
         public static float time => s_InFixed ? s_FixedTime : s_Time;
         public static float deltaTime => s_InFixed ? s_FixedDelta : EngineLoop.FrameTime * timeScale;
-        public static float smoothDeltaTime => deltaTime;
-        public static float unscaledDeltaTime => EngineLoop.FrameTime;
         public static float unscaledTime => s_Unscaled;
-        public static float realtimeSinceStartup => s_Unscaled;
-        public static float timeSinceLevelLoad => s_Time - s_LevelLoad;
         public static float fixedTime => s_FixedTime;
-        public static float fixedUnscaledDeltaTime => s_FixedDelta;
         public static float fixedDeltaTime { get => s_FixedDelta; set => s_FixedDelta = Mathf.Max(value, 0.0001f); }
         public static float timeScale { get; set; } = 1f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float frame)
@@ -29,11 +23,10 @@ namespace UnityEngine
 
         internal static void BeginFixed() { s_FixedTime += s_FixedDelta; s_InFixed = true; }
         internal static void EndFixed() { s_InFixed = false; }
-        internal static void LevelLoaded() { s_LevelLoad = s_Time; }
 
         internal static void Reset()
         {
-            s_Time = s_Unscaled = s_FixedTime = s_LevelLoad = 0f;
+            s_Time = s_Unscaled = s_FixedTime = 0f;
             s_FixedDelta = 0.02f;
             s_InFixed = false;
             timeScale = 1f;

@@ -15,7 +15,7 @@ namespace UnityEngine
     {
         internal string m_Name;
         internal int m_ShortHash, m_FullHash;
-        internal float m_NormalizedTime, m_Length;
+        internal float m_NormalizedTime;
 
         /// <summary>True for the state's name, for a path ending in ".name" ("Base Layer.Jump") and for their hashes.</summary>
         public bool IsName(string name)
@@ -27,10 +27,7 @@ namespace UnityEngine
         }
 
         public int shortNameHash => m_ShortHash;
-        public int fullPathHash => m_FullHash;
-        public int nameHash => m_FullHash;
         public float normalizedTime => m_NormalizedTime;
-        public float length => m_Length;
     }
 
     public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
@@ -41,8 +38,7 @@ namespace UnityEngine
     public enum HumanBodyBones
     {
         Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head,
-        LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand,
-        LeftToes, RightToes, LeftEye, RightEye, Jaw
+        LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand
     }
 
     public struct MatchTargetWeightMask
@@ -64,7 +60,6 @@ namespace UnityEngine
     {
         static readonly List<Animator> s_Live = new List<Animator>();
         static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
-        static readonly Dictionary<int, float> s_Lengths = new Dictionary<int, float>();
 
         static Animator()
         {
@@ -77,7 +72,7 @@ namespace UnityEngine
         {
             public int hash;
             public float time;
-            public float length => s_Lengths.TryGetValue(hash, out float l) ? l : 1f;
+            public float length => 1f;
         }
 
         [Serializable]
@@ -85,7 +80,6 @@ namespace UnityEngine
         {
             public StateRun current, next;
             public float transitionLeft;
-            public float weight;
         }
 
         readonly List<Layer> m_Layers = new List<Layer>();
@@ -99,15 +93,11 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public bool applyRootMotion { get; set; }
-        public bool isHuman => true;
         public bool isMatchingTarget => m_Match != null;
         public Vector3 deltaPosition => m_DeltaPosition;
         public Quaternion deltaRotation => m_DeltaRotation;
 
         // ---------------------------------------------------------------- host-facing set-up
-
-        /// <summary>Gives a state its clip length in seconds (default 1): normalizedTime grows by 1 per length.</summary>
-        public static void SetStateLength(string stateName, float seconds) => s_Lengths[StringToHash(stateName)] = seconds;
 
         /// <summary>Attaches a StateMachineBehaviour to a state of this animator, as the controller asset would.</summary>
         public void AddStateBehaviour(string stateName, StateMachineBehaviour behaviour)
@@ -148,36 +138,29 @@ namespace UnityEngine
             m_Floats[id] = Mathf.SmoothDamp(GetFloat(id), value, ref v, dampTime, float.PositiveInfinity, deltaTime);
             m_FloatVelocity[id] = v;
         }
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => m_Floats.TryGetValue(id, out float f) ? f : 0f;
 
         public void SetInteger(string name, int value) => m_Ints[StringToHash(name)] = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => m_Ints.TryGetValue(id, out int i) ? i : 0;
 
         public void SetBool(string name, bool value) => m_Bools[StringToHash(name)] = value;
-        public bool GetBool(string name) => GetBool(StringToHash(name));
-        public bool GetBool(int id) => m_Bools.TryGetValue(id, out bool b) && b;
 
         // ---------------------------------------------------------------- layers and states
 
         Layer GetLayer(int index)
         {
             if (index < 0) index = 0;
-            while (m_Layers.Count <= index) m_Layers.Add(new Layer { weight = m_Layers.Count == 0 ? 1f : 0f });
+            while (m_Layers.Count <= index) m_Layers.Add(new Layer());
             return m_Layers[index];
         }
 
-        public void SetLayerWeight(int layerIndex, float weight) => GetLayer(layerIndex).weight = weight;
-        public float GetLayerWeight(int layerIndex) => GetLayer(layerIndex).weight;
+        public void SetLayerWeight(int layerIndex, float weight) => GetLayer(layerIndex);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Info(GetLayer(layerIndex).current, layerIndex);
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => Info(GetLayer(layerIndex).next, layerIndex);
         public bool IsInTransition(int layerIndex) => GetLayer(layerIndex).next != null;
 
         AnimatorStateInfo Info(StateRun run, int layerIndex)
         {
-            if (run == null) return new AnimatorStateInfo { m_Length = 1f };
+            if (run == null) return new AnimatorStateInfo();
             s_Names.TryGetValue(run.hash, out string name);
             string layerName = layerIndex <= 0 ? "Base Layer" : "Layer " + layerIndex;
             return new AnimatorStateInfo
@@ -185,7 +168,6 @@ namespace UnityEngine
                 m_Name = name,
                 m_ShortHash = run.hash,
                 m_FullHash = name != null ? StringToHash(layerName + "." + name) : run.hash,
-                m_Length = run.length,
                 m_NormalizedTime = run.time / run.length,
             };
         }
@@ -232,7 +214,7 @@ namespace UnityEngine
         public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset)
             => CrossFade(stateHashName, normalizedTransitionDuration, layer, normalizedTimeOffset, 0f);
 
-        /// <summary>The duration is a fraction of the current state's length (1 s unless set).</summary>
+        /// <summary>The duration is a fraction of the current state's length (1 s).</summary>
         public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset, float normalizedTransitionTime)
         {
             StateRun from = GetLayer(layer).current;
@@ -455,7 +437,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Animations
 {
-    /// <summary>Axes a constraint acts on (the namespace is named by the game's files).</summary>
-    [Flags]
-    public enum Axis { None = 0, X = 1, Y = 2, Z = 4 }
+    /// <summary>The game's files name this namespace in a using line and call nothing from it.</summary>
+    internal static class NamespaceMarker { }
 }

@@ -17,10 +17,6 @@ namespace UnityEngine
 
         /// <summary>Seconds; a placeholder clip (from Resources) is 1 s long.</summary>
         public float length => m_Length;
-
-        /// <summary>A clip of lengthSamples / frequency seconds (the host's way to give a clip its length).</summary>
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
     }
 
     public class AudioSource : Behaviour
@@ -89,18 +85,6 @@ namespace UnityEngine
             {
                 Sync();
                 return isActiveAndEnabled && (Position >= 0f || Now < m_OneShotsEnd);
-            }
-        }
-
-        /// <summary>The playback position in the clip, in seconds (0 when not playing).</summary>
-        public float time
-        {
-            get
-            {
-                Sync();
-                float p = isActiveAndEnabled ? Position : -1f;
-                if (p < 0f) return 0f;
-                return loop && clip.length > 0f ? p % clip.length : p;
             }
         }
 

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with AddListener,
-// RemoveListener and Invoke. A listener whose target is a component is the editor's wiring:
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with AddListener and
+// Invoke. A listener whose target is a component is the editor's wiring:
 // Instantiate points it at the copy's component.
 using System;
 using System.Collections.Generic;
@@ -16,8 +16,6 @@ namespace UnityEngine.Events
         List<UnityAction> m_Calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
-        public void RemoveAllListeners() => m_Calls.Clear();
 
         public void Invoke()
         {
@@ -35,8 +33,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
-        public void RemoveAllListeners() => m_Calls.Clear();
 
         public void Invoke(T0 arg0)
         {

@@ -66,5 +66,5 @@ namespace UnityEngine
     }
 
     /// <summary>The keys the game reads, with the engine's values.</summary>
-    public enum KeyCode { None = 0, Space = 32, Alpha1 = 49, Alpha2 = 50, G = 103 }
+    public enum KeyCode { Space = 32, Alpha1 = 49, Alpha2 = 50, G = 103 }
 }

@@ -35,8 +35,6 @@ namespace UnityEngine
         /// <summary>The world axis-aligned box around the shape; empty when disabled or inactive.</summary>
         public Bounds bounds => Live(out _, out Bounds b) ? b : new Bounds();
 
-        public Vector3 ClosestPoint(Vector3 position) => Live(out Shape s, out _) ? s.ClosestPoint(position) : position;
-
         // The world shape, kept while the collider's world pose and settings stay the same.
         internal int m_Version;
         int m_KeyVersion = -1;
@@ -103,12 +101,9 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        Vector3 m_Center, m_Size = Vector3.one;
+        Vector3 m_Size = Vector3.one;
 
-        public Vector3 center { get => m_Center; set { m_Center = value; m_Version++; } }
         public Vector3 size { get => m_Size; set { m_Size = value; m_Version++; } }
-
-        internal override Vector3 Anchor => m_Center;
 
         internal override bool BuildShape(Vector3 anchor, Quaternion rotation, Vector3 s, out Shape shape)
         {
@@ -120,13 +115,9 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        Vector3 m_Center;
         float m_Radius = 0.5f;
 
-        public Vector3 center { get => m_Center; set { m_Center = value; m_Version++; } }
         public float radius { get => m_Radius; set { m_Radius = value; m_Version++; } }
-
-        internal override Vector3 Anchor => m_Center;
 
         internal override bool BuildShape(Vector3 anchor, Quaternion rotation, Vector3 s, out Shape shape)
         {

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
+    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousSpeculative = 3 }
 
     public class Rigidbody : Component
     {
@@ -21,8 +21,6 @@ namespace UnityEngine
         public float mass { get; set; } = 1f;
         public bool useGravity { get; set; } = true;
         public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         public bool isKinematic
         {
@@ -47,8 +45,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public void MovePosition(Vector3 position) => transform.position = position;
 
         /// <summary>Applied at the next fixed step: Force and Acceleration over the step, Impulse and VelocityChange at once.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)

@@ -72,8 +72,6 @@ namespace UnityEngine
             float m = d.magnitude;
             return m <= Radius ? p : c + d / m * Radius;
         }
-
-        public float Distance(Vector3 p) => (p - ClosestPoint(p)).magnitude;
     }
 
     internal static class Geometry

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Terrain, TerrainData, TerrainCollider and SplatPrototype. The terrain holds
 // no heightmap: its ground is flat at the terrain object's height over size.x by size.z from its
-// corner (transform.position); the collider's bounds span size above that. The alphamap holds the
-// texture weights the host sets (all zero by default).
+// corner (transform.position); the collider's bounds span size above that. The alphamap's texture
+// weights are all zero.
 namespace UnityEngine
 {
     public class Terrain : Behaviour
@@ -23,12 +23,6 @@ namespace UnityEngine
         public Vector3 size { get; set; } = new Vector3(1000f, 600f, 1000f);
         public int alphamapWidth => m_Resolution;
         public int alphamapHeight => m_Resolution;
-
-        public int alphamapResolution
-        {
-            get => m_Resolution;
-            set { m_Resolution = Mathf.Max(value, 16); Resize(); }
-        }
 
         public SplatPrototype[] splatPrototypes
         {
@@ -58,14 +52,6 @@ namespace UnityEngine
                     for (int l = 0; l < layers; l++)
                         result[j, i, l] = m_Alphamap[y + j, x + i, l];
             return result;
-        }
-
-        public void SetAlphamaps(int x, int y, float[,,] map)
-        {
-            for (int j = 0; j < map.GetLength(0); j++)
-                for (int i = 0; i < map.GetLength(1); i++)
-                    for (int l = 0; l < map.GetLength(2) && l < m_Alphamap.GetLength(2); l++)
-                        m_Alphamap[y + j, x + i, l] = map[j, i, l];
         }
     }
 

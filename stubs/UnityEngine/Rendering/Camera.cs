@@ -34,7 +34,7 @@ namespace UnityEngine
 
         float TanHalf => Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
-        // viewport (0..1, 0..1, depth along forward) <-> world
+        // viewport (0..1, 0..1, depth along forward) -> world
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             float z = position.z;
@@ -42,22 +42,8 @@ namespace UnityEngine
             return transform.position + transform.rotation * local;
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float z = local.z;
-            if (Mathf.Abs(z) < 1e-6f) z = z < 0f ? -1e-6f : 1e-6f;
-            return new Vector3(local.x / (z * TanHalf * aspect) * 0.5f + 0.5f, local.y / (z * TanHalf) * 0.5f + 0.5f, local.z);
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 position)
             => ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
 
         /// <summary>A ray from the near plane, through the viewport point, away from the camera.</summary>
         public Ray ViewportPointToRay(Vector3 position)

@@ -1,7 +1,5 @@
 // Stand-in for UnityEngine.Renderer and its kinds (MeshRenderer, SkinnedMeshRenderer, SpriteRenderer,
 // TrailRenderer), TextMesh, Light and ParticleSystem: nothing is drawn, they hold their values.
-using System.Linq;
-
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -65,25 +63,15 @@ namespace UnityEngine
 
     public class Light : Behaviour { }
 
-    /// <summary>Play and Stop act on the system and its child systems; isPlaying follows them while the object is active.</summary>
     public class ParticleSystem : Component
     {
-        bool m_Playing;
-
-        public bool isPlaying => m_Playing && gameObject != null && gameObject.activeInHierarchy;
-
-        public void Play() => SetPlaying(true);
-        public void Stop() => SetPlaying(false);
-
-        void SetPlaying(bool playing)
-        {
-            foreach (ParticleSystem p in gameObject.GetComponentsInChildren<ParticleSystem>(true).Append(this)) p.m_Playing = playing;
-        }
+        public void Play() { }
+        public void Stop() { }
     }
 }
 
 namespace UnityEngine.Rendering
 {
-    /// <summary>How a renderer casts shadows (the namespace is named by the game's files).</summary>
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    /// <summary>The game's files name this namespace in a using line and call nothing from it.</summary>
+    internal static class NamespaceMarker { }
 }

@@ -9,17 +9,13 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
-        internal int m_Index;
         internal string m_Name;
 
         public string name => m_Name;
-        public int buildIndex => m_Index;
-        public bool isLoaded => m_Name != null;
-        public bool IsValid() => m_Name != null;
     }
 
     public static class SceneManager
@@ -40,13 +36,13 @@ namespace UnityEngine.SceneManagement
 
         static readonly List<Entry> s_Table = new List<Entry>();
         static readonly List<Load> s_Pending = new List<Load>();
-        static Scene s_Active = new Scene { m_Index = -1 };
+        static Scene s_Active = new Scene();
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         static SceneManager()
         {
-            EngineLoop.OnReset += () => { s_Pending.Clear(); s_Active = new Scene { m_Index = -1 }; sceneLoaded = null; };
+            EngineLoop.OnReset += () => { s_Pending.Clear(); s_Active = new Scene(); sceneLoaded = null; };
         }
 
         /// <summary>The host's scene table: what each build index holds.</summary>
@@ -56,15 +52,7 @@ namespace UnityEngine.SceneManagement
             s_Table.Add(new Entry { Index = buildIndex, Name = name, Build = build });
         }
 
-        public static int sceneCountInBuildSettings => s_Table.Count;
-
         public static Scene GetActiveScene() => s_Active;
-
-        public static Scene GetSceneByBuildIndex(int index)
-        {
-            Entry e = s_Table.FirstOrDefault(x => x.Index == index);
-            return e == null ? new Scene { m_Index = -1 } : new Scene { m_Index = e.Index, m_Name = e.Name };
-        }
 
         static Entry Find(int index) => s_Table.FirstOrDefault(e => e.Index == index)
             ?? throw new ArgumentException("Scene with build index " + index + " is not in the build settings.");
@@ -79,8 +67,6 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Queue(Find(sceneBuildIndex), mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(Find(sceneName), mode);
 
         static AsyncOperation Queue(Entry scene, LoadSceneMode mode)
         {
@@ -109,8 +95,7 @@ namespace UnityEngine.SceneManagement
         {
             if (load.Mode == LoadSceneMode.Single)
                 EngineLoop.UnloadScene();
-            s_Active = new Scene { m_Index = load.Scene.Index, m_Name = load.Scene.Name };
-            Time.LevelLoaded();
+            s_Active = new Scene { m_Name = load.Scene.Name };
             EngineLoop.Deferred(load.Scene.Build);
             load.Op?.Complete();
             if (sceneLoaded == null) return;

@@ -14,7 +14,6 @@ namespace UnityEngine.UI
         {
             [SerializeField] string m_Text;
 
-            public OptionData() { }
             public OptionData(string text) { m_Text = text; }
 
             public string text { get => m_Text; set => m_Text = value; }

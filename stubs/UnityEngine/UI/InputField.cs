@@ -1,23 +1,13 @@
-// Stand-in for UnityEngine.UI.InputField: holds its text; setting text raises onValueChanged.
+// Stand-in for UnityEngine.UI.InputField: holds its text.
 // The host types like a player: ActivateInputField (refused unless active and interactable),
-// set text, DeactivateInputField (raises onEndEdit).
-using System;
-using UnityEngine.Events;
-
+// set text, DeactivateInputField.
 namespace UnityEngine.UI
 {
     public class InputField : Selectable
     {
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-
         string m_Text = string.Empty;
         bool m_Focused;
-        OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        SubmitEvent m_OnEndEdit = new SubmitEvent();
 
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public bool isFocused => m_Focused;
 
         public string text
@@ -28,7 +18,6 @@ namespace UnityEngine.UI
                 value = value ?? string.Empty;
                 if (m_Text == value) return;
                 m_Text = value;
-                m_OnValueChanged.Invoke(m_Text);
             }
         }
 
@@ -41,7 +30,6 @@ namespace UnityEngine.UI
         {
             if (!m_Focused) return;
             m_Focused = false;
-            m_OnEndEdit.Invoke(m_Text);
         }
     }
 }

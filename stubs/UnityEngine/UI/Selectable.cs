@@ -11,8 +11,6 @@ namespace UnityEngine.UI
     {
         bool m_Interactable = true;
 
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-
         public virtual bool IsInteractable()
         {
             if (!m_Interactable) return false;
@@ -42,16 +40,10 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Slider : Selectable
     {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-
         float m_MinValue, m_MaxValue = 1f, m_Value;
         bool m_WholeNumbers;
-        SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
 
         public virtual float value
         {
@@ -65,7 +57,6 @@ namespace UnityEngine.UI
             if (m_WholeNumbers) v = Mathf.Round(v);
             if (m_Value == v) return;
             m_Value = v;
-            m_OnValueChanged.Invoke(v);
         }
     }
 }
