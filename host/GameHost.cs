@@ -110,7 +110,7 @@ public static class GameHost
     /// drag with the whole move, then end-drag the next frame, to the object's handlers.</summary>
     static bool Drag(string name, Vector2 delta)
     {
-        MonoBehaviour[] handlers = Objects().Where(o => o.name == name || PathOf(o.transform).EndsWith("/" + name))
+        MonoBehaviour[] handlers = Objects().Where(o => Named(o.transform, name))
             .Select(o => o.GetComponents<MonoBehaviour>()).FirstOrDefault(h => h.Any(b => b is IDragHandler));
         if (handlers == null) return false;
         PointerEventData swipe = new PointerEventData(EventSystem.current) { delta = delta };
@@ -137,7 +137,7 @@ public static class GameHost
     public static T Find<T>(string name) where T : Component
     {
         T named = Objects().Select(o => o.GetComponent<T>())
-            .FirstOrDefault(c => c != null && (c.name == name || PathOf(c.transform).EndsWith("/" + name)));
+            .FirstOrDefault(c => c != null && Named(c.transform, name));
         if (named != null) return named;
         foreach (GameObject label in Objects().Where(o => o.GetComponent<TMP_Text>()?.text == name || o.GetComponent<Text>()?.text == name))
             for (Transform t = label.transform; t != null; t = t.parent)
@@ -156,6 +156,9 @@ public static class GameHost
     }
 
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+    /// <summary>Whether the object has that name, or its path ends with it.</summary>
+    static bool Named(Transform t, string name) => t.name == name || PathOf(t).EndsWith("/" + name);
 
     /// <summary>The screen: each active object that shows a text or takes input, with its text.</summary>
     public static void Show(TextWriter output)
