@@ -472,6 +472,7 @@ public class CapturePoint_Mode : BaseGameMode {
             bool ownerIsRed = ownersTeam == Team.Red;
 
             point.hud_info.m_Color = ownerIsRed ? ownColor : notOwnColor;
+            point.owner = Team.Red;
         }
         else if (point.ownerShip == 0)
         {
@@ -479,10 +480,12 @@ public class CapturePoint_Mode : BaseGameMode {
             bool ownerIsRed = ownersTeam == Team.Blue;
 
             point.hud_info.m_Color = ownerIsRed ? ownColor : notOwnColor;
+            point.owner = Team.Blue;
         }
         else
         {
             point.hud_info.m_Color = neturalColor;
+            point.owner = Team.None;
         }
     }
 

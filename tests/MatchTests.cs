@@ -287,6 +287,29 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>In Ann's capture point room (Ann is the master): her client starts the match, puts
+    /// the local player on Red and captures zone A; the zone reads as held by the local team.</summary>
+    [Fact]
+    public void OnAClientThatIsNotTheMasterAZoneTheMasterCapturedForItsTeamReadsAsOwned()
+    {
+        Flows.GuestInMainMenu();
+        Flows.Do("click Battle/Change", "wait 0.5", "click Rooms/OpenPanels");
+        PhotonNetwork.AddLobbyRoom("Ann's Game", 10, new Hashtable { { "GameMode", (byte)RougeGameManager.GameMode.CapturePoint }, { "LevelName", "DesertMap" },
+            { "LevelID", (byte)6 }, { "RedScore", (byte)0 }, { "BlueScore", (byte)0 }, { "A", (byte)100 }, { "B", (byte)100 }, { "C", (byte)100 } }, "Ann");
+        Flows.Do("click ServerList", "click Ann's Game");
+        EngineLoop.RunUntil(() => Flows.Scene == "DesertMap", 3f);
+        EngineLoop.Run(0.5f);
+        Match.myView.RPC("Start_Or_Join_Game", PhotonNetwork.player, (int)PhotonNetwork.time);
+        EngineLoop.Run(0.3f);
+        PhotonNetwork.player.SetCustomProperties(new Hashtable { { "Team", (byte)Team.Red } });
+        EngineLoop.Frame();
+        PhotonNetwork.room.SetCustomProperties(new Hashtable { { "A", (byte)200 } });
+        EngineLoop.Frame();
+        CapturePointData zone = Object.FindObjectOfType<CapturePoint_Mode>().getCapturePointData(CapturePoint_Mode.CapturePointLocation.A);
+        Assert.Equal((false, Team.Red, true), (PhotonNetwork.isMasterClient, zone.owner, zone.owned));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     static (string, string, Color)[] ChatLines() => GameHost.Find<Transform>("Chat Page/Panel/Messages").GetComponentsInChildren<MessageFeedWidget>()
         .Where(w => w.gameObject.activeSelf).Select(w => (w.firstText.text, w.secondText.text, w.firstText.color)).ToArray();
 
