@@ -244,6 +244,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
         if(playerController != null)
         {
             DestroyPlayer();
+            hasCreatedPlayer = false;
             Debug.Log("Player was already Spawned!");
         }
         EnterState(MatchState.InitMatch);
@@ -680,7 +681,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
     }
     public void UpdateScoreBoardEvent()
     {
-        matchEvents?.Invoke(MatchEventCode.UpdateScoreBoard, new object[] { getOwnerObject(), getOtherScore() });
+        matchEvents?.Invoke(MatchEventCode.UpdateScoreBoard, new object[] { getOwnerScore(), getOtherScore() });
     }
 
     public void GameEnded()

@@ -167,6 +167,22 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>The mode's restart of a match (it clears the match and starts it again): once Bob's
+    /// client registers again, the local player spawns again.</summary>
+    [Fact]
+    public void AMatchClearedAndStartedAgainSpawnsThePlayerAgain()
+    {
+        PhotonPlayer bob = Join(RougeGameManager.GameMode.FreeForAll);
+        Match.ClearLastMatch();
+        Match.StartGame();
+        EngineLoop.Run(0.5f);
+        Match.myView.RPC("RegisterPlayer", PhotonTargets.MasterClient, bob.ID);
+        EngineLoop.Run(2f);
+        Assert.Equal(MatchNetworkManager.MatchState.InGame, Match.matchState);
+        Assert.True(Match.GetNetworkPlayer() != null);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     [Fact]
     public void AFreeForAllKillCountsForBothShowsInTheFeedAndTheMaxScoreWinsThenContinueGoesThroughTheResults()
     {
