@@ -188,8 +188,7 @@ namespace RogueAgents.States.MatchNetworkStates
             if (PhotonNetwork.isMasterClient && matchManager.matchSetupCompleted && !shouldStartGame && Time.time >= enterTime + setupTimerate)
             {
                 shouldStartGame = true;
-                // This re-enters SettingUpMatch, whose Enter clears shouldStartGame again.
-                matchManager.EnterState(MatchNetworkManager.MatchState.SettingUpMatch);
+                matchManager.EnterState(MatchNetworkManager.MatchState.GameModeSetup);
             }
         }
     }
