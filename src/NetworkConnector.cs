@@ -406,6 +406,7 @@ public class NetworkConnector : Singleton<NetworkConnector>
             return;
 
         Dictionary<string, string> data = new Dictionary<string, string>();
+        List<UserDataType> keysSent = new List<UserDataType>(keysToSave);
         for (int i = 0; i < keysToSave.Count; i++)
         {
             if (!data.ContainsKey(GetKey(keysToSave[i])))
@@ -420,7 +421,8 @@ public class NetworkConnector : Singleton<NetworkConnector>
             (result) =>
             {
                 Debug.Log("Successfully updated user data");
-                keysToSave.Clear();
+                foreach (UserDataType key in keysSent)
+                    keysToSave.Remove(key);
 
                 if (methodWhenDone != null)
                     methodWhenDone();
@@ -482,7 +484,7 @@ public class NetworkConnector : Singleton<NetworkConnector>
                     return;
                 }
 
-                if (error.HttpCode != 1185 && error.HttpCode != 1014)
+                if ((int)error.Error != 1185 && (int)error.Error != 1014)
                 {
                     Singleton<PageManager>.GetInstance().OpenMessageBox(error.ErrorMessage, false, true);
                 }
@@ -526,7 +528,7 @@ public class NetworkConnector : Singleton<NetworkConnector>
     public void AddFriend(string _username, System.Action<AddFriendResult> successMethod, System.Action<PlayFabError> failureMethod)
     {
         AddFriendRequest request = new AddFriendRequest();
-        request.FriendUsername = _username + "asjkdbnaklsd";
+        request.FriendUsername = _username;
 
         PlayFabClientAPI.AddFriend(request,
 

@@ -165,6 +165,27 @@ public class MainMenuTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>A quick select of Bravo_2 is saved at once; Bravo_1, chosen before the server
+    /// answers, is saved after it, and a restart shows Bravo_1.</summary>
+    [Fact]
+    public void AChoiceMadeWhileTheLastSaveIsOnItsWayIsSavedToo()
+    {
+        Flows.NewAccountInMainMenu("tester", "secret1");
+        Tab("Characters");
+        CharacterSelectionPage page = GameHost.Find<CharacterSelectionPage>("Character Selection Page");
+        Flows.Do("click Bravo_2");
+        page.QuickSelect();
+        page.SelectCharacter("Bravo_1");
+        page.Select();
+        EngineLoop.Run(0.6f);
+
+        Flows.ToConnectionScene(fresh: false);
+        Flows.Login("tester", "secret1");
+        Flows.RunUntilScene("MainMenu");
+        Assert.Equal("Bravo_1", CharacterManager.GetInstance().selectedCharacter.characterID);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     [Fact]
     public void BuyingACharacterGoesToTheStoreWithoutCashElseTheServerSellsIt()
     {

@@ -188,6 +188,17 @@ public class SettingsSocialTests
     }
 
     [Fact]
+    public void AddingAFriendByUsernameFindsThatPlayer()
+    {
+        TesterWithFriends();
+        string answer = null;
+        NetworkConnector.GetInstance().AddFriend("erin", r => answer = "added", e => answer = e.ErrorMessage);
+        EngineLoop.Frame();
+        Assert.Equal("added", answer);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void SendingAcceptingAndRemovingChangeBothPlayersListsOnTheServer()
     {
         TesterWithFriends();
