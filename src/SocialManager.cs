@@ -389,7 +389,7 @@ public class SocialManager : Singleton<SocialManager>
     {
         int XP = 0;
 
-        for (int i = 0; i < profile.Statistics.Count; i++)
+        for (int i = 0; profile.Statistics != null && i < profile.Statistics.Count; i++)
         {
             if (profile.Statistics[i].Name == "XP")
             {
@@ -429,6 +429,8 @@ public class SocialManager : Singleton<SocialManager>
                 PhotonNetworkManager.GetInstance().FindFriends(UpdateFriendOnlineStatus);
             }, () =>
             {
+                lastSyncTime = Time.time + syncRate;
+                syncing = false;
             });
         }
     }
