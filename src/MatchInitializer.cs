@@ -127,7 +127,8 @@ public class MatchInitializer : NetworkSingleton<MatchInitializer>
     void StartTestGame()
     {
         Debug.Log("Starting test game");
-        this.fadeComponentGo.SetActive(false);
+        if (this.fadeComponentGo)
+            this.fadeComponentGo.SetActive(false);
         this.Connect();
         Application.targetFrameRate = 60;
     }

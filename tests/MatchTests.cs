@@ -167,6 +167,20 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>The test match on a map whose pages have no screen fade starts all the same.</summary>
+    [Fact]
+    public void TheTestMatchStartsOnAMapWithNoScreenFade()
+    {
+        World.Fresh();
+        GameHost.Start();
+        Flows.Do("load DesertMap");
+        Object.FindObjectOfType<MatchInitializer>().fadeComponentGo = null;
+        PageManager.GetInstance().screenFadeComponent = null;
+        EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility != null, 3f);
+        Assert.Equal("myRoom", PhotonNetwork.room?.Name);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     /// <summary>The mode's restart of a match (it clears the match and starts it again): once Bob's
     /// client registers again, the local player spawns again.</summary>
     [Fact]
