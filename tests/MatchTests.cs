@@ -181,6 +181,19 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>A map played outside the test mode while no connection is ready runs the test game:
+    /// its room names no scene, so joining it loads none and the message queue keeps running.</summary>
+    [Fact]
+    public void AMapPlayedWithNoConnectionRunsTheTestGameInItsOwnRoom()
+    {
+        Flows.ToConnectionScene();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("DesertMap");
+        EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility != null, 3f);
+        EngineLoop.Run(0.5f);
+        Assert.Equal(("DesertMap", "myRoom", true), (Flows.Scene, PhotonNetwork.room.Name, PhotonNetwork.isMessageQueueRunning));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     /// <summary>The mode's restart of a match (it clears the match and starts it again): once Bob's
     /// client registers again, the local player spawns again.</summary>
     [Fact]

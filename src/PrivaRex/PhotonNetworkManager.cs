@@ -272,7 +272,7 @@ namespace PrivaRex {
 		#region Join and Create Room
 		/// <summary>
 		/// Map given by name only, so no SceneID is set. MoveToGameScene reads SceneID after a
-		/// join, so rooms made by this overload don't carry what that coroutine needs.
+		/// join, so a room made by this overload loads no scene.
 		/// </summary>
 		public void CreateRoom(int gameMode, int maxPlayer, string RoomName, string mapName)
 		{
@@ -359,8 +359,10 @@ namespace PrivaRex {
 			// The 0 means no player-count filter, only the GameMode property must match.
 			if (PhotonNetwork.JoinRandomRoom(expectedCustomRoomProperties, 0))
             {
-				// Unlike the other invocations, this one has no null check.
-				gameChangeEvent(((int)CloudGameState.OnSearching));
+				if (gameChangeEvent != null)
+				{
+					gameChangeEvent(((int)CloudGameState.OnSearching));
+				}
 			}
 		}
 		public void JoinMatch(string matchName)
@@ -380,9 +382,11 @@ namespace PrivaRex {
 			while (PhotonNetwork.room == null) {
 				yield return null;
 			}
+			if (!PhotonNetwork.room.CustomProperties.ContainsKey(PropertiesKeys.SceneID))
+				yield break;
 			PhotonNetwork.isMessageQueueRunning = false;
 			Debug.Log("Loading this map: " + mapToLoad);
-			// The unboxed value must be a byte; a room without SceneID makes this cast throw.
+			// The unboxed value must be a byte.
 			RougeGameManager.GameScenes scene = (RougeGameManager.GameScenes)(byte)PhotonNetwork.room.CustomProperties[PropertiesKeys.SceneID];
 			RougeGameManager.GetInstance().LoadLevel_Async(scene, false);
 		}
