@@ -295,6 +295,7 @@ public class NetworkPlayer : Photon.PunBehaviour
             return hasConfirmed(playerId) == check;
         });
 
+        playerInitComfirmation[playerId] = false;
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.Done, (byte)0);
         yield return new WaitUntil(() =>
         {
