@@ -167,6 +167,49 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>The test match on a map whose pages have no screen fade starts all the same.</summary>
+    [Fact]
+    public void TheTestMatchStartsOnAMapWithNoScreenFade()
+    {
+        World.Fresh();
+        GameHost.Start();
+        Flows.Do("load DesertMap");
+        Object.FindObjectOfType<MatchInitializer>().fadeComponentGo = null;
+        PageManager.GetInstance().screenFadeComponent = null;
+        EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility != null, 3f);
+        Assert.Equal("myRoom", PhotonNetwork.room?.Name);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    /// <summary>A map played outside the test mode while no connection is ready runs the test game:
+    /// its room names no scene, so joining it loads none and the message queue keeps running.</summary>
+    [Fact]
+    public void AMapPlayedWithNoConnectionRunsTheTestGameInItsOwnRoom()
+    {
+        Flows.ToConnectionScene();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("DesertMap");
+        EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility != null, 3f);
+        EngineLoop.Run(0.5f);
+        Assert.Equal(("DesertMap", "myRoom", true), (Flows.Scene, PhotonNetwork.room.Name, PhotonNetwork.isMessageQueueRunning));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    /// <summary>The mode's restart of a match (it clears the match and starts it again): once Bob's
+    /// client registers again, the local player spawns again.</summary>
+    [Fact]
+    public void AMatchClearedAndStartedAgainSpawnsThePlayerAgain()
+    {
+        PhotonPlayer bob = Join(RougeGameManager.GameMode.FreeForAll);
+        Match.ClearLastMatch();
+        Match.StartGame();
+        EngineLoop.Run(0.5f);
+        Match.myView.RPC("RegisterPlayer", PhotonTargets.MasterClient, bob.ID);
+        EngineLoop.Run(2f);
+        Assert.Equal(MatchNetworkManager.MatchState.InGame, Match.matchState);
+        Assert.True(Match.GetNetworkPlayer() != null);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     [Fact]
     public void AFreeForAllKillCountsForBothShowsInTheFeedAndTheMaxScoreWinsThenContinueGoesThroughTheResults()
     {
@@ -284,6 +327,29 @@ public class MatchTests
         Assert.Equal(("0", "8"), (Text("ownerScore"), Text("otherScore")));
         Image bar = GameHost.Find<Image>("Zone A/fillImage");
         Assert.Equal((Color.red, 1f), (bar.color, Mathf.Round(bar.fillAmount * 100) / 100));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    /// <summary>In Ann's capture point room (Ann is the master): her client starts the match, puts
+    /// the local player on Red and captures zone A; the zone reads as held by the local team.</summary>
+    [Fact]
+    public void OnAClientThatIsNotTheMasterAZoneTheMasterCapturedForItsTeamReadsAsOwned()
+    {
+        Flows.GuestInMainMenu();
+        Flows.Do("click Battle/Change", "wait 0.5", "click Rooms/OpenPanels");
+        PhotonNetwork.AddLobbyRoom("Ann's Game", 10, new Hashtable { { "GameMode", (byte)RougeGameManager.GameMode.CapturePoint }, { "LevelName", "DesertMap" },
+            { "LevelID", (byte)6 }, { "RedScore", (byte)0 }, { "BlueScore", (byte)0 }, { "A", (byte)100 }, { "B", (byte)100 }, { "C", (byte)100 } }, "Ann");
+        Flows.Do("click ServerList", "click Ann's Game");
+        EngineLoop.RunUntil(() => Flows.Scene == "DesertMap", 3f);
+        EngineLoop.Run(0.5f);
+        Match.myView.RPC("Start_Or_Join_Game", PhotonNetwork.player, (int)PhotonNetwork.time);
+        EngineLoop.Run(0.3f);
+        PhotonNetwork.player.SetCustomProperties(new Hashtable { { "Team", (byte)Team.Red } });
+        EngineLoop.Frame();
+        PhotonNetwork.room.SetCustomProperties(new Hashtable { { "A", (byte)200 } });
+        EngineLoop.Frame();
+        CapturePointData zone = Object.FindObjectOfType<CapturePoint_Mode>().getCapturePointData(CapturePoint_Mode.CapturePointLocation.A);
+        Assert.Equal((false, Team.Red, true), (PhotonNetwork.isMasterClient, zone.owner, zone.owned));
         Assert.Empty(EngineLoop.Errors);
     }
 
