@@ -17,7 +17,7 @@ public static class Extensions_Camera {
         if (hit.transform != null) {
             return hit.point;
         } else {
-            return Camera.main.ScreenToWorldPoint(new Vector3(Screen.width / 2, Screen.height / 2, maxFocusedDistance));
+            return c.ScreenToWorldPoint(new Vector3(Screen.width / 2, Screen.height / 2, maxFocusedDistance));
         }
     }
 

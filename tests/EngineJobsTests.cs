@@ -77,6 +77,10 @@ public class EngineJobsTests
         cam.transform.rotation = Quaternion.Euler(0, 180, 0);
         Vector3 far = camera.GetFocusedPoint(50);
         Assert.True((far - new Vector3(0, 0, -50)).magnitude < 0.01f, far.ToString());
+        Camera scope = new GameObject("Scope").AddComponent<Camera>();
+        scope.transform.position = new Vector3(0, 20, 0);
+        Vector3 scoped = scope.GetFocusedPoint(50);
+        Assert.True((scoped - new Vector3(0, 20, 50)).magnitude < 0.01f, scoped.ToString());
     }
 
     [Fact]
