@@ -8,8 +8,8 @@ public static class Extensions_Rect_GetValues {
     /// </summary>
     public static Vector2[] GetCorners(this Rect r) {
         Vector2[] points = new Vector2[4];
-        points[0] = r.position + new Vector2(0, 1);
-        points[1] = new Vector2(r.position.x + r.width, r.position.y + 1);
+        points[0] = r.position;
+        points[1] = new Vector2(r.position.x + r.width, r.position.y);
         points[2] = (new Vector2(r.position.x + r.width, r.position.y + r.height));
         points[3] = (new Vector2(r.position.x, r.position.y + r.height));
         return points;

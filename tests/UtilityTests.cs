@@ -19,7 +19,7 @@ public class UtilityTests
         Assert.Equal(new Rect(5, 5, 90, 40), new Rect(0, 0, 100, 50).Reduce(5));
         Assert.Equal(new Rect(10, 150, 100, 0), new Rect(10, 50, 100, 100).BottomRect());
         Assert.Equal(new Rect(3, 4, 10, 7), new Rect(1, 1, 10, 10).WithHeight(7).IncrPos(new Vector2(2, 3)));
-        Assert.Equal(new Vector2(10, 10), new Rect(0, 0, 10, 10).GetCorners()[2]);
+        Assert.Equal(new[] { new Vector2(0, 0), new Vector2(10, 0), new Vector2(10, 10), new Vector2(0, 10) }, new Rect(0, 0, 10, 10).GetCorners());
     }
 
     [Fact]
