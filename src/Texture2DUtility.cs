@@ -14,6 +14,7 @@ public static class Texture2DUtility
             if (m_BlackTexture == null)
             {
                 m_BlackTexture = CreateFillTexture(1, 1, Color.black);
+                m_BlackTexture.Apply();
             }
             return m_BlackTexture;
         }
