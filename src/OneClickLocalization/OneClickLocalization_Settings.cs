@@ -27,6 +27,7 @@ namespace OneClickLocalization
                     if (_instance == null)
                     {
                         _instance = CreateInstance<OneClickLocalization_Settings>();
+                        _instance.Reset();
                         Debug.Log("[OneClickLocalization] Missing config file. Using Default!");
                     }
                 }
