@@ -90,6 +90,8 @@ public class UtilityTests
         var random = new vFisherYatesRandom();
         for (int pass = 0; pass < 3; pass++)
             Assert.Equal(new[] { 0, 1, 2, 3, 4 }, Enumerable.Range(0, 5).Select(_ => random.Next(5)).OrderBy(x => x));
+        for (int i = 0; i < 4; i++) random.Next(5);
+        Assert.Equal(new[] { 0, 1, 2 }, Enumerable.Range(0, 3).Select(_ => random.Next(3)).OrderBy(x => x));
         Assert.Equal(new[] { 3, 4, 5 }, Enumerable.Range(0, 3).Select(_ => random.Range(3, 5)).OrderBy(x => x));
         Assert.Equal(new[] { 10, 11, 12 }, Enumerable.Range(0, 3).Select(_ => random.Range(10, 12)).OrderBy(x => x));
         Assert.Equal(7, random.Range(7, 7));
