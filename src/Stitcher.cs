@@ -54,9 +54,9 @@ public static class Stitcher
 
         private void Catalog(Transform transform)
         {
-            // A name already present is replaced even when this transform has no
-            // SkinnedMeshRenderer, so that entry may lack one later.
-            if (this.ContainsKey(transform.name))
+            // A name already present is replaced only by another transform with a
+            // SkinnedMeshRenderer, so every entry keeps one.
+            if (this.ContainsKey(transform.name) && transform.GetComponent<SkinnedMeshRenderer>() != null)
             {
                 this.Remove(transform.name);
                 this.Add(transform.name, transform);

@@ -103,6 +103,7 @@ public class EngineJobsTests
         SkinnedMeshRenderer skin = shirt.gameObject.AddComponent<SkinnedMeshRenderer>();
         skin.bones = new[] { clothPelvis, Bone(clothing, "tail") };
         Cloth cloth = shirt.gameObject.AddComponent<Cloth>();
+        Bone(clothing, "shirt");    // an empty object named as the mesh, after it
 
         Stitcher.Stitch(clothing, avatar, "Outfit");
         EngineLoop.Frame();
