@@ -499,10 +499,9 @@ public class VaultAbility : Ability {
 
                     playerAnimator.CrossFade(animationHash, 0.2f, 0, currentMecMotion.matchMotions[matchMotionIndex].startOffset);
 
-                    // These use _j, the root index from the finished motion, before matchRootIndex
-                    // is reset to 0.
-                    playerController.EnableCharacterController(!currentMatchMotion.matchRoot[_j].disableController);
-                    playerController.ScaleController(currentMatchMotion.matchRoot[_j].scaleController);
+                    // The new motion starts on its first root segment.
+                    playerController.EnableCharacterController(!currentMatchMotion.matchRoot[0].disableController);
+                    playerController.ScaleController(currentMatchMotion.matchRoot[0].scaleController);
                     matchRootIndex = 0;
                     currentMatchMotion.matchRoot[matchRootIndex].Init();
                 }
@@ -519,8 +518,8 @@ public class VaultAbility : Ability {
 
                 currentMatchMotion.matchRoot[matchRootIndex].Init();
 
-                playerController.EnableCharacterController(!currentMatchMotion.matchRoot[_j].disableController);
-                playerController.ScaleController(currentMatchMotion.matchRoot[_j].scaleController);
+                playerController.EnableCharacterController(!currentMatchMotion.matchRoot[matchRootIndex].disableController);
+                playerController.ScaleController(currentMatchMotion.matchRoot[matchRootIndex].scaleController);
 
                 Debug.Log(currentMatchMotion.matchRoot[_j].disableController);
             }

@@ -272,6 +272,27 @@ public class AbilityTests
     }
 
     /// <summary>
+    /// The climb onto the platform as a Mixed move: its own motion (a first segment without the
+    /// controller, a second with it), then a motion of one segment.
+    /// </summary>
+    [Fact]
+    public void AMixedMovePlaysItsMotionsInTurnEachSegmentWithItsOwnController()
+    {
+        StartMatch();
+        MecMotion move = AnimationHashHandler.GetInstance().GetVaultMecMotion(VaultAbility.VaultType.LowClimb);
+        move.mecType = MecMotion.MecType.Mixed;
+        move.matchMotions.Add(new MatchMotion { AnimName = "Medium Climb", startOffset = 0.7f, matchRoot = new System.Collections.Generic.List<MatchRoot> { new MatchRoot { endNormalizeTime = 0.85f } } });
+        Bounds b = Stand("Platform", 1f);
+        Do("button Jump");
+        EngineLoop.Run(0.4f);
+        Assert.True(player.getCharacterController().enabled);
+        EngineLoop.Run(0.6f);
+        Assert.Equal(Kind.Locomotive, player.currentAbilityType);
+        Assert.Equal(b.max.y, body.position.y, 2);
+        NoErrors();
+    }
+
+    /// <summary>
     /// Another player's copy plays the moves its client sends: the ability with its start data, then
     /// the sub-states. The copy is added to the room as PlayerTests adds one (the match leaves test mode).
     /// </summary>
