@@ -733,7 +733,8 @@ public class CoverAbility : Ability
 			bool hit = false;
 			// The probe starts half a unit behind the character and overwrites rayhit. A new hit
 			// updates the wall normal used by rotation and movement. If both probes miss, the
-			// character exits cover.
+			// character exits cover. The fallback probe keeps the wall normal from before the first.
+			Vector3 wallNormal = rayhit.normal;
 			hit = Physics.Raycast(myTransform.TransformPoint(0.0f, 0.25f, -0.5f),
 													-rayhit.normal, 
 													out rayhit, 1.5f, coverLayer);
@@ -741,7 +742,7 @@ public class CoverAbility : Ability
 			{
 				hit = Physics.SphereCast(	myTransform.TransformPoint(0.0f,0.75f,-0.5f), 
 											playerController.getCharacterController().radius/2, 
-											-rayhit.normal, out rayhit, 1.5f, coverLayer);
+											-wallNormal, out rayhit, 1.5f, coverLayer);
 				if(!hit)
 				{
 					ExitCover();

@@ -95,6 +95,26 @@ public class AbilityTests
     }
 
     [Fact]
+    public void CoverIsKeptSlidingPastASeamInTheWall()
+    {
+        StartMatch();
+        // A low wall in two halves with a narrow seam between them.
+        foreach (float x in new[] { -13.075f, -10.925f })
+        {
+            GameObject half = new GameObject("Split Cover") { layer = Prefabs.WallLayer };
+            half.transform.position = new Vector3(x, 0.55f, 4);
+            half.AddComponent<BoxCollider>().size = new Vector3(2, 1.1f, 0.5f);
+        }
+        Stand("Split Cover", 1.5f);
+        Do("button Roll");
+        EngineLoop.Run(1f);
+        Hold("Horizontal", 1.5f);
+        Assert.Equal(Kind.Cover, player.currentAbilityType);
+        Assert.True(body.position.x > -11.5f, body.position.ToString());
+        NoErrors();
+    }
+
+    [Fact]
     public void AimingFromCoverPicksTheCentreOrTheEdgeAndATallWallOnlyAllowsItsEdges()
     {
         StartMatch();
