@@ -700,7 +700,7 @@ public class CoverAbility : Ability
 	void FaceCameraForward()
 	{
 		// Lerp the spine up
-		vSpineAngle = Mathf.LerpAngle(vSpineAngle, cameraPivot.eulerAngles.x, Time.time * 1.5f);
+		vSpineAngle = Mathf.LerpAngle(vSpineAngle, cameraPivot.eulerAngles.x, Time.deltaTime * 1.5f);
 
 		float eulerY = cameraTransform.eulerAngles.y;
 
