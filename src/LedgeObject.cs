@@ -350,11 +350,10 @@ public class LedgeObject : MonoBehaviour
         // Casts back 2 units from a point 1.25 units in front of the ledge, so it can reach a
         // ledge just behind it.
         bool hasHit = Physics.Raycast(transform.TransformPoint(Vector3.forward * 1.25f), -transform.forward, out hit, 2f, 1<<gameObject.layer);
-        hasPivotLedge = hasHit;
+        // A ray that hits this ledge itself found no pivot.
+        hasPivotLedge = hasHit && hit.transform != transform;
         if (hasPivotLedge)
         {
-            // If the ray hits this ledge itself, the flag is set but the previous pivot reference
-            // is kept.
             if (hit.transform != transform)
             {
                 pivorLedge = hit.transform.GetComponent<LedgeObject>();

@@ -213,6 +213,7 @@ public class AbilityTests
     public void FromALedgeThePlayerJumpsUpToTheTopLedgeAndClimbsOntoTheWallOrDrops()
     {
         StartMatch();
+        GameObject.Find("Ledge West").GetComponent<LedgeObject>().FindPivot();
         Stand("Ledge West", 1f);
         Do("button Jump");
         EngineLoop.Run(1.2f);
