@@ -107,9 +107,8 @@ public partial class LedgeNavigator : MonoBehaviour {
         // The offset is rotated into the navigator's frame, so a position of (0,0.1,0) always
         // moves the hand along the ledge's local up.
         ikTransform.position = myTransform.position + (myTransform.rotation * ledgeIKOffset.position);
-        // localEulerAngles is zero here, so only the offset's eulerAngles vector feeds
-        // LookRotation, and it is used as a look direction, not as angles.
-        ikTransform.rotation = myTransform.rotation * Quaternion.LookRotation(myTransform.localEulerAngles + ledgeIKOffset.eulerAngles);
+        // localEulerAngles is zero here, so only the offset's eulerAngles turn the hand.
+        ikTransform.rotation = myTransform.rotation * Quaternion.Euler(myTransform.localEulerAngles + ledgeIKOffset.eulerAngles);
     }
 
     /* Helper methods */

@@ -180,9 +180,11 @@ public class AbilityTests
         Vector3 start = body.position;
         Do("button Jump");
         Assert.Equal((Kind.Climb, "Grab Ledge"), (player.currentAbilityType, Clip));
+        climb.ledgeNavigator.rightHandOffset.eulerAngles = new Vector3(0, 0, 30);
         EngineLoop.Run(1.2f);
         Assert.Equal(Climb.Stationary, climb.currentState);
         Near(Hang(west, start), body.position);
+        Assert.Equal(0f, Quaternion.Angle(west.rotation * Quaternion.Euler(0, 0, 30), climb.ledgeNavigator.rightHandIK.rotation), 1);
 
         Hold("Horizontal", 0.5f, -1);
         Assert.InRange(body.position.x, west.position.x - west.lossyScale.x / 2, start.x - 0.5f);
