@@ -95,6 +95,26 @@ public class AbilityTests
     }
 
     [Fact]
+    public void CoverIsKeptSlidingPastASeamInTheWall()
+    {
+        StartMatch();
+        // A low wall in two halves with a narrow seam between them.
+        foreach (float x in new[] { -13.075f, -10.925f })
+        {
+            GameObject half = new GameObject("Split Cover") { layer = Prefabs.WallLayer };
+            half.transform.position = new Vector3(x, 0.55f, 4);
+            half.AddComponent<BoxCollider>().size = new Vector3(2, 1.1f, 0.5f);
+        }
+        Stand("Split Cover", 1.5f);
+        Do("button Roll");
+        EngineLoop.Run(1f);
+        Hold("Horizontal", 1.5f);
+        Assert.Equal(Kind.Cover, player.currentAbilityType);
+        Assert.True(body.position.x > -11.5f, body.position.ToString());
+        NoErrors();
+    }
+
+    [Fact]
     public void AimingFromCoverPicksTheCentreOrTheEdgeAndATallWallOnlyAllowsItsEdges()
     {
         StartMatch();
@@ -160,9 +180,11 @@ public class AbilityTests
         Vector3 start = body.position;
         Do("button Jump");
         Assert.Equal((Kind.Climb, "Grab Ledge"), (player.currentAbilityType, Clip));
+        climb.ledgeNavigator.rightHandOffset.eulerAngles = new Vector3(0, 0, 30);
         EngineLoop.Run(1.2f);
         Assert.Equal(Climb.Stationary, climb.currentState);
         Near(Hang(west, start), body.position);
+        Assert.Equal(0f, Quaternion.Angle(west.rotation * Quaternion.Euler(0, 0, 30), climb.ledgeNavigator.rightHandIK.rotation), 1);
 
         Hold("Horizontal", 0.5f, -1);
         Assert.InRange(body.position.x, west.position.x - west.lossyScale.x / 2, start.x - 0.5f);
@@ -193,6 +215,7 @@ public class AbilityTests
     public void FromALedgeThePlayerJumpsUpToTheTopLedgeAndClimbsOntoTheWallOrDrops()
     {
         StartMatch();
+        GameObject.Find("Ledge West").GetComponent<LedgeObject>().FindPivot();
         Stand("Ledge West", 1f);
         Do("button Jump");
         EngineLoop.Run(1.2f);
@@ -268,6 +291,27 @@ public class AbilityTests
         Stand("Spawn Cover 1", 1f);
         Do("button Jump");
         Assert.Equal((Kind.Locomotive, LocomotiveAbility.MovementState.StandJump), (player.currentAbilityType, player.GetComponent<NetworkPlayer>().locomotiveAbility.movementState));
+        NoErrors();
+    }
+
+    /// <summary>
+    /// The climb onto the platform as a Mixed move: its own motion (a first segment without the
+    /// controller, a second with it), then a motion of one segment.
+    /// </summary>
+    [Fact]
+    public void AMixedMovePlaysItsMotionsInTurnEachSegmentWithItsOwnController()
+    {
+        StartMatch();
+        MecMotion move = AnimationHashHandler.GetInstance().GetVaultMecMotion(VaultAbility.VaultType.LowClimb);
+        move.mecType = MecMotion.MecType.Mixed;
+        move.matchMotions.Add(new MatchMotion { AnimName = "Medium Climb", startOffset = 0.7f, matchRoot = new System.Collections.Generic.List<MatchRoot> { new MatchRoot { endNormalizeTime = 0.85f } } });
+        Bounds b = Stand("Platform", 1f);
+        Do("button Jump");
+        EngineLoop.Run(0.4f);
+        Assert.True(player.getCharacterController().enabled);
+        EngineLoop.Run(0.6f);
+        Assert.Equal(Kind.Locomotive, player.currentAbilityType);
+        Assert.Equal(b.max.y, body.position.y, 2);
         NoErrors();
     }
 
