@@ -375,7 +375,7 @@ public partial class DamageReceiver : PunBehaviour
         Hashtable changedProps = playerAndUpdatedProps[1] as Hashtable;
 
         object hpObject;
-        if (PhotonNetwork.isMasterClient && targetPlayer == PhotonNetwork.player &&
+        if (PhotonNetwork.isMasterClient && targetPlayer == photonView.owner &&
             changedProps.TryGetValue("PlayerHP", out hpObject))
         {
             var playerHp = (byte)hpObject;

@@ -264,6 +264,26 @@ public class PlayerTests
     }
 
     [Fact]
+    public void InATeamMatchAHealScalesOrClearsTheAssistRecordsOfTheHealedPlayerAlone()
+    {
+        PhotonPlayer bob = MatchTests.Join(RougeGameManager.GameMode.TeamDeathMatch);
+        NetworkPlayer player = MatchNetworkManager.GetInstance().GetNetworkPlayer();
+        DamageReceiver bobs = MatchTests.Body(bob, new Vector3(5, 0, 25)).GetComponent<DamageReceiver>();
+        bobs.Damage(Vector3.zero, 30, HumanBodyBones.Chest);
+        // Bob hits back; the local player heals back to 150, which leaves Bob's records as they are.
+        player.photonView.RPC("playerHit_Master", PhotonTargets.MasterClient, bob.ID, (byte)20, (byte)HumanBodyBones.Chest, (byte)DamageReceiver.DamageType.Bullet);
+        EngineLoop.Run(3f);
+        Assert.Equal(150f, Health(player));
+        Assert.Equal(30, bobs.shooterDetails.Single().damageApplied);
+        // Bob's client heals him from 120 to 135, then to 150.
+        bob.SetCustomProperties(new Hashtable { { "PlayerHP", (byte)135 } });
+        Assert.Equal(27, bobs.shooterDetails.Single().damageApplied);
+        bob.SetCustomProperties(new Hashtable { { "PlayerHP", (byte)150 } });
+        Assert.Empty(bobs.shooterDetails);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void AtNoHealthTheKillIsRegisteredTheDeadAbilityRunsAndThePlayerRespawnsAfterTheDeathWait()
     {
         PhotonPlayer bob = MatchTests.Join(RougeGameManager.GameMode.FreeForAll);
