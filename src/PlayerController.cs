@@ -636,7 +636,7 @@ public class PlayerController : MonoBehaviour
 	public float getGroundZVelocity()
 	{
 		//the angle of the character rotation times and transfor to local space to get the velocity of character's controller
-		return (myTransform.rotation * characterController.velocity).z;
+		return (Quaternion.Inverse(myTransform.rotation) * characterController.velocity).z;
 	}
 
 	public Vector3 getCharacterVelocity()

@@ -87,6 +87,8 @@ public class PlayerTests
         Hold("Vertical", 1f);
         Assert.InRange(model.position.x - start.x, 6f, 6.6f);
         Assert.InRange(Mathf.Abs(model.position.z - start.z), 0f, 0.1f);
+        // Facing east, the whole speed is forward in the body's own space.
+        Assert.InRange(player.GetComponent<PlayerController>().getGroundZVelocity(), 6f, 6.6f);
 
         Do("button Fire2");
         start = model.position;
