@@ -114,6 +114,23 @@ public class PlayerTests
     }
 
     [Fact]
+    public void AimPressedDuringAnAimedDodgeEndsItInMoveEndNotBackInAiming()
+    {
+        LocomotiveAbility locomotive = StartMatch().locomotiveAbility;
+        Do("button Fire2");
+        EngineLoop.Run(0.5f);
+        Input.SetAxis("Horizontal", 1);
+        EngineLoop.Frame();
+        Do("button Dodge");
+        EngineLoop.Run(0.2f);
+        Do("button Fire2");
+        EngineLoop.RunUntil(() => locomotive.movementState != LocomotiveAbility.MovementState.Dodge, 1f);
+        Input.SetAxis("Horizontal", 0);
+        Assert.Equal((LocomotiveAbility.MovementState.MoveEnd, false), (locomotive.movementState, locomotive.isAiming));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void EachShotSpendsARoundAndHitsWhatTheCrosshairIsOnAndAnEmptyMagazineReloads()
     {
         NetworkPlayer player = StartMatch();

@@ -76,11 +76,12 @@ namespace RogueAgents.States.LocomotiveAbilityStates
 
 			if(wantsToLeaveAim){
 				if(playerAnimator.getBaseStateInfo().normalizedTime > 0.35f){
-					// With the latch set this clears isAiming and sets isFiring; nothing returns
-					// here, so later checks in the same frame can still change state.
+					// With the latch set this clears isAiming and sets isFiring, and returns so
+					// later checks in the same frame cannot override the MoveEnd.
 					locomotiveAbility.isAiming = !wantsToLeaveAim;
 					locomotiveAbility.isFiring = wantsToLeaveAim;
 					locomotiveAbility.SetMovementState(LocomotiveAbility.MovementState.MoveEnd, false);
+					return;
 				}
 			}
 
