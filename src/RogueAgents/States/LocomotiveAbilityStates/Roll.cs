@@ -29,6 +29,7 @@ namespace RogueAgents.States.LocomotiveAbilityStates
 			locomotiveAbility.EnableWeaponControl(false);
 			wantsToAim = false;
 			wantsToFire = false;
+			wasGrounded = true;
 
 			locomotiveAbility.ScaleController(true);
 		}
@@ -44,8 +45,7 @@ namespace RogueAgents.States.LocomotiveAbilityStates
 			if(playerAnimator.isInTransition(0))
 				return;
 
-			// wasGrounded starts true and is not reset in Enter, so its value carries over between
-			// rolls.
+			// wasGrounded is reset to true in Enter, to match the 0.85 set there.
 			if(wasGrounded != locomotiveAbility.grounded){
 				playerAnimator.SetVelocityMultiplier(wasGrounded ? 0.45f : 0.85f);
 				wasGrounded = locomotiveAbility.grounded;
@@ -73,9 +73,9 @@ namespace RogueAgents.States.LocomotiveAbilityStates
 				if(playerAnimator.getBaseStateInfo().normalizedTime > 0.7f){
 					locomotiveAbility.isAiming = wantsToAim;
 					locomotiveAbility.isFiring = wantsToFire;
-					// No return here, so the exit checks below may still change state in the same
-					// frame.
+					// Returns so the exit checks below cannot override the Aiming in the same frame.
 					locomotiveAbility.SetMovementState(LocomotiveAbility.MovementState.Aiming, false);
+					return;
 				}
 			}
 
