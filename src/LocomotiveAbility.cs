@@ -529,7 +529,7 @@ public class LocomotiveAbility : Ability
 
 	void						FaceCameraForward()
 	{
-		vSpineAngle = Mathf.LerpAngle(vSpineAngle, cameraPivot.eulerAngles.x, Time.time * 1.5f );
+		vSpineAngle = Mathf.LerpAngle(vSpineAngle, cameraPivot.eulerAngles.x, Time.deltaTime * 1.5f );
 		float angleOffet = 0f;
 
 		float hPivotAngle = cameraPivot.eulerAngles.y;

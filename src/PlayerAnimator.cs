@@ -216,12 +216,11 @@ public partial class PlayerAnimator : MonoBehaviour
         {
             if (lookAtTransform)
             {
-                // The lerp factor grows with Time.time and is clamped to 1 by Mathf.Lerp, so after
-                // the first seconds of play the weight snaps to 0.55 or 0 instead of easing.
+                // The weight eases towards 0.55 or 0 by a frame-time factor.
                 if (useLookAt)
-                    lookAtWeight = Mathf.Lerp(lookAtWeight, 0.55f, Time.time * 0.5f);
+                    lookAtWeight = Mathf.Lerp(lookAtWeight, 0.55f, Time.deltaTime * 0.5f);
                 else
-                    lookAtWeight = Mathf.Lerp(lookAtWeight, 0f, Time.time);
+                    lookAtWeight = Mathf.Lerp(lookAtWeight, 0f, Time.deltaTime);
                 animator.SetLookAtWeight(lookAtWeight);
                 animator.SetLookAtPosition(lookAtTransform.position);
             }
