@@ -87,6 +87,8 @@ public class PlayerTests
         Hold("Vertical", 1f);
         Assert.InRange(model.position.x - start.x, 6f, 6.6f);
         Assert.InRange(Mathf.Abs(model.position.z - start.z), 0f, 0.1f);
+        // Facing east, the whole speed is forward in the body's own space.
+        Assert.InRange(player.GetComponent<PlayerController>().getGroundZVelocity(), 6f, 6.6f);
 
         Do("button Fire2");
         start = model.position;
@@ -108,6 +110,23 @@ public class PlayerTests
         Assert.Equal(LocomotiveAbility.MovementState.Land, locomotive.movementState);
         EngineLoop.Run(1f);
         Assert.Equal(LocomotiveAbility.MovementState.Stationary, locomotive.movementState);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void AimPressedDuringAnAimedDodgeEndsItInMoveEndNotBackInAiming()
+    {
+        LocomotiveAbility locomotive = StartMatch().locomotiveAbility;
+        Do("button Fire2");
+        EngineLoop.Run(0.5f);
+        Input.SetAxis("Horizontal", 1);
+        EngineLoop.Frame();
+        Do("button Dodge");
+        EngineLoop.Run(0.2f);
+        Do("button Fire2");
+        EngineLoop.RunUntil(() => locomotive.movementState != LocomotiveAbility.MovementState.Dodge, 1f);
+        Input.SetAxis("Horizontal", 0);
+        Assert.Equal((LocomotiveAbility.MovementState.MoveEnd, false), (locomotive.movementState, locomotive.isAiming));
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -260,6 +279,26 @@ public class PlayerTests
         EngineLoop.Run(1f);
         Assert.Equal(150f, Health(player));
         Assert.Equal((byte)150, PhotonNetwork.player.CustomProperties["PlayerHP"]);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void InATeamMatchAHealScalesOrClearsTheAssistRecordsOfTheHealedPlayerAlone()
+    {
+        PhotonPlayer bob = MatchTests.Join(RougeGameManager.GameMode.TeamDeathMatch);
+        NetworkPlayer player = MatchNetworkManager.GetInstance().GetNetworkPlayer();
+        DamageReceiver bobs = MatchTests.Body(bob, new Vector3(5, 0, 25)).GetComponent<DamageReceiver>();
+        bobs.Damage(Vector3.zero, 30, HumanBodyBones.Chest);
+        // Bob hits back; the local player heals back to 150, which leaves Bob's records as they are.
+        player.photonView.RPC("playerHit_Master", PhotonTargets.MasterClient, bob.ID, (byte)20, (byte)HumanBodyBones.Chest, (byte)DamageReceiver.DamageType.Bullet);
+        EngineLoop.Run(3f);
+        Assert.Equal(150f, Health(player));
+        Assert.Equal(30, bobs.shooterDetails.Single().damageApplied);
+        // Bob's client heals him from 120 to 135, then to 150.
+        bob.SetCustomProperties(new Hashtable { { "PlayerHP", (byte)135 } });
+        Assert.Equal(27, bobs.shooterDetails.Single().damageApplied);
+        bob.SetCustomProperties(new Hashtable { { "PlayerHP", (byte)150 } });
+        Assert.Empty(bobs.shooterDetails);
         Assert.Empty(EngineLoop.Errors);
     }
 
