@@ -68,19 +68,16 @@ public class ConnectionSceneControl : MonoBehaviour
 
         NetworkConnector.GetInstance().onConnectionStateChange += onConnectionStateChange;
         NetworkConnector.GetInstance().OnLostConnection += onLostConnection;
-        // Lambda handlers can't be unsubscribed, and OnDestroy leaves them registered.
-        NetworkConnector.GetInstance().OnInvalidVersion += () => ShowMainPanel(Panels.InvalidPanel);
-        NetworkConnector.GetInstance().onLoginFail += (string message) => {
-            CloseMessageBox();
-            CloseInfoMessageBox();
-            ShowInfoMessageBox(message);
-        };
+        NetworkConnector.GetInstance().OnInvalidVersion += onInvalidVersion;
+        NetworkConnector.GetInstance().onLoginFail += onLoginFail;
     }
 
     private void OnDestroy()
     {
         NetworkConnector.GetInstance().onConnectionStateChange -= onConnectionStateChange;
         NetworkConnector.GetInstance().OnLostConnection -= onLostConnection;
+        NetworkConnector.GetInstance().OnInvalidVersion -= onInvalidVersion;
+        NetworkConnector.GetInstance().onLoginFail -= onLoginFail;
     }
 
     public void Connect()
@@ -190,6 +187,16 @@ public class ConnectionSceneControl : MonoBehaviour
 	{
 		CloseMessageBox();
         ShowMainPanel(Panels.RetryPanel);
+	}
+	private void onInvalidVersion()
+	{
+		ShowMainPanel(Panels.InvalidPanel);
+	}
+	private void onLoginFail(string message)
+	{
+		CloseMessageBox();
+		CloseInfoMessageBox();
+		ShowInfoMessageBox(message);
 	}
 	private void onConnectionStateChange(NetworkConnector.ConnectorInitializationState connectorState)
 	{
