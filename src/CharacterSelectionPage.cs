@@ -144,13 +144,13 @@ public class CharacterSelectionPage : Page {
 
    /// <summary>
    /// Re-selecting the character already shown is a no-op, so the model is not destroyed and
-   /// reloaded.
+   /// reloaded; one whose load was dropped while the page was closed is loaded again.
    /// </summary>
    public void SelectCharacter(CharacterIndexer indexer)
     {
         if(currentIndexer != null)
         {
-            if(indexer.characterID == currentIndexer.characterID)
+            if(indexer.characterID == currentIndexer.characterID && character)
             {
                 return;
             }
@@ -230,11 +230,12 @@ public class CharacterSelectionPage : Page {
     }
 
     /// <summary>
-    /// Load callback; if the page closed while loading, the result is dropped.
+    /// Load callback; if the page closed while loading, or the model is not the current
+    /// selection's (an earlier load finishing late), the result is dropped.
     /// </summary>
     private void LoadCharacter(GameObject loadCharacter)
     {
-        if (!isActive)
+        if (!isActive || loadCharacter.name != Singleton<CharacterViewManager>.GetInstance().GetSet(currentIndexer.characterID).baseGameObjectName)
         {
             return;
         }

@@ -141,6 +141,15 @@ public class MainMenuTests
         EngineLoop.Run(0.1f);
         Assert.Equal(("Rank 1", "Select"), (Text("tagText"), StateButton));
         Assert.Equal("Bravo_2(Clone)", GameHost.Find<CharacterSelectionPage>("Character Selection Page").characterHolder.GetChild(0).name);
+
+        // Left while the selected model loads, then opened again: the model is loaded once more.
+        Tab("Home");
+        Flows.Do("click Characters/Change");
+        EngineLoop.RunUntil(() => Pages.currentPage.name == "Character Selection Page", 1f);
+        Tab("Home");
+        Tab("Characters");
+        Assert.Equal("Bravo_1(Clone)", GameHost.Find<CharacterSelectionPage>("Character Selection Page").characterHolder.GetChild(0).name);
+        Assert.False(Shown("Character Selection Page/Panel/Loading"));
         Assert.Empty(EngineLoop.Errors);
     }
 
