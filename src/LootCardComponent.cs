@@ -134,11 +134,10 @@ public class LootCardComponent : MonoBehaviour {
     /// </summary>
     IEnumerator SetValue(int targetXP, int maxPoint)
     {
-        while (characterPointSlider.value < targetXP)
+        while (characterPointSlider.value < Mathf.Min(targetXP, characterPointSlider.maxValue))
         {
-            // The step grows with Time.time, the seconds since startup, not with frame time, so
-            // later reveals fill faster.
-            characterPointSlider.value += Time.time * moveSpeed;
+            // moveSpeed is full bars (maxPoint) per second of frame time.
+            characterPointSlider.value += Time.deltaTime * moveSpeed * maxPoint;
             characterPointMinMax.text = ((int)characterPointSlider.value).ToString() + "/" + maxPoint.ToString();
             yield return new WaitForEndOfFrame();
 

@@ -234,6 +234,7 @@ public class StoreTests
             first.Add(loot.Result[0].ID + loot.Result[0].Amount);
         }
         Assert.Equal((4, 4), (first.Count, loot.Result.Count));
+        CharacterManager.GetInstance().GetCharacterSet("Ghost_1").characterPoint = 900; // as earlier cards left it
         Pages.OpenPage(MainMenuPageManager.Pages.Loot_Page);
         EngineLoop.Run(0.5f);
         Assert.Equal("Loot Page", Pages.currentPage.name);
@@ -248,9 +249,10 @@ public class StoreTests
         Assert.Equal(new[] { "x150", "x200", "x300", "x500" }, Object.FindObjectsOfType<LootCardComponent>()
             .Select(c => c.cashGO.activeSelf ? c.cashAmount.text : c.characterAmount.text).OrderBy(t => t.Length).ThenBy(t => t));
         Assert.Equal(1700, User.Cash);
-        Assert.Equal((300, 150), (CharacterManager.GetInstance().GetCharacterSet("Delta_1").characterPoint, CharacterManager.GetInstance().GetCharacterSet("Ghost_1").characterPoint));
+        Assert.Equal((300, 1050), (CharacterManager.GetInstance().GetCharacterSet("Delta_1").characterPoint, CharacterManager.GetInstance().GetCharacterSet("Ghost_1").characterPoint));
         LootCardComponent delta = Object.FindObjectsOfType<LootCardComponent>().Single(c => c.characterGO.activeSelf && c.characterName.text == "Delta_1");
         Assert.Equal(("300/1000", "Rank2"), (delta.characterPointMinMax.text, delta.tagLabel.text));
+        Assert.Equal("1050/1000", Object.FindObjectsOfType<LootCardComponent>().Single(c => c.characterGO.activeSelf && c.characterName.text == "Ghost_1").characterPointMinMax.text);
 
         EngineLoop.Run(1.6f);
         Assert.Equal(("IAP Page", 5), (Pages.currentPage.name, GameHost.Find<ChoiceSelector>("Footer/Tabs").Value));
