@@ -33,8 +33,8 @@ public class CharacterProgressionUI : MonoBehaviour {
 
     IEnumerator SetProgress () {
         // Example: 250 points gives a target fill of 0.25 and a final label of 25; above 1000 the
-        // image clamps fill to 1, so the loop would never end.
-        float targetAmount = (((float)targetCP) / 1000.0f);
+        // target is a full bar, as the image clamps fill to 1.
+        float targetAmount = Mathf.Min(((float)targetCP) / 1000.0f, 1.0f);
         while (currentPointSlider.fillAmount < targetAmount) {
             // progressionSpeed is fill per second; at 10 a full bar takes about 0.1 s.
             currentPointSlider.fillAmount += Time.deltaTime * progressionSpeed;

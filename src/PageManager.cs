@@ -66,12 +66,11 @@ public class PageManager : Singleton<PageManager> {
     }
 
     /// <summary>
-    /// The force argument is dropped here and false is passed instead, so reopening the current
-    /// page by name is always ignored.
+    /// Reopening the current page by name is ignored unless force is set.
     /// </summary>
     public void OpenPage(string pageToOpen, bool force = false)
     {
-        OpenPage(pageToOpen, -1, false);
+        OpenPage(pageToOpen, -1, force);
     }
 
     public void Open_Page(string pageToOpen, int index, bool force = false)

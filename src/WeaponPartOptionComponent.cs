@@ -102,12 +102,15 @@ public class WeaponPartOptionComponent : MonoBehaviour, IListComponent {
         }
         UpdateButton();
         // Longer delay than the weapon list; the scroll position is read after layout settles and
-        // fails if no option is selected.
+        // is left as it is if no option is selected.
         Invoke("testSet", 0.2f);
         
     }
 
     private void testSet () {
+        if (selectedTransform == null) {
+            return;
+        }
         parent.rectTransform().anchoredPosition = new Vector2(parent.rectTransform().anchoredPosition.x, -selectedTransform.anchoredPosition.y - selectionOffset);
     }
 

@@ -644,7 +644,7 @@ public class WeaponSelectionPage : Page
         accuracyStats.setValue(currentWeapon.gunData.getAccuracyStats(0));
         capacityStats.setValue(currentWeapon.gunData.getCapacityStats(0));
 
-        this.weaponNameText.text = currentWeapon.weaponID;
+        this.weaponNameText.text = currentWeapon.weaponName;
         this.weaponLevelText.text = currentWeapon.Level.ToString();
     }
 
