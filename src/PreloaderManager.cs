@@ -107,10 +107,13 @@ public class PreloaderManager : Singleton<PreloaderManager>
                 GameObject currentWeapon = (GameObject)request.asset;
 
                 //Weapon
-                instanceGameObject = GameObject.Instantiate(currentWeapon, instanceVector, Quaternion.identity);
-                yield return new WaitForSeconds(instantiateWaitTime);
-                DestroyImmediate(instanceGameObject);
-                yield return new WaitForEndOfFrame();
+                if (currentWeapon != null)
+                {
+                    instanceGameObject = GameObject.Instantiate(currentWeapon, instanceVector, Quaternion.identity);
+                    yield return new WaitForSeconds(instantiateWaitTime);
+                    DestroyImmediate(instanceGameObject);
+                    yield return new WaitForEndOfFrame();
+                }
             }
 
             yield return new WaitForEndOfFrame();
@@ -126,10 +129,13 @@ public class PreloaderManager : Singleton<PreloaderManager>
                 RougeGameManager.GetInstance().AddResourceRequest(request.asset);
                 GameObject currentWeapon = (GameObject)request.asset;
 
-                instanceGameObject = GameObject.Instantiate(currentWeapon, instanceVector, Quaternion.identity);
-                yield return new WaitForSeconds(instantiateWaitTime);
-                DestroyImmediate(instanceGameObject);
-                yield return new WaitForEndOfFrame();
+                if (currentWeapon != null)
+                {
+                    instanceGameObject = GameObject.Instantiate(currentWeapon, instanceVector, Quaternion.identity);
+                    yield return new WaitForSeconds(instantiateWaitTime);
+                    DestroyImmediate(instanceGameObject);
+                    yield return new WaitForEndOfFrame();
+                }
             }
         }
 

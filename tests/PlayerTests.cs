@@ -77,6 +77,19 @@ public class PlayerTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>The weapon table's M4 and AK47 have no model here: the preload passes over them.</summary>
+    [Fact]
+    public void PreloadingTheWeaponsPassesOverOneWithNoModelAndTheGameStarts()
+    {
+        World.Fresh();
+        GameHost.Start();
+        Do("load DesertMap");
+        PreloaderManager.GetInstance().preloadWeapons = true;
+        EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>() != null, 5f);
+        Assert.NotNull(Object.FindObjectOfType<NetworkPlayer>());
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     [Fact]
     public void ThePlayerMovesWhereTheCameraLooksAtRunSpeedSlowerWhenAimingAndJumps()
     {
