@@ -14,7 +14,8 @@ public class GunAudioSource
 
 public class GunSoundHandle : MonoBehaviour
 {
-    Interpolator interpolator;
+    // Made here too, so an Update or Stop before the first Play finds one that is not moving.
+    Interpolator interpolator = new Interpolator(1, Interpolator.CurveType.Linear);
     AudioSource audioSource;
 
     float startVolume;
@@ -58,11 +59,11 @@ public class GunSoundHandle : MonoBehaviour
             // startVolume in Update.
             interpolator.MoveTo(0, weaponFallOff);
 
-            wasNotActive = true;
+            wasNotActive = false;
         }
         else
         {
-            wasNotActive = false;
+            wasNotActive = true;
         }
     }
 
@@ -79,10 +80,13 @@ public class GunSoundHandle : MonoBehaviour
         if (audioSource == null)
             InitHanlder();
 
-        // Zero fade means silence immediately rather than a zero-length move.
+        // Zero fade means silence immediately rather than a zero-length move: a running fade is
+        // ended and the volume written here, as Update writes it only while fading.
         if (fadeOutTime == 0)
         {
+            interpolator.Stop();
             interpolator.SetValue(0f);
+            audioSource.volume = 0f;
         }
         else
         {

@@ -90,6 +90,28 @@ public class PlayerTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>The gun's pooled sound: a shot's sound is silenced at the next shot when the gun
+    /// fades none, and a handle that is played while inactive plays once enabled.</summary>
+    [Fact]
+    public void AShotsSoundStopsAtTheNextShotWithNoFadeAndAPooledHandlePlaysOnceEnabled()
+    {
+        NetworkPlayer player = StartMatch();
+        CurrentGun(player).soundFadeOutTime = 0;
+        Do("button Fire2");
+        Hold("Fire1", 0.1f);
+        AudioSource first = Object.FindObjectOfType<GunSoundHandle>().GetComponent<AudioSource>();
+        Hold("Fire1", 0.1f);
+        Assert.Equal(0f, first.volume);
+
+        GameObject pooled = Object.Instantiate(AudioManager.GetInstance().gunAudioSourcePrefab);
+        EngineLoop.Frame(); // an update before its first play
+        pooled.SetActive(false);
+        pooled.GetComponent<GunSoundHandle>().Play(first.clip, new GunAudioSource());
+        pooled.SetActive(true);
+        Assert.True(pooled.GetComponent<AudioSource>().isPlaying);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     [Fact]
     public void ThePlayerMovesWhereTheCameraLooksAtRunSpeedSlowerWhenAimingAndJumps()
     {
