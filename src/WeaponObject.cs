@@ -99,10 +99,10 @@ public class WeaponObject : SerializedMonoBehaviour
             }
         }
         
-        var w = WeaponManager.GetInstance().GetWeapon(weaponID).gunData;
+        var w = gun.gunData;
         GunData copyWep = Unbounded.MainUtilities.DeepCopy<GunData>(w);
-        // A second deep copy is handed to InitializeWeapon, separate from gun.gunData, so stats it
-        // holds do not include the attachment changes made above.
+        // A second deep copy is handed to InitializeWeapon, separate from gun.gunData, and it keeps
+        // the attachment changes made above.
         gun.InitializeWeapon(this.playerInventory, this, this.playerAnimator.transform, copyWep, _isMine);
         
         // Reload time is taken from the fire type, overwriting any value in the copied gunData,

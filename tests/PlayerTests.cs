@@ -113,6 +113,22 @@ public class PlayerTests
     }
 
     [Fact]
+    public void TheSelectedPartsAddTheirStatsToTheGunInTheMatch()
+    {
+        World.Fresh();
+        GameHost.Start();
+        Weapon acr = WeaponManager.GetInstance().GetWeapon("ACR");
+        acr.GetWeaponPart(WeaponPartType.Sight).SelectPart("Kobra");
+        acr.GetWeaponPart(WeaponPartType.Muzzle).SelectPart("Compensator");
+        Do("load DesertMap");
+        EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility?.movementState == LocomotiveAbility.MovementState.Stationary, 3f);
+        GunData gun = CurrentGun(Object.FindObjectOfType<NetworkPlayer>()).gunData;
+        Assert.Equal(0.95f, gun.accuracy, 3); // the ACR's 0.9 and the Kobra's 0.05
+        Assert.Equal(0.2f, gun.kickAmount, 3); // 0.3 less the compensator's 0.1
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void ThePlayerMovesWhereTheCameraLooksAtRunSpeedSlowerWhenAimingAndJumps()
     {
         NetworkPlayer player = StartMatch();
