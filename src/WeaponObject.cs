@@ -53,6 +53,8 @@ public class WeaponObject : SerializedMonoBehaviour
     
     //dictionary to cache spawned attachment reference
     private Dictionary<WeaponPartType, GameObject> parts;
+    //stat each slot's part added to the gun, taken back when another part takes the slot
+    private Dictionary<WeaponPartType, WeaponStat> partStats = new Dictionary<WeaponPartType, WeaponStat>();
     private string weaponID;
     
     //called when the weapon is added to your inventory
@@ -555,6 +557,15 @@ public class WeaponObject : SerializedMonoBehaviour
         {
             _weaponID = weaponID;
         }
+
+        // The stat of the part leaving the slot is taken back first, so a swap, a removal or the
+        // same part added again leaves only the slot's new part's stat on the weapon.
+        if (gun != null && partStats.ContainsKey(partToAdd))
+        {
+            if (partStats[partToAdd] != null)
+                UpdateWeaponStat(new WeaponStat { statsToUpdate = partStats[partToAdd].statsToUpdate, value = -partStats[partToAdd].value });
+            partStats.Remove(partToAdd);
+        }
         
         // "None" clears the slot: parts are destroyed, but camo instead restores the weapon's
         // default material.
@@ -580,11 +591,11 @@ public class WeaponObject : SerializedMonoBehaviour
         }
         else
         {
-            // Stats are skipped before a Gun is cached, and are added on top of the current
-            // values, so adding the same part twice applies its stat twice.
+            // Stats are skipped before a Gun is cached; the stat is kept so it can be taken back.
             if (gun != null)
             {
-                UpdateWeaponStat(WeaponPartViewHolderManager.GetInstance().GetWeaponStat(partToAdd, key));
+                partStats[partToAdd] = WeaponPartViewHolderManager.GetInstance().GetWeaponStat(partToAdd, key);
+                UpdateWeaponStat(partStats[partToAdd]);
             }
 
             switch (partToAdd)

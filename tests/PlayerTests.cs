@@ -128,6 +128,19 @@ public class PlayerTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>A sight its client sends again takes the place of the one before, stat and all.</summary>
+    [Fact]
+    public void AnotherPlayersCopyFitsTheSightItsClientSendsInPlaceOfTheOneBefore()
+    {
+        StartNetworkedMatch();
+        NetworkPlayer other = SecondPlayer("Other", new Vector3(5, 0, 25));
+        other.photonView.RPC("SetInitilizationData", PhotonNetwork.player, (byte)NetworkPlayer.InitializationType.SelectedWeapon, (byte)0);
+        foreach (byte sight in new byte[] { 1, 2 }) // Kobra, then Red Dot Sight
+            other.photonView.RPC("SetInitilizationData", PhotonNetwork.player, (byte)NetworkPlayer.InitializationType.P_selectedSight, sight);
+        Assert.Equal(0.8f, CurrentGun(other).gunData.accuracy, 3); // the uzi's 0.7 and the red dot's 0.1
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     [Fact]
     public void ThePlayerMovesWhereTheCameraLooksAtRunSpeedSlowerWhenAimingAndJumps()
     {
