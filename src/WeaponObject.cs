@@ -578,6 +578,7 @@ public class WeaponObject : SerializedMonoBehaviour
                     Destroy(parts[partToAdd]);
                     parts.Remove(partToAdd);
                 }
+                if (partToAdd == WeaponPartType.Sight) { hasScope = false; }
             }
             else
             {
@@ -614,8 +615,7 @@ public class WeaponObject : SerializedMonoBehaviour
                     AddPart(WeaponPartType.Muzzle, key);
                     break;
                 case WeaponPartType.Sight:
-                    // hasScope is set once a sight is added and is never cleared here, even when
-                    // the sight is later removed.
+                    // hasScope is set while a sight is fitted; a "None" sight or ClearParts clears it.
                     hasScope = true;
                     AddPart(WeaponPartType.Sight, key);
                     break;
@@ -658,6 +658,7 @@ public class WeaponObject : SerializedMonoBehaviour
 
             //clear the parts of our attachmnents
             parts.Clear();
+            hasScope = false;
         }
     }
 
