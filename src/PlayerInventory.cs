@@ -254,7 +254,7 @@ public class PlayerInventory : MonoBehaviour
 
     public void _NeworkFireWeapon(Vector3 position, Vector3 forward)
     {
-        myPhotonView.RPC("ProxyFireWeapon", PhotonTargets.Others, position, forward);
+        myPhotonView.RPC("_ProxyFireWeapon", PhotonTargets.Others, position, forward);
     }
 
     /// <summary>
