@@ -89,7 +89,16 @@ public class WeaponManagerInterface : MonoBehaviour
     private void DeleteWeapon()
     {
         weaponManager.LoadTable();
-        weaponManager.DeleteAtIndex(weaponIndex,isPrimary);
+        // An empty name deletes by index, as Save does; otherwise the weapon GetWeapon fetches by
+        // that name or ID.
+        if (weaponName == string.Empty)
+        {
+            weaponManager.DeleteAtIndex(weaponIndex,isPrimary);
+        }
+        else
+        {
+            weaponManager.DeleteAtIndex((isPrimary ? weaponManager.primaryWeapons : weaponManager.secondaryWeapons).weapons.IndexOf(weaponManager.GetWeapon(weaponName, isPrimary)), isPrimary);
+        }
         weaponManager.SaveTable();
         weaponManager.ClearTable();
     }

@@ -145,6 +145,12 @@ public class ToolsTests : IDisposable
         Assert.Equal(new[] { "ak", "acr", "famas" }, tool.weaponList);
         manager.LoadTable();
         Assert.Equal((500, 900), (manager.GetWeapon("acr", true).cost, manager.GetWeapon("famas", true).cost));
+
+        (tool.weaponName, tool.weaponIndex) = ("famas", 0); // fetched by name, the index left as it was
+        Press(tool, "GetWeapon");
+        Press(tool, "DeleteWeapon");
+        Press(tool, "PullList");
+        Assert.Equal(new[] { "ak", "acr" }, tool.weaponList);
         Assert.Empty(EngineLoop.Errors);
     }
 
