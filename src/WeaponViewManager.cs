@@ -54,9 +54,8 @@ public class WeaponViewManager: Singleton<WeaponViewManager> {
     {
         if (weaponViewDict[ID.ToLower()].defaultMaterial == null) {
             string materialName = weaponViewDict[ID.ToLower()].defaultMaterialName;
-            // The synchronous path loads from the Resources root, but the async path prefixes
-            // "Materials/", so the same name must resolve under both for both paths to work.
-            return Resources.Load(materialName, typeof(Material)) as Material;
+            // Loaded from the Materials folder, as the async path loads it.
+            return Resources.Load("Materials/" + materialName, typeof(Material)) as Material;
         }
         return weaponViewDict[ID.ToLower()].defaultMaterial;
     }
