@@ -53,6 +53,8 @@ public class WeaponObject : SerializedMonoBehaviour
     
     //dictionary to cache spawned attachment reference
     private Dictionary<WeaponPartType, GameObject> parts;
+    //stat each slot's part added to the gun, taken back when another part takes the slot
+    private Dictionary<WeaponPartType, WeaponStat> partStats = new Dictionary<WeaponPartType, WeaponStat>();
     private string weaponID;
     
     //called when the weapon is added to your inventory
@@ -99,10 +101,10 @@ public class WeaponObject : SerializedMonoBehaviour
             }
         }
         
-        var w = WeaponManager.GetInstance().GetWeapon(weaponID).gunData;
+        var w = gun.gunData;
         GunData copyWep = Unbounded.MainUtilities.DeepCopy<GunData>(w);
-        // A second deep copy is handed to InitializeWeapon, separate from gun.gunData, so stats it
-        // holds do not include the attachment changes made above.
+        // A second deep copy is handed to InitializeWeapon, separate from gun.gunData, and it keeps
+        // the attachment changes made above.
         gun.InitializeWeapon(this.playerInventory, this, this.playerAnimator.transform, copyWep, _isMine);
         
         // Reload time is taken from the fire type, overwriting any value in the copied gunData,
@@ -555,6 +557,15 @@ public class WeaponObject : SerializedMonoBehaviour
         {
             _weaponID = weaponID;
         }
+
+        // The stat of the part leaving the slot is taken back first, so a swap, a removal or the
+        // same part added again leaves only the slot's new part's stat on the weapon.
+        if (gun != null && partStats.ContainsKey(partToAdd))
+        {
+            if (partStats[partToAdd] != null)
+                UpdateWeaponStat(new WeaponStat { statsToUpdate = partStats[partToAdd].statsToUpdate, value = -partStats[partToAdd].value });
+            partStats.Remove(partToAdd);
+        }
         
         // "None" clears the slot: parts are destroyed, but camo instead restores the weapon's
         // default material.
@@ -567,6 +578,7 @@ public class WeaponObject : SerializedMonoBehaviour
                     Destroy(parts[partToAdd]);
                     parts.Remove(partToAdd);
                 }
+                if (partToAdd == WeaponPartType.Sight) { hasScope = false; }
             }
             else
             {
@@ -580,11 +592,11 @@ public class WeaponObject : SerializedMonoBehaviour
         }
         else
         {
-            // Stats are skipped before a Gun is cached, and are added on top of the current
-            // values, so adding the same part twice applies its stat twice.
+            // Stats are skipped before a Gun is cached; the stat is kept so it can be taken back.
             if (gun != null)
             {
-                UpdateWeaponStat(WeaponPartViewHolderManager.GetInstance().GetWeaponStat(partToAdd, key));
+                partStats[partToAdd] = WeaponPartViewHolderManager.GetInstance().GetWeaponStat(partToAdd, key);
+                UpdateWeaponStat(partStats[partToAdd]);
             }
 
             switch (partToAdd)
@@ -603,8 +615,7 @@ public class WeaponObject : SerializedMonoBehaviour
                     AddPart(WeaponPartType.Muzzle, key);
                     break;
                 case WeaponPartType.Sight:
-                    // hasScope is set once a sight is added and is never cleared here, even when
-                    // the sight is later removed.
+                    // hasScope is set while a sight is fitted; a "None" sight or ClearParts clears it.
                     hasScope = true;
                     AddPart(WeaponPartType.Sight, key);
                     break;
@@ -647,6 +658,7 @@ public class WeaponObject : SerializedMonoBehaviour
 
             //clear the parts of our attachmnents
             parts.Clear();
+            hasScope = false;
         }
     }
 

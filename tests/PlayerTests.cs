@@ -77,6 +77,70 @@ public class PlayerTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>The weapon table's M4 and AK47 have no model here: the preload passes over them.</summary>
+    [Fact]
+    public void PreloadingTheWeaponsPassesOverOneWithNoModelAndTheGameStarts()
+    {
+        World.Fresh();
+        GameHost.Start();
+        Do("load DesertMap");
+        PreloaderManager.GetInstance().preloadWeapons = true;
+        EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>() != null, 5f);
+        Assert.NotNull(Object.FindObjectOfType<NetworkPlayer>());
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    /// <summary>The gun's pooled sound: a shot's sound is silenced at the next shot when the gun
+    /// fades none, and a handle that is played while inactive plays once enabled.</summary>
+    [Fact]
+    public void AShotsSoundStopsAtTheNextShotWithNoFadeAndAPooledHandlePlaysOnceEnabled()
+    {
+        NetworkPlayer player = StartMatch();
+        CurrentGun(player).soundFadeOutTime = 0;
+        Do("button Fire2");
+        Hold("Fire1", 0.1f);
+        AudioSource first = Object.FindObjectOfType<GunSoundHandle>().GetComponent<AudioSource>();
+        Hold("Fire1", 0.1f);
+        Assert.Equal(0f, first.volume);
+
+        GameObject pooled = Object.Instantiate(AudioManager.GetInstance().gunAudioSourcePrefab);
+        EngineLoop.Frame(); // an update before its first play
+        pooled.SetActive(false);
+        pooled.GetComponent<GunSoundHandle>().Play(first.clip, new GunAudioSource());
+        pooled.SetActive(true);
+        Assert.True(pooled.GetComponent<AudioSource>().isPlaying);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void TheSelectedPartsAddTheirStatsToTheGunInTheMatch()
+    {
+        World.Fresh();
+        GameHost.Start();
+        Weapon acr = WeaponManager.GetInstance().GetWeapon("ACR");
+        acr.GetWeaponPart(WeaponPartType.Sight).SelectPart("Kobra");
+        acr.GetWeaponPart(WeaponPartType.Muzzle).SelectPart("Compensator");
+        Do("load DesertMap");
+        EngineLoop.RunUntil(() => Object.FindObjectOfType<NetworkPlayer>()?.locomotiveAbility?.movementState == LocomotiveAbility.MovementState.Stationary, 3f);
+        GunData gun = CurrentGun(Object.FindObjectOfType<NetworkPlayer>()).gunData;
+        Assert.Equal(0.95f, gun.accuracy, 3); // the ACR's 0.9 and the Kobra's 0.05
+        Assert.Equal(0.2f, gun.kickAmount, 3); // 0.3 less the compensator's 0.1
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    /// <summary>A sight its client sends again takes the place of the one before, stat and all.</summary>
+    [Fact]
+    public void AnotherPlayersCopyFitsTheSightItsClientSendsInPlaceOfTheOneBefore()
+    {
+        StartNetworkedMatch();
+        NetworkPlayer other = SecondPlayer("Other", new Vector3(5, 0, 25));
+        other.photonView.RPC("SetInitilizationData", PhotonNetwork.player, (byte)NetworkPlayer.InitializationType.SelectedWeapon, (byte)0);
+        foreach (byte sight in new byte[] { 1, 2 }) // Kobra, then Red Dot Sight
+            other.photonView.RPC("SetInitilizationData", PhotonNetwork.player, (byte)NetworkPlayer.InitializationType.P_selectedSight, sight);
+        Assert.Equal(0.8f, CurrentGun(other).gunData.accuracy, 3); // the uzi's 0.7 and the red dot's 0.1
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     [Fact]
     public void ThePlayerMovesWhereTheCameraLooksAtRunSpeedSlowerWhenAimingAndJumps()
     {
