@@ -118,9 +118,9 @@ public class GenericMessageFeed : MonoBehaviour
         // If there are too many messages destory the oldest message
         if (feedMessages.Count > maxMessage)
         {
-            // The widget at the last index is hidden before its message is dropped; with
-            // maxMessage 3, the fourth message goes.
-            feedWidgets[feedMessages.Count - 1].GetGameObject().SetActive(false);
+            // The last widget is hidden before the oldest message is dropped; with maxMessage 3,
+            // the fourth message goes.
+            feedWidgets[maxMessage - 1].GetGameObject().SetActive(false);
             feedMessages.RemoveAt(feedMessages.Count - 1);
         }
 

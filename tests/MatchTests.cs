@@ -216,6 +216,27 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>The generic feed with as many widgets as messages it keeps: a fourth message drops
+    /// the oldest.</summary>
+    [Fact]
+    public void OnceTheGenericFeedIsFullANewMessageDropsTheOldest()
+    {
+        World.Fresh();
+        GenericMessageFeed feed = new GameObject("Feed").AddComponent<GenericMessageFeed>();
+        feed.icons = new System.Collections.Generic.List<Sprite> { null, null, null };
+        feed.feedWidgets = Enumerable.Range(0, 3).Select(i =>
+        {
+            PlayerKillFeedWidget w = new GameObject("Widget").AddComponent<PlayerKillFeedWidget>();
+            w.gameObject.AddComponent<CanvasGroup>();
+            w.messagetext = w.gameObject.AddComponent<TextMeshProUGUI>();
+            w.wepImage = w.gameObject.AddComponent<Image>();
+            return w;
+        }).ToList();
+        foreach (string m in new[] { "one", "two", "three", "four" }) feed.AddKillFeed(m, GenericMessageFeed.PlayerKillFeedType.Generic);
+        EngineLoop.Frame();
+        Assert.Equal(new[] { "four", "three", "two" }, feed.feedWidgets.Select(w => w.messagetext.text));
+    }
+
     [Fact]
     public void ATeamKillCountsForTheKillersTeamAndWhenTheTimeRunsOutTheLeadingTeamWins()
     {
