@@ -32,11 +32,13 @@ public class CapturePointUIHandler : Singleton<CapturePointUIHandler>, ModeDepen
     public void InitializeHandler(CapturePoint_Mode capturePoint_Mode)
     {
         capturePointMode = capturePoint_Mode;
-        // Activating the object runs OnEnable, which subscribes both handlers; the two lines after
-        // this subscribe them a second time.
+        // Activating the object runs OnEnable, which subscribes both handlers; the lines after this
+        // remove each before adding it, so each stays subscribed once.
         gameObject.SetActive(true);        
 
+        capturePointMode.InZone -= OnEnterZone;
         capturePointMode.InZone += OnEnterZone;
+        NetworkSingleton<MatchNetworkManager>.GetInstance().matchEvents -= GetMatchEvent;
         NetworkSingleton<MatchNetworkManager>.GetInstance().matchEvents += GetMatchEvent;
     }
 

@@ -305,6 +305,16 @@ public class MatchTests
         Assert.Equal(("0", "8"), (Text("ownerScore"), Text("otherScore")));
         Image bar = GameHost.Find<Image>("Zone A/fillImage");
         Assert.Equal((Color.red, 1f), (bar.color, Mathf.Round(bar.fillAmount * 100) / 100));
+
+        // Hidden, the bars no longer hear the zones.
+        me.position = new Vector3(15, 0, -2);
+        EngineLoop.Run(0.2f);
+        me.position = new Vector3(5, 0, 5);
+        EngineLoop.Run(0.2f);
+        GameHost.Find<Transform>("Capture Bars").gameObject.SetActive(false);
+        me.position = new Vector3(15, 0, -2);
+        EngineLoop.Run(0.2f);
+        Assert.False(CapturePointUIHandler.GetInstance().mainPointOpen);
         Assert.Empty(EngineLoop.Errors);
     }
 
