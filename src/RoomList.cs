@@ -249,6 +249,9 @@ public class RoomList : Com.TheFallenGames.OSA.Core.OSA<RoomParams, RoomViewHold
         newOrRecycled.MapNameText.text = model.MapName;
         newOrRecycled.GameModeText.text = model.GameMode;
         newOrRecycled.FriendName.text = model.FriendName;
+        newOrRecycled.PlayersText.text = model.PlayerCount + "/" + model.MaxPlayers;
 
+        newOrRecycled.JoinButton.gameObject.SetActive(state);
+        newOrRecycled.FullText.gameObject.SetActive(!state);
     }
 }

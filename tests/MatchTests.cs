@@ -153,6 +153,21 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>Rooms already listed when the room list first opens: its recycled rows show each
+    /// room's players of max, and Join or Full.</summary>
+    [Fact]
+    public void TheRoomListOpenedWithRoomsShowsPlayersOfMaxWithJoinOrFullInItsOwnRows()
+    {
+        Flows.GuestInMainMenu();
+        PhotonNetwork.AddLobbyRoom("Ann's Game", 10, new Hashtable { { "GameMode", (byte)0 }, { "LevelName", "SnowMap" } }, "Ann");
+        PhotonNetwork.AddLobbyRoom("Full Game", 2, new Hashtable { { "GameMode", (byte)1 }, { "LevelName", "DesertMap" } }, "Cid", "Dan");
+        Flows.Do("click Battle/Change", "wait 0.5", "click Rooms/OpenPanels");
+        MatchRoomInfo[] rows = GameHost.Find<Transform>("Room List").Cast<Transform>().Select(t => t.GetComponent<MatchRoomInfo>()).Where(r => r != null).ToArray();
+        Assert.Equal(new[] { ("Ann's Game", "1/10", true, false), ("Full Game", "2/2", false, true) },
+            rows.Select(r => (r.RoomNameText.text, r.PlayersText.text, r.JoinButton.activeSelf, r.FullText.activeSelf)));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     [Fact]
     public void TheTestMatchCreatesMyRoomAndSpawnsThePlayerAtASpawnPoint()
     {

@@ -51,7 +51,8 @@ public static partial class Scenes
         Build.Button(rooms.transform, "ServerList_friend", list.ServerList_friend);
     }
 
-    /// <summary>A room row: name, map, players, mode, friend, the Join button and the full mark.</summary>
+    /// <summary>A room row: name, map, players, mode, friend, the Join button and the full mark,
+    /// each named as the recycled list's row collects it.</summary>
     static GameObject RoomRow()
     {
         GameObject row = Build.UI("MatchRoomInfo", null);
@@ -64,7 +65,7 @@ public static partial class Scenes
             r.FriendName = Build.Tmp(row.transform, "FriendName");
             r.FullText = Build.Tmp(row.transform, "FullText", "Full", false).gameObject;
         });
-        info.JoinButton = Build.Button(row.transform, "JoinRoom", info.JoinRoom).gameObject;
+        info.JoinButton = Build.Button(row.transform, "JoinButton", info.JoinRoom).gameObject;
         return row;
     }
 }
