@@ -110,8 +110,9 @@ public class GameOver_GamePage : Page
         }
         else
         {
-            // ffa_WinnderID of -1 marks an FFA draw; a winningTeam of None marks a team draw.
-            bool FFADraw = mode == 1 && NetworkSingleton<MatchNetworkManager>.GetInstance().ffa_WinnderID == -1;
+            // ffa_WinnderID of -1 marks an FFA draw, as does the local player's win that a tie at
+            // the top cancelled; a winningTeam of None marks a team draw.
+            bool FFADraw = mode == 1 && (NetworkSingleton<MatchNetworkManager>.GetInstance().ffa_WinnderID == -1 || NetworkSingleton<MatchNetworkManager>.GetInstance().ffa_WinnderID == PhotonNetwork.player.ID);
             if (FFADraw || NetworkSingleton<MatchNetworkManager>.GetInstance().winningTeam == Unbounded.Team.None)
             {
                 message.text = "Draw!";

@@ -288,6 +288,22 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>A kill each: the local player, first to score, tops the room at the time's end, but
+    /// the tie at the top makes it a draw.</summary>
+    [Fact]
+    public void AFreeForAllThatRunsOutOfTimeWithTheTopScoreTiedIsADraw()
+    {
+        PhotonPlayer bob = Join(RougeGameManager.GameMode.FreeForAll, settings: s => s.MatchLength = 20);
+        NetworkPlayer bobBody = Body(bob, new Vector3(5, 0, 25));
+        Kill(bobBody);
+        bobBody.photonView.RPC("ReviveRemotePlayer", PhotonNetwork.player, bobBody.myTransform.position);
+        EngineLoop.Run(0.2f);
+        KilledBy(bob);
+        Assert.True(EngineLoop.RunUntil(() => Text("Game Over Page/Panel/message") != null, 20f));
+        Assert.Equal((PhotonNetwork.player.ID, "Draw!"), (Match.ffa_WinnderID, Text("Game Over Page/Panel/message")));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     [Fact]
     public void PlayersInAZoneMoveItTowardsTheirTeamAndAHeldZoneScoresEachPeriod()
     {
