@@ -15,17 +15,19 @@ public class MatchHeader : MonoBehaviour
     public TextMeshProUGUI goalText;
 
     private bool start;
+    private bool started;
 
     private void Start()
     {
-        // Subscribes once at Start; OnEnable subscribes again only after start is set, so
+        // Subscribes once at Start; OnEnable subscribes again only after Start has run, so
         // re-enabling reconnects the handler.
         NetworkSingleton<MatchNetworkManager>.GetInstance().matchEvents += updateScore;
+        started = true;
     }
 
     private void OnEnable()
     {
-        if (start)
+        if (started)
             NetworkSingleton<MatchNetworkManager>.GetInstance().matchEvents += updateScore;
     }
 

@@ -98,6 +98,10 @@ public class MatchTests
         Assert.Equal(MatchNetworkManager.MatchState.WaitingForPlayers, Match.matchState);
         Assert.Equal("Waiting...", Text("Waiting Page/Panel/Label"));
         Assert.Null(Match.GetNetworkPlayer());
+        // The header, hidden and shown again while waiting, still hears the join.
+        GameObject header = GameHost.Find<MatchHeader>("Match Header").gameObject;
+        header.SetActive(false);
+        header.SetActive(true);
 
         PhotonPlayer bob = PhotonNetwork.AddRemotePlayer("Bob", new Hashtable { { "Team", (byte)Team.None } });
         Match.myView.RPC("RegisterPlayer", PhotonTargets.MasterClient, bob.ID);
