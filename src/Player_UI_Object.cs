@@ -56,7 +56,7 @@ public class Player_UI_Object : MonoBehaviour
         transform.localScale = Vector3.one * t;
 
         // Billboarding: the tag faces the same way as the camera so its text reads correctly.
-        transform.rotation = Quaternion.LookRotation(-Camera.main.transform.forward);
+        transform.rotation = Quaternion.LookRotation(Camera.main.transform.forward);
     }
 
     private float Inverselerp(float cur, float v0, float v1)

@@ -353,6 +353,19 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>A teammate's name tag faces the way the camera looks, so its text reads the right
+    /// way round.</summary>
+    [Fact]
+    public void ATeammatesNameTagFacesTheWayTheCameraLooks()
+    {
+        Join(RougeGameManager.GameMode.TeamDeathMatch);
+        PhotonPlayer ann = PhotonNetwork.AddRemotePlayer("Ann", new Hashtable { { "Team", (byte)Match.OwnerPlayersTeam }, { "PlayerHP", (byte)150 } });
+        Player_UI_Object tag = Body(ann, new Vector3(5, 0, 25)).GetComponentInChildren<Player_UI_Object>();
+        Assert.Equal("[Ann]", tag.playerName.text);
+        Assert.InRange(Vector3.Angle(Camera.main.transform.forward, tag.transform.forward), 0f, 1f);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     static (string, string, Color)[] ChatLines() => GameHost.Find<Transform>("Chat Page/Panel/Messages").GetComponentsInChildren<MessageFeedWidget>()
         .Where(w => w.gameObject.activeSelf).Select(w => (w.firstText.text, w.secondText.text, w.firstText.color)).ToArray();
 
