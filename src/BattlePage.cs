@@ -32,13 +32,15 @@ public class BattlePage : Page {
     
 
     /// <summary>
-    /// Subscribes to network events every time it opens; close removes the game event but not the
-    /// cloud event, so that handler stays attached until the page is destroyed.
+    /// Subscribes to network events every time it opens, the cloud event once; close removes the
+    /// game event but not the cloud event, so that handler stays attached until the page is
+    /// destroyed.
     /// </summary>
     public override void Open (int index = 0) {
         currentModeIndex = 0;
         Singleton<CharacterMenuViewer>.GetInstance().SetCameraPosition(false);
         SetRegionDropdown();
+        PhotonNetworkManager.cloudChangeEvent -= PhotonCloudChangeEvent;
         PhotonNetworkManager.cloudChangeEvent += PhotonCloudChangeEvent;
         PhotonNetworkManager.gameChangeEvent += OnGameChange;
         OpenPanels(0);
