@@ -207,7 +207,7 @@ public class MessageFeed : MonoBehaviour
             pTeam = killerTeam == Team.Blue ? Team.Red : Team.Blue; //all we need to know here is who is in the different team ! 
         }
         // Newest first; k_Rephresh then redraws every widget with the shifted entries.
-        m_KillFeed.Insert(0, new KillFeedMessage(killerName, deadPlayerName, getColor(killerTeam, killerName), getColor(pTeam), killFeedTime));
+        m_KillFeed.Insert(0, new KillFeedMessage(killerName, deadPlayerName, getColor(killerTeam, killerName), getColor(pTeam, deadPlayerName), killFeedTime));
         k_Rephresh = true;
 
         // If there are too many messages destory the oldest message

@@ -303,6 +303,8 @@ public class MatchTests
         bobBody.photonView.RPC("ReviveRemotePlayer", PhotonNetwork.player, bobBody.myTransform.position);
         EngineLoop.Run(0.2f);
         KilledBy(bob);
+        // In the feed, Bob's name in the other players' colour and the local player's in its own.
+        Assert.Equal((Color.red, Color.blue), (GameHost.Find<TMP_Text>("Kill 1/firstText").color, GameHost.Find<TMP_Text>("Kill 1/secondText").color));
         Assert.True(EngineLoop.RunUntil(() => Text("Game Over Page/Panel/message") != null, 20f));
         Assert.Equal((PhotonNetwork.player.ID, "Draw!"), (Match.ffa_WinnderID, Text("Game Over Page/Panel/message")));
         Assert.Empty(EngineLoop.Errors);
