@@ -98,6 +98,10 @@ public class MatchTests
         Assert.Equal(MatchNetworkManager.MatchState.WaitingForPlayers, Match.matchState);
         Assert.Equal("Waiting...", Text("Waiting Page/Panel/Label"));
         Assert.Null(Match.GetNetworkPlayer());
+        // The header, hidden and shown again while waiting, still hears the join.
+        GameObject header = GameHost.Find<MatchHeader>("Match Header").gameObject;
+        header.SetActive(false);
+        header.SetActive(true);
 
         PhotonPlayer bob = PhotonNetwork.AddRemotePlayer("Bob", new Hashtable { { "Team", (byte)Team.None } });
         Match.myView.RPC("RegisterPlayer", PhotonTargets.MasterClient, bob.ID);
@@ -150,6 +154,21 @@ public class MatchTests
         Assert.Equal((false, MatchNetworkManager.MatchState.Waiting), (PhotonNetwork.isMasterClient, Match.matchState));
         Match.myView.RPC("WaitForMatch", PhotonNetwork.player);
         Assert.Equal(MatchNetworkManager.MatchState.WaitingForMaster, Match.matchState);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    /// <summary>Rooms already listed when the room list first opens: its recycled rows show each
+    /// room's players of max, and Join or Full.</summary>
+    [Fact]
+    public void TheRoomListOpenedWithRoomsShowsPlayersOfMaxWithJoinOrFullInItsOwnRows()
+    {
+        Flows.GuestInMainMenu();
+        PhotonNetwork.AddLobbyRoom("Ann's Game", 10, new Hashtable { { "GameMode", (byte)0 }, { "LevelName", "SnowMap" } }, "Ann");
+        PhotonNetwork.AddLobbyRoom("Full Game", 2, new Hashtable { { "GameMode", (byte)1 }, { "LevelName", "DesertMap" } }, "Cid", "Dan");
+        Flows.Do("click Battle/Change", "wait 0.5", "click Rooms/OpenPanels");
+        MatchRoomInfo[] rows = GameHost.Find<Transform>("Room List").Cast<Transform>().Select(t => t.GetComponent<MatchRoomInfo>()).Where(r => r != null).ToArray();
+        Assert.Equal(new[] { ("Ann's Game", "1/10", true, false), ("Full Game", "2/2", false, true) },
+            rows.Select(r => (r.RoomNameText.text, r.PlayersText.text, r.JoinButton.activeSelf, r.FullText.activeSelf)));
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -259,6 +278,27 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>The generic feed with as many widgets as messages it keeps: a fourth message drops
+    /// the oldest.</summary>
+    [Fact]
+    public void OnceTheGenericFeedIsFullANewMessageDropsTheOldest()
+    {
+        World.Fresh();
+        GenericMessageFeed feed = new GameObject("Feed").AddComponent<GenericMessageFeed>();
+        feed.icons = new System.Collections.Generic.List<Sprite> { null, null, null };
+        feed.feedWidgets = Enumerable.Range(0, 3).Select(i =>
+        {
+            PlayerKillFeedWidget w = new GameObject("Widget").AddComponent<PlayerKillFeedWidget>();
+            w.gameObject.AddComponent<CanvasGroup>();
+            w.messagetext = w.gameObject.AddComponent<TextMeshProUGUI>();
+            w.wepImage = w.gameObject.AddComponent<Image>();
+            return w;
+        }).ToList();
+        foreach (string m in new[] { "one", "two", "three", "four" }) feed.AddKillFeed(m, GenericMessageFeed.PlayerKillFeedType.Generic);
+        EngineLoop.Frame();
+        Assert.Equal(new[] { "four", "three", "two" }, feed.feedWidgets.Select(w => w.messagetext.text));
+    }
+
     [Fact]
     public void ATeamKillCountsForTheKillersTeamAndWhenTheTimeRunsOutTheLeadingTeamWins()
     {
@@ -295,6 +335,24 @@ public class MatchTests
         Assert.Empty(EngineLoop.Errors);
     }
 
+    /// <summary>A kill each: the local player, first to score, tops the room at the time's end, but
+    /// the tie at the top makes it a draw.</summary>
+    [Fact]
+    public void AFreeForAllThatRunsOutOfTimeWithTheTopScoreTiedIsADraw()
+    {
+        PhotonPlayer bob = Join(RougeGameManager.GameMode.FreeForAll, settings: s => s.MatchLength = 20);
+        NetworkPlayer bobBody = Body(bob, new Vector3(5, 0, 25));
+        Kill(bobBody);
+        bobBody.photonView.RPC("ReviveRemotePlayer", PhotonNetwork.player, bobBody.myTransform.position);
+        EngineLoop.Run(0.2f);
+        KilledBy(bob);
+        // In the feed, Bob's name in the other players' colour and the local player's in its own.
+        Assert.Equal((Color.red, Color.blue), (GameHost.Find<TMP_Text>("Kill 1/firstText").color, GameHost.Find<TMP_Text>("Kill 1/secondText").color));
+        Assert.True(EngineLoop.RunUntil(() => Text("Game Over Page/Panel/message") != null, 20f));
+        Assert.Equal((PhotonNetwork.player.ID, "Draw!"), (Match.ffa_WinnderID, Text("Game Over Page/Panel/message")));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     [Fact]
     public void PlayersInAZoneMoveItTowardsTheirTeamAndAHeldZoneScoresEachPeriod()
     {
@@ -327,6 +385,29 @@ public class MatchTests
         Assert.Equal(("0", "8"), (Text("ownerScore"), Text("otherScore")));
         Image bar = GameHost.Find<Image>("Zone A/fillImage");
         Assert.Equal((Color.red, 1f), (bar.color, Mathf.Round(bar.fillAmount * 100) / 100));
+
+        // Hidden, the bars no longer hear the zones.
+        me.position = new Vector3(15, 0, -2);
+        EngineLoop.Run(0.2f);
+        me.position = new Vector3(5, 0, 5);
+        EngineLoop.Run(0.2f);
+        GameHost.Find<Transform>("Capture Bars").gameObject.SetActive(false);
+        me.position = new Vector3(15, 0, -2);
+        EngineLoop.Run(0.2f);
+        Assert.False(CapturePointUIHandler.GetInstance().mainPointOpen);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    /// <summary>A teammate's name tag faces the way the camera looks, so its text reads the right
+    /// way round.</summary>
+    [Fact]
+    public void ATeammatesNameTagFacesTheWayTheCameraLooks()
+    {
+        Join(RougeGameManager.GameMode.TeamDeathMatch);
+        PhotonPlayer ann = PhotonNetwork.AddRemotePlayer("Ann", new Hashtable { { "Team", (byte)Match.OwnerPlayersTeam }, { "PlayerHP", (byte)150 } });
+        Player_UI_Object tag = Body(ann, new Vector3(5, 0, 25)).GetComponentInChildren<Player_UI_Object>();
+        Assert.Equal("[Ann]", tag.playerName.text);
+        Assert.InRange(Vector3.Angle(Camera.main.transform.forward, tag.transform.forward), 0f, 1f);
         Assert.Empty(EngineLoop.Errors);
     }
 
