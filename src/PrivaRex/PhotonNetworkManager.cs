@@ -344,16 +344,15 @@ namespace PrivaRex {
 
 			matchData.mode = Mode;
 
-			// In the editor, hardSet_Map values of 6 or more force that map; otherwise the map is
-			// 6 or 7 with even odds (Range(0,100) >= 50).
-			if (Application.isEditor && (int)hardSet_Map >=  6)
+			// In the editor, hardSet_Map values of DesertMap or later force that map; otherwise the map is
+			// DesertMap or SnowMap with even odds (Range(0,100) >= 50).
+			if (Application.isEditor && hardSet_Map >=  RougeGameManager.GameScenes.DesertMap)
 			{
 				matchData.mapName = hardSet_Map;
 			}
 			else
 			{
-				RougeGameManager.GameScenes rndMap = (RougeGameManager.GameScenes)(UnityEngine.Random.Range(0, 100) >= 50 ? 7 : 6);
-				matchData.mapName = rndMap;
+				matchData.mapName = UnityEngine.Random.Range(0, 100) >= 50 ? RougeGameManager.GameScenes.SnowMap : RougeGameManager.GameScenes.DesertMap;
 			}
 
 			// The 0 means no player-count filter, only the GameMode property must match.
