@@ -129,12 +129,12 @@ namespace PrivaRex {
 		{
 			if (cloudChangeEvent != null)
 			{
-				cloudChangeEvent(0);
+				cloudChangeEvent((int)CloudChangeState.OnServerChangeStart);
 			}
 			if (PhotonNetwork.connected == true && FirstConnectionMade)
 			{
 				PendingRegion = (int)region;
-				// The disconnect is delayed by 0.2 s, so listeners of cloudChangeEvent(0) run
+				// The disconnect is delayed by 0.2 s, so listeners of OnServerChangeStart run
 				// before the connection drops.
 				this.Invoke("DelayedDisconnect", .2f);
 				return;
@@ -299,7 +299,7 @@ namespace PrivaRex {
 
 			if (gameChangeEvent != null)
 			{
-				gameChangeEvent(0);
+				gameChangeEvent((int)CloudGameState.OnCreate);
 			}
 		}
 		public void CreateRoom(int gameMode, int maxPlayer, string RoomName, RougeGameManager.GameScenes MapName = RougeGameManager.GameScenes.DesertMap)
@@ -326,7 +326,7 @@ namespace PrivaRex {
 
 			if (gameChangeEvent != null)
 			{
-				gameChangeEvent(0);
+				gameChangeEvent((int)CloudGameState.OnCreate);
 			}
 		}
 		/// <summary>
@@ -506,12 +506,12 @@ namespace PrivaRex {
 		{
             if (messageEvent != null)
             {
-				messageEvent(1);
+				messageEvent((int)MessageEvent.ConnectSucess);
             }
 
 			if (cloudChangeEvent != null)
 			{
-				cloudChangeEvent(1);
+				cloudChangeEvent((int)CloudChangeState.OnServerChangeEnd);
 			}
 
 			isConnected = true;
@@ -537,7 +537,7 @@ namespace PrivaRex {
 		{
 			if (messageEvent != null)
 			{
-				messageEvent(0);
+				messageEvent((int)MessageEvent.ConnectionFail);
 			}
 
 			NetworkConnector.GetInstance().LostConnection();
@@ -549,7 +549,7 @@ namespace PrivaRex {
 
 			if (messageEvent != null)
 			{
-				messageEvent(0);
+				messageEvent((int)MessageEvent.ConnectionFail);
 			}
 
 			NetworkConnector.GetInstance().LostConnection();
@@ -642,7 +642,7 @@ namespace PrivaRex {
 
 			if (messageEvent != null)
 			{
-				messageEvent(0);
+				messageEvent((int)MessageEvent.ConnectionFail);
 			}
 
 			NetworkConnector.GetInstance().LostConnection();
