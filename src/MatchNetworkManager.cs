@@ -114,7 +114,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
     [HideInInspector]
     public bool fullyJoinMatch;
     //Getters & Setters
-    public List<PhotonPlayer> GetPlayerList => new List<PhotonPlayer>((PhotonPlayer[])PhotonNetwork.playerList);
+    public List<PhotonPlayer> GetPlayerList => new List<PhotonPlayer>(PhotonNetwork.playerList);
     public int GetPlayerInRedCount
     {
         get
@@ -303,7 +303,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
         bool value = false;
         PhotonPlayer reciever = PhotonPlayer.Find(playerID);
 
-        if ((int)matchState < (int)MatchState.GameModeSetup)
+        if (matchState < MatchState.GameModeSetup)
         {
             if (playerReady == null)
             {
@@ -317,7 +317,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
             }
             myView.RPC("WaitForMatch", reciever);            
         }
-        else if((int)matchState >= (int)MatchState.MatchEnd)
+        else if(matchState >= MatchState.MatchEnd)
         {
             myView.RPC("MatchEnded", reciever, newLevelToLoad);
         }
@@ -353,7 +353,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
     [PunRPC]
     public void WaitForMatch()
     {
-        if((int)matchState <= (int)MatchState.WaitingForMaster)
+        if(matchState <= MatchState.WaitingForMaster)
             EnterState(MatchState.WaitingForMaster);
     }
     [PunRPC]
@@ -745,7 +745,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
             PhotonPlayer killer = PhotonPlayer.Find(killerID);
             Unbounded.Team killerTeam = (Unbounded.Team)kTeam;
 
-            OnKillFeed?.Invoke(killer.NickName, victim.NickName, killerTeam, (int)wep);
+            OnKillFeed?.Invoke(killer.NickName, victim.NickName, killerTeam, wep);
         }
     }
     public void AddKill(int victim, bool headShot, int weaponIndex = -1)
@@ -1058,13 +1058,13 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
         {
             newLevelToLoad = (string)propertiesThatChanged["LevelName"];
             
-            if((int)matchState >= (int)MatchState.MatchEnd)
+            if(matchState >= MatchState.MatchEnd)
             {
                 LoadNewMatchLevel();
             }
         }
 
-        if ((int)matchState < (int)MatchState.WaitingForMaster)
+        if (matchState < MatchState.WaitingForMaster)
         {
             cachePropertiesThatChanged.Merge(propertiesThatChanged);
         }
@@ -1127,7 +1127,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
             {
                 MatchState roomState = (MatchState)(byte)obj;
 
-                if ((int)roomState < (int)MatchState.SettingUpMatch && playerReady.Contains(otherPlayer.ID))
+                if (roomState < MatchState.SettingUpMatch && playerReady.Contains(otherPlayer.ID))
                 {
                     playerReady.Remove(otherPlayer.ID);
                 }
