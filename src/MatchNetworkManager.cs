@@ -896,7 +896,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
 
     private void UpdateTeamScore()
     {
-        if ((int)gameMode > 0)
+        if (gameMode > RougeGameManager.GameMode.FreeForAll)
         {
             _redScore = (byte)PhotonNetwork.room.CustomProperties["RedScore"];
             _blueScore = (byte)PhotonNetwork.room.CustomProperties["BlueScore"];
@@ -929,7 +929,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
         string pName = requester.NickName;
         Unbounded.Team pTeam = (Unbounded.Team)(byte)requester.CustomProperties["Team"];
 
-        bool sameTeam = (int)gameMode != 0 && pTeam == OwnerPlayersTeam;
+        bool sameTeam = gameMode != RougeGameManager.GameMode.FreeForAll && pTeam == OwnerPlayersTeam;
 
         if (globalChat)
         {
@@ -944,7 +944,7 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
             }        }
         else
         {
-            if((int)gameMode != 0)
+            if(gameMode != RougeGameManager.GameMode.FreeForAll)
             {
                
                 if(OnTeamChat != null && sameTeam)
