@@ -1087,14 +1087,14 @@ public class MatchNetworkManager : NetworkSingleton<MatchNetworkManager>
 
     public override void OnPhotonPlayerPropertiesChanged(object[] playerAndUpdatedProps)
     {
-        PhotonPlayer localplayer = playerAndUpdatedProps[0] as PhotonPlayer;
+        PhotonPlayer player = playerAndUpdatedProps[0] as PhotonPlayer;
         Hashtable updatedProps = playerAndUpdatedProps[1] as Hashtable;
 
         //Set Local Team
         if(matchState == MatchState.JoinTeam)
         {
             object obj;
-            if (localplayer == PhotonNetwork.player)
+            if (player == PhotonNetwork.player)
             {
                 if (updatedProps.TryGetValue("Team", out obj))
                 {
