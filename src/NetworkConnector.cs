@@ -54,19 +54,19 @@ public class NetworkConnector : Singleton<NetworkConnector>
         allInitializationStates = new List<NetworkConnectorInitialization_States>();
 
         // IMPORTANT: Make sure that the list is set in the same order as the ConnectorInitializationState enum!!!!!!!
-        allInitializationStates.Insert(0, new Init(this));
-        allInitializationStates.Insert(1, new Waiting(this));
-        allInitializationStates.Insert(2, new ConnectorFail(this));
-        allInitializationStates.Insert(3, new TryLogin(this));
-        allInitializationStates.Insert(4, new TryRegister(this));
-        allInitializationStates.Insert(5, new LoggingIn(this));
-        allInitializationStates.Insert(6, new LoadUserData(this));
-        allInitializationStates.Insert(7, new LoadLeaderBoard(this));
-        allInitializationStates.Insert(8, new AuthenticatePhoton(this));
-        allInitializationStates.Insert(9, new SetupPhoton(this));
-        allInitializationStates.Insert(10, new LoadFriendList(this));
-        allInitializationStates.Insert(11, new FindFriends(this));
-        allInitializationStates.Insert(12, new Connected(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.Init, new Init(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.Waiting, new Waiting(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.ConnectorFail, new ConnectorFail(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.TryLogin, new TryLogin(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.TryRegister, new TryRegister(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.LoggingIn, new LoggingIn(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.LoadUserData, new LoadUserData(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.LoadLeaderBoard, new LoadLeaderBoard(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.AuthenticatePhoton, new AuthenticatePhoton(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.SetupPhoton, new SetupPhoton(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.LoadFriendList, new LoadFriendList(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.FindFriends, new FindFriends(this));
+        allInitializationStates.Insert((int)ConnectorInitializationState.Connected, new Connected(this));
     }
 
     void Start()
@@ -94,7 +94,7 @@ public class NetworkConnector : Singleton<NetworkConnector>
     {
         Debug.Log("Logging with Device ID");
         isInititalized = true;
-        Init init = allInitializationStates[0] as Init;
+        Init init = allInitializationStates[(int)ConnectorInitializationState.Init] as Init;
         init.InputData();
         EnterState(ConnectorInitializationState.Init);
     }
@@ -102,7 +102,7 @@ public class NetworkConnector : Singleton<NetworkConnector>
     public void PlayAsGuest()
     {
         isInititalized = true;
-        Init init = allInitializationStates[0] as Init;
+        Init init = allInitializationStates[(int)ConnectorInitializationState.Init] as Init;
         init.PlayAsGuest();
         EnterState(ConnectorInitializationState.Init);
     }
@@ -110,7 +110,7 @@ public class NetworkConnector : Singleton<NetworkConnector>
     public void ConnectToPlayfab(string username, string password)
     {
         isInititalized = true;
-        Init init = allInitializationStates[0] as Init;
+        Init init = allInitializationStates[(int)ConnectorInitializationState.Init] as Init;
         init.InputPlayfabLoginData(username, password, LoginType.LoginWithPlayFab);
         EnterState(ConnectorInitializationState.Init);
     }
@@ -119,7 +119,7 @@ public class NetworkConnector : Singleton<NetworkConnector>
     public void RegisterNewAccount(string username, string password)
     {
         isInititalized = true;
-        Init init = allInitializationStates[0] as Init;
+        Init init = allInitializationStates[(int)ConnectorInitializationState.Init] as Init;
         init.InputPlayfabLoginData(username, password, LoginType.RegisterNewPlayer);
         EnterState(ConnectorInitializationState.Init);
     }
