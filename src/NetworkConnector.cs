@@ -484,7 +484,7 @@ public class NetworkConnector : Singleton<NetworkConnector>
                     return;
                 }
 
-                if ((int)error.Error != 1185 && (int)error.Error != 1014)
+                if (error.Error != PlayFabErrorCode.CustomIdNotLinked && error.Error != PlayFabErrorCode.AccountNotLinked)
                 {
                     Singleton<PageManager>.GetInstance().OpenMessageBox(error.ErrorMessage, false, true);
                 }
