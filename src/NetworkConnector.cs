@@ -26,13 +26,13 @@ public class NetworkConnector : Singleton<NetworkConnector>
     public event voidEvent onLoginStart;
     public event voidEvent onLoad;
     public event voidEvent onLoaded;
-    public delegate void void_String_Event(string m);
+    public delegate void void_String_Event(string message);
     public event void_String_Event onLoginFail;
     public event void_String_Event onRegisterFail;
     public event voidEvent OnInvalidVersion;
     public event voidEvent OnLostConnection;
 
-    public delegate void initializationStateEvent(ConnectorInitializationState m);
+    public delegate void initializationStateEvent(ConnectorInitializationState state);
     public event initializationStateEvent onConnectionStateChange;
     public ConnectorInitializationState currentInitializationState;
     private ConnectorInitializationState previousState = new ConnectorInitializationState();
