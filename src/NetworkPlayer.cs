@@ -195,8 +195,7 @@ public class NetworkPlayer : Photon.PunBehaviour
         myPhotonView.RPC("SetCharacterData", PhotonPlayer.Find(playerId), characterID, myTransform.position);
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation[playerId] = false;
@@ -205,8 +204,7 @@ public class NetworkPlayer : Photon.PunBehaviour
         myPhotonView.RPC("SetWeaponData", PhotonPlayer.Find(playerId), weapons[0], weapons[1]);
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation[playerId] = false;
@@ -214,8 +212,7 @@ public class NetworkPlayer : Photon.PunBehaviour
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.SelectedWeapon, (byte)playerInventory.currentWeaponIndex);
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation[playerId] = false;
@@ -223,8 +220,7 @@ public class NetworkPlayer : Photon.PunBehaviour
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.Ability, (byte)playerController.GetNetworkInitAbility());
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation[playerId] = false;
@@ -232,8 +228,7 @@ public class NetworkPlayer : Photon.PunBehaviour
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.Aiming, playerController.isAiming());
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation[playerId] = false;
@@ -241,8 +236,7 @@ public class NetworkPlayer : Photon.PunBehaviour
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.Suficient, (byte)1);
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         var primaryWeaponData = WeaponManager.GetInstance().getSelectedWeaponNetworkData(true);
@@ -251,56 +245,49 @@ public class NetworkPlayer : Photon.PunBehaviour
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.P_selectedCamo, primaryWeaponData.selectedCamo);
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation[playerId] = false;
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.P_selectedGrip, primaryWeaponData.selectedGrip);
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation[playerId] = false;
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.P_selectedSight, primaryWeaponData.selectedSight);
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation[playerId] = false;
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.S_selectedCamo, secondaryWeaponData.selectedCamo);
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation[playerId] = false;
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.S_selectedGrip, secondaryWeaponData.selectedGrip);
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation[playerId] = false;
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.S_selectedSight, secondaryWeaponData.selectedSight);
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation[playerId] = false;
         myPhotonView.RPC("SetInitilizationData", PhotonPlayer.Find(playerId), (byte)InitializationType.Done, (byte)0);
         yield return new WaitUntil(() =>
         {
-            bool check = true;
-            return hasConfirmed(playerId) == check;
+            return hasConfirmed(playerId);
         });
 
         playerInitComfirmation.Remove(playerId);
