@@ -316,7 +316,7 @@ public class NetworkPlayer : Photon.PunBehaviour
             dmReceiver.Initialize();
             characterModel.InitializeHitBox(myTeam, dmReceiver, myPhotonView.isMine);
 
-            playerAnimator.SetLayerWeight(3, .5f);
+            playerAnimator.SetLayerWeight((int)PlayerAnimator.AnimationLayer.ArmAdditive, .5f);
 
             locomotiveAbility = playerController.GetAbility(PlayerController.AbilityType.Locomotive) as LocomotiveAbility;
             coverAbility = playerController.GetAbility(PlayerController.AbilityType.Cover) as CoverAbility;
