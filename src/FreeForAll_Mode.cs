@@ -211,14 +211,14 @@ public class FreeForAll_Mode : BaseGameMode
 
         if (topPlayer != null)
         {
-            List<PhotonPlayer> executable = NetworkSingleton<MatchNetworkManager>.GetInstance().getPlayerScore(Team.Free);
+            List<PhotonPlayer> runners = NetworkSingleton<MatchNetworkManager>.GetInstance().getPlayerScore(Team.Free);
 
-            if (!executable.Contains(topPlayer))
+            if (!runners.Contains(topPlayer))
             {
                 Hashtable roomHashTable = new Hashtable()
             {
-                {"topPlayerScore", (byte)executable[0].CustomProperties["Score"] },
-                {"topPlayer", executable[0].ID },
+                {"topPlayerScore", (byte)runners[0].CustomProperties["Score"] },
+                {"topPlayer", runners[0].ID },
             };
 
                 PhotonNetwork.room.SetCustomProperties(roomHashTable);
