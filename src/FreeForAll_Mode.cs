@@ -40,7 +40,7 @@ public class FreeForAll_Mode : BaseGameMode
 
         MatchLength = settings.MatchLength;
 
-        ExitGames.Client.Photon.Hashtable roomHashtable = new ExitGames.Client.Photon.Hashtable()
+        return new ExitGames.Client.Photon.Hashtable()
         {
             {"topPlayer", -1 },
             {"topPlayerScore", (byte)0 },
@@ -48,8 +48,6 @@ public class FreeForAll_Mode : BaseGameMode
             {"Score",(byte)0 },
             {"GameStart",PhotonNetwork.time },
         };
-
-        return roomHashtable;
     }
 
     public override void SetupGame(float matchStartTime)

@@ -35,15 +35,13 @@ public class TeamDeathMatch_Mode : BaseGameMode
 
         MatchLength = settings.MatchLength;
 
-        Hashtable roomHashtable = new Hashtable()
+        return new Hashtable()
         {
             {"RedScore",(byte)0 },
             {"BlueScore",(byte)0 },
             {"GameSetup",true },
             {"GameStart",PhotonNetwork.time }
         };
-
-        return roomHashtable;
     }
 
     public override void SetupGame(float matchStartTime)
