@@ -55,7 +55,7 @@ public class CapturePoint_Mode : BaseGameMode {
         CaputureAPoint = 11
     }
 
-    public delegate void voidEvent(int z);
+    public delegate void voidEvent(int zoneIndex);
     public event voidEvent InZone;
 
     public enum CapturePointLocation
@@ -477,9 +477,9 @@ public class CapturePoint_Mode : BaseGameMode {
         else if (point.ownerShip == 0)
         {
             // Ownership 0 means Blue, so the zone shows ownColor when the local player is on Blue.
-            bool ownerIsRed = ownersTeam == Team.Blue;
+            bool ownerIsBlue = ownersTeam == Team.Blue;
 
-            point.hud_info.m_Color = ownerIsRed ? ownColor : notOwnColor;
+            point.hud_info.m_Color = ownerIsBlue ? ownColor : notOwnColor;
             point.owner = Team.Blue;
         }
         else
