@@ -144,9 +144,9 @@ public class MatchInitializer : NetworkSingleton<MatchInitializer>
         
     }
 
-    public void RegisterPlayer(Transform _t)
+    public void RegisterPlayer(Transform player)
     {
-        this.allPlayers.Add(_t);
+        this.allPlayers.Add(player);
     }
 
     void Connect()

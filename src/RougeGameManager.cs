@@ -111,8 +111,8 @@ public class RougeGameManager : Singleton<RougeGameManager>
         {
             if (PlayerPrefs.HasKey("PlayerPrefsUser"))
             {
-                PlayerPrefsUser temp = JsonUtility.FromJson<PlayerPrefsUser>(PlayerPrefs.GetString("PlayerPrefsUser"));
-                NetworkConnector.GetInstance().ConnectToPlayfab(temp.username, temp.password);
+                PlayerPrefsUser savedUser = JsonUtility.FromJson<PlayerPrefsUser>(PlayerPrefs.GetString("PlayerPrefsUser"));
+                NetworkConnector.GetInstance().ConnectToPlayfab(savedUser.username, savedUser.password);
                 isGuest = false;
                 UserManager.GetInstance().SetAsGuest(false);
             }

@@ -105,10 +105,10 @@ public class UserManager : Singleton<UserManager>
 
     void AddResolution(int offset)
     {
-        Resolution[] Ar = Screen.resolutions;
+        Resolution[] resolutions = Screen.resolutions;
         try
         {
-            resolutionList.Add(new Vector2(Ar[Ar.Length - offset].width, Ar[Ar.Length - offset].height));
+            resolutionList.Add(new Vector2(resolutions[resolutions.Length - offset].width, resolutions[resolutions.Length - offset].height));
         }
         catch
         {
