@@ -40,7 +40,7 @@ public class FreeForAll_Mode : BaseGameMode
 
         MatchLength = settings.MatchLength;
 
-        ExitGames.Client.Photon.Hashtable roomHashtable = new ExitGames.Client.Photon.Hashtable()
+        return new ExitGames.Client.Photon.Hashtable()
         {
             {"topPlayer", -1 },
             {"topPlayerScore", (byte)0 },
@@ -48,8 +48,6 @@ public class FreeForAll_Mode : BaseGameMode
             {"Score",(byte)0 },
             {"GameStart",PhotonNetwork.time },
         };
-
-        return roomHashtable;
     }
 
     public override void SetupGame(float matchStartTime)
@@ -211,14 +209,14 @@ public class FreeForAll_Mode : BaseGameMode
 
         if (topPlayer != null)
         {
-            List<PhotonPlayer> executable = NetworkSingleton<MatchNetworkManager>.GetInstance().getPlayerScore(Team.Free);
+            List<PhotonPlayer> runners = NetworkSingleton<MatchNetworkManager>.GetInstance().getPlayerScore(Team.Free);
 
-            if (!executable.Contains(topPlayer))
+            if (!runners.Contains(topPlayer))
             {
                 Hashtable roomHashTable = new Hashtable()
             {
-                {"topPlayerScore", (byte)executable[0].CustomProperties["Score"] },
-                {"topPlayer", executable[0].ID },
+                {"topPlayerScore", (byte)runners[0].CustomProperties["Score"] },
+                {"topPlayer", runners[0].ID },
             };
 
                 PhotonNetwork.room.SetCustomProperties(roomHashTable);

@@ -129,12 +129,12 @@ namespace PrivaRex {
 		{
 			if (cloudChangeEvent != null)
 			{
-				cloudChangeEvent(0);
+				cloudChangeEvent((int)CloudChangeState.OnServerChangeStart);
 			}
 			if (PhotonNetwork.connected == true && FirstConnectionMade)
 			{
 				PendingRegion = (int)region;
-				// The disconnect is delayed by 0.2 s, so listeners of cloudChangeEvent(0) run
+				// The disconnect is delayed by 0.2 s, so listeners of OnServerChangeStart run
 				// before the connection drops.
 				this.Invoke("DelayedDisconnect", .2f);
 				return;
@@ -299,7 +299,7 @@ namespace PrivaRex {
 
 			if (gameChangeEvent != null)
 			{
-				gameChangeEvent(0);
+				gameChangeEvent((int)CloudGameState.OnCreate);
 			}
 		}
 		public void CreateRoom(int gameMode, int maxPlayer, string RoomName, RougeGameManager.GameScenes MapName = RougeGameManager.GameScenes.DesertMap)
@@ -326,7 +326,7 @@ namespace PrivaRex {
 
 			if (gameChangeEvent != null)
 			{
-				gameChangeEvent(0);
+				gameChangeEvent((int)CloudGameState.OnCreate);
 			}
 		}
 		/// <summary>
@@ -344,16 +344,15 @@ namespace PrivaRex {
 
 			matchData.mode = Mode;
 
-			// In the editor, hardSet_Map values of 6 or more force that map; otherwise the map is
-			// 6 or 7 with even odds (Range(0,100) >= 50).
-			if (Application.isEditor && (int)hardSet_Map >=  6)
+			// In the editor, hardSet_Map values of DesertMap or later force that map; otherwise the map is
+			// DesertMap or SnowMap with even odds (Range(0,100) >= 50).
+			if (Application.isEditor && hardSet_Map >=  RougeGameManager.GameScenes.DesertMap)
 			{
 				matchData.mapName = hardSet_Map;
 			}
 			else
 			{
-				RougeGameManager.GameScenes rndMap = (RougeGameManager.GameScenes)(UnityEngine.Random.Range(0, 100) >= 50 ? 7 : 6);
-				matchData.mapName = rndMap;
+				matchData.mapName = UnityEngine.Random.Range(0, 100) >= 50 ? RougeGameManager.GameScenes.SnowMap : RougeGameManager.GameScenes.DesertMap;
 			}
 
 			// The 0 means no player-count filter, only the GameMode property must match.
@@ -507,12 +506,12 @@ namespace PrivaRex {
 		{
             if (messageEvent != null)
             {
-				messageEvent(1);
+				messageEvent((int)MessageEvent.ConnectSucess);
             }
 
 			if (cloudChangeEvent != null)
 			{
-				cloudChangeEvent(1);
+				cloudChangeEvent((int)CloudChangeState.OnServerChangeEnd);
 			}
 
 			isConnected = true;
@@ -538,7 +537,7 @@ namespace PrivaRex {
 		{
 			if (messageEvent != null)
 			{
-				messageEvent(0);
+				messageEvent((int)MessageEvent.ConnectionFail);
 			}
 
 			NetworkConnector.GetInstance().LostConnection();
@@ -550,7 +549,7 @@ namespace PrivaRex {
 
 			if (messageEvent != null)
 			{
-				messageEvent(0);
+				messageEvent((int)MessageEvent.ConnectionFail);
 			}
 
 			NetworkConnector.GetInstance().LostConnection();
@@ -643,7 +642,7 @@ namespace PrivaRex {
 
 			if (messageEvent != null)
 			{
-				messageEvent(0);
+				messageEvent((int)MessageEvent.ConnectionFail);
 			}
 
 			NetworkConnector.GetInstance().LostConnection();
