@@ -33,7 +33,6 @@ public static class AngleTools
             sign = -1;
         }
 
-        float output = Vector3.Angle(baseVector, summaryVector / vectors.Count) * sign;
-        return output;
+        return Vector3.Angle(baseVector, summaryVector / vectors.Count) * sign;
     }
 }
