@@ -253,43 +253,43 @@ public partial class AudioManager : Singleton<AudioManager>
 
     //////GAME SOUND EVENTS//////
     #region Game Sound Events
-    private void PlaySound(GameSoundEvent playerSound)
+    private void PlaySound(GameSoundEvent gameSoundEvent)
     {
-        if (playerSound.audioClips.Count < 1) return;
+        if (gameSoundEvent.audioClips.Count < 1) return;
 
         int rand = 0;
-        if (playerSound.audioClips.Count > 1)
-            rand = playerSound.randomSource.Next(playerSound.audioClips.Count);
+        if (gameSoundEvent.audioClips.Count > 1)
+            rand = gameSoundEvent.randomSource.Next(gameSoundEvent.audioClips.Count);
 
-        if (playerSound.randomSource == null) playerSound.randomSource = new Invector.vFisherYatesRandom();
+        if (gameSoundEvent.randomSource == null) gameSoundEvent.randomSource = new Invector.vFisherYatesRandom();
 
 
         // Game event sounds come from the pool and sit on this manager, not on a player.
         GameObject go = PoolManager.Spawn(gameAudioSourcePrefab, transform.position, Quaternion.identity);
         go.transform.parent = transform;
         AudioSource source = go.GetComponent<AudioSource>();
-        source.volume = playerSound.volume;
-        source.PlayOneShot(playerSound.audioClips[rand], playerSound.volume);
-        source.volume = playerSound.volume;
+        source.volume = gameSoundEvent.volume;
+        source.PlayOneShot(gameSoundEvent.audioClips[rand], gameSoundEvent.volume);
+        source.volume = gameSoundEvent.volume;
     }
 
-    public void PlaySound(GameSoundEventType playerSoundType, float waitTime = 0)
+    public void PlaySound(GameSoundEventType gameSoundEventType, float waitTime = 0)
     {
-        if (allGameSoundEvents.ContainsKey(playerSoundType))
+        if (allGameSoundEvents.ContainsKey(gameSoundEventType))
         {
             // Exactly zero plays in the same frame; any other value goes through a coroutine
             // delay.
             if (waitTime == 0)
-                PlaySound(allGameSoundEvents[playerSoundType]);
+                PlaySound(allGameSoundEvents[gameSoundEventType]);
             else
-                StartCoroutine(PlayGameSound(playerSoundType, waitTime));
+                StartCoroutine(PlayGameSound(gameSoundEventType, waitTime));
         }
     }
 
-    private IEnumerator PlayGameSound(GameSoundEventType playerSoundType, float waitTime = 0.1f)
+    private IEnumerator PlayGameSound(GameSoundEventType gameSoundEventType, float waitTime = 0.1f)
     {
         yield return new WaitForSeconds(waitTime);
-        PlaySound(allGameSoundEvents[playerSoundType]);
+        PlaySound(allGameSoundEvents[gameSoundEventType]);
     }
     #endregion
 }
