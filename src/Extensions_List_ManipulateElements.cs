@@ -39,9 +39,9 @@ public static class Extensions_List_ManipulateElements {
     public static void Move<T>(this List<T> baseList, int oldIndex, ref int newIndex) {
         // Removal comes first, so newIndex is clamped against the shortened count. In a 5-item
         // list, moving to 9 gives 4, which is the last slot. newIndex must not be negative.
-        var temp = baseList[oldIndex];
+        var movedElement = baseList[oldIndex];
         baseList.RemoveAt(oldIndex);
         newIndex = newIndex.Max(baseList.Count);
-        baseList.Insert(newIndex, temp);
+        baseList.Insert(newIndex, movedElement);
     }
 }
