@@ -22,15 +22,15 @@ public static class Extensions_Texture2D_Modify {
 
         float y1 = RotateY(_angle, 0.5f - tex.width / 2f, 0.5f - tex.height / 2f) + tex.height / 2f;
 
-        // Rotated unit steps: xxx/xyx are added per step of output x, and xxy/xyy per step of
-        // output y.
-        float xxx = RotateX(_angle, 1, 0);
+        // Rotated unit steps: stepXAlongX/stepYAlongX are added per step of output x, and
+        // stepXAlongY/stepYAlongY per step of output y.
+        float stepXAlongX = RotateX(_angle, 1, 0);
 
-        float xyx = RotateY(_angle, 1, 0);
+        float stepYAlongX = RotateY(_angle, 1, 0);
 
-        float xxy = RotateX(_angle, 0, 1);
+        float stepXAlongY = RotateX(_angle, 0, 1);
 
-        float xyy = RotateY(_angle, 0, 1);
+        float stepYAlongY = RotateY(_angle, 0, 1);
 
         float x1a;
 
@@ -43,20 +43,20 @@ public static class Extensions_Texture2D_Modify {
 
         for (i = 0; i < tex.width; i++)
         {
-            float xyxa = x1a;
-            float xyya = y1a;
+            float sourceX = x1a;
+            float sourceY = y1a;
 
             for (ii = 0; ii < tex.height; ii++)
             {
                 rotImage.SetPixel(
                     Mathf.FloorToInt(i),
                     Mathf.FloorToInt(ii),
-                    GetPixel(tex, xyxa, xyya, _searchOutside));
-                xyxa = xyxa + xxy;
-                xyya = xyya + xyy;
+                    GetPixel(tex, sourceX, sourceY, _searchOutside));
+                sourceX = sourceX + stepXAlongY;
+                sourceY = sourceY + stepYAlongY;
             }
-            x1a = x1a + xxx;
-            y1a = y1a + xyx;
+            x1a = x1a + stepXAlongX;
+            y1a = y1a + stepYAlongX;
         }
 
         rotImage.Apply();
