@@ -14,10 +14,9 @@ namespace OneClickLocalization
         /// Wraps the value in double quotes and doubles any inner quote, so commas, quotes and
         /// newlines stay inside one CSV cell.
         /// </summary>
-        static string EncodeStringCSV(string toEncore)
+        static string EncodeStringCSV(string toEncode)
         {
-            string acc = "\"" + toEncore.Replace("\"", "\"\"") + "\"";
-            return acc;
+            return "\"" + toEncode.Replace("\"", "\"\"") + "\"";
         }
 
         public static void SaveExcelLocalizationDictionary(string path)
@@ -75,10 +74,10 @@ namespace OneClickLocalization
         /// </summary>
         static SystemLanguage ConvertStringToLanguage(string language)
         {
-            foreach (SystemLanguage pair in Enum.GetValues(typeof(SystemLanguage)))
+            foreach (SystemLanguage systemLanguage in Enum.GetValues(typeof(SystemLanguage)))
             {
-                if (pair.ToString().Equals(language))
-                    return pair;
+                if (systemLanguage.ToString().Equals(language))
+                    return systemLanguage;
             }
 
             return SystemLanguage.Unknown;
