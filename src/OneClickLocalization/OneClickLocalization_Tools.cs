@@ -91,7 +91,7 @@ namespace OneClickLocalization
             return resource.text;
         }
 
-        private static XmlDocument SaveXmlLocalizationDictionary(string fileNameOrPath)
+        private static XmlDocument LoadXmlLocalizationDocument(string fileNameOrPath)
         {
             XmlDocument doc = new XmlDocument();
             // No resolver, so external DTDs and entities are not fetched while parsing.
@@ -114,7 +114,7 @@ namespace OneClickLocalization
             Dictionary<int, Dictionary<SystemLanguage, string>> tempLocalizationDictionary =
                 new Dictionary<int, Dictionary<SystemLanguage, string>>();
 
-            var doc = SaveXmlLocalizationDictionary(fileNameOrPath);
+            var doc = LoadXmlLocalizationDocument(fileNameOrPath);
             var root = doc.DocumentElement;
             foreach (XmlElement child in root.ChildNodes)
             {
@@ -123,12 +123,12 @@ namespace OneClickLocalization
                 var id = int.Parse(child.Name.Substring(2));
                 // A repeated id replaces the earlier entry entirely.
                 tempLocalizationDictionary[id] = new Dictionary<SystemLanguage, string>();
-                foreach (XmlElement child2 in child.ChildNodes)
+                foreach (XmlElement languageElement in child.ChildNodes)
                 {
                     // Child element names must be exact SystemLanguage names; any other name
                     // throws ArgumentException.
-                    tempLocalizationDictionary[id][(SystemLanguage) Enum.Parse(typeof(SystemLanguage), child2.Name)] =
-                        child2.InnerText;
+                    tempLocalizationDictionary[id][(SystemLanguage) Enum.Parse(typeof(SystemLanguage), languageElement.Name)] =
+                        languageElement.InnerText;
                 }
             }
 
