@@ -441,9 +441,9 @@ public class ClimbAbility : Ability
             float startTime = Mathf.Repeat(playerAnimator.getBaseStateInfo().normalizedTime, 1f);
 
             playerAnimator.MatchIkTarget(ledgeNavigator.rightHandIK, AvatarIKGoal.RightHand, matchIkData.startNormalizedTime, matchIkData.targetNormalizedTime);
-            float a = playerAnimator.MatchIkTarget(ledgeNavigator.lefttHandIk, AvatarIKGoal.LeftHand, matchIkData.startNormalizedTime, matchIkData.targetNormalizedTime);
+            float leftHandWeight = playerAnimator.MatchIkTarget(ledgeNavigator.lefttHandIk, AvatarIKGoal.LeftHand, matchIkData.startNormalizedTime, matchIkData.targetNormalizedTime);
 
-            if (a > 0.95f || startTime > matchIkData.targetNormalizedTime || startTime > 0.95f)
+            if (leftHandWeight > 0.95f || startTime > matchIkData.targetNormalizedTime || startTime > 0.95f)
             {
                 if (!holdIk)
                 {
@@ -814,8 +814,8 @@ public class ClimbAbility : Ability
             {
                 if (cameraRelativeDir(CF2Input.GetAxis("Horizontal"), CF2Input.GetAxis("Vertical")).z > 0.35f)
                 {
-                    Ray rayRay = new Ray(myTransform.position + Vector3.up * rayHeightCheck, myTransform.forward);
-                    bool sphereCheck = Physics.SphereCast(rayRay, playerController.getCharacterController().radius / 2, airRayDistance, ClimbableLayerMask);
+                    Ray ray = new Ray(myTransform.position + Vector3.up * rayHeightCheck, myTransform.forward);
+                    bool sphereCheck = Physics.SphereCast(ray, playerController.getCharacterController().radius / 2, airRayDistance, ClimbableLayerMask);
 
                     if (!sphereCheck)
                     {
@@ -862,13 +862,12 @@ public class ClimbAbility : Ability
 
             case PlayerController.AbilityType.Vault:
                 float vertical = CF2Input.GetAxis("Vertical");
-                bool check = currentLedgeObject.isTopLedge && (vertical > 0.5f || Mathf.Abs(vertical) < .1f || vertical == 0 && Time.time > hangTime + 0.4f);
+                bool canClimbOver = currentLedgeObject.isTopLedge && (vertical > 0.5f || Mathf.Abs(vertical) < .1f || vertical == 0 && Time.time > hangTime + 0.4f);
 
 
-                bool check1 = currentState != ClimbStates.ClimbTransfer && currentState != ClimbStates.CornerTransferLeft && currentState != ClimbStates.CornerTransferRight;
+                bool notTransferring = currentState != ClimbStates.ClimbTransfer && currentState != ClimbStates.CornerTransferLeft && currentState != ClimbStates.CornerTransferRight;
 
-                bool final = check && check1 && Time.time > enterTime + 0.25f;
-                return final;
+                return canClimbOver && notTransferring && Time.time > enterTime + 0.25f;
 
             case PlayerController.AbilityType.Cover:
                 return false;
@@ -991,21 +990,21 @@ public class ClimbAbility : Ability
     #region NetworkStart and drop init initialization
     public override byte[] GetNetworkInitializationData()
     {
-        Network_Grab_Data temp = new Network_Grab_Data();
-        temp.fromAir = fromAir;
-        temp.ledgePosition.Fill(ledgeNavigator.bodyNavigator.position);
-        temp.canMove = currentLedgeObject.canMoveOnLedge;
+        Network_Grab_Data grabData = new Network_Grab_Data();
+        grabData.fromAir = fromAir;
+        grabData.ledgePosition.Fill(ledgeNavigator.bodyNavigator.position);
+        grabData.canMove = currentLedgeObject.canMoveOnLedge;
 
-        return temp.Serializer();
+        return grabData.Serializer();
     }
 
     public override void SetNetworkInitializationData(byte[] content)
     {
-        Network_Grab_Data temp = content.Deserializer<Network_Grab_Data>();
-        fromAir = temp.fromAir;
-        ledgeNavigator.SetPosition(temp.ledgePosition.V3);
+        Network_Grab_Data grabData = content.Deserializer<Network_Grab_Data>();
+        fromAir = grabData.fromAir;
+        ledgeNavigator.SetPosition(grabData.ledgePosition.V3);
         hasNetworkData = true;
-        canMove = temp.canMove;
+        canMove = grabData.canMove;
     }
     #endregion
 
@@ -1068,18 +1067,18 @@ public class ClimbAbility : Ability
     }
     public override void SetNetworkSubState(byte newState, byte[] data)
     {
-        NetworkClimbState temp = (NetworkClimbState)newState;
+        NetworkClimbState networkState = (NetworkClimbState)newState;
 
-        switch (temp)
+        switch (networkState)
         {
             case NetworkClimbState.Grab:
-                SetNetworkClimbState(temp);
+                SetNetworkClimbState(networkState);
                 break;
 
             case NetworkClimbState.Locomotion:
                 if (currentNetworkState != NetworkClimbState.Locomotion && currentNetworkState != NetworkClimbState.Grab)
                 {
-                    SetNetworkClimbState(temp);
+                    SetNetworkClimbState(networkState);
                 }
                 break;
 
@@ -1091,7 +1090,7 @@ public class ClimbAbility : Ability
                 ledgeNavigator.SetPosition(transferData.ledgePosition.V3);
                 ledgeAngle = transferPair.Values.ToList()[transferData.ledgeAngleIndex];
                 canMove = transferData.canMove;
-                SetNetworkClimbState(temp);
+                SetNetworkClimbState(networkState);
                 break;
 
             case NetworkClimbState.ClimbPivot:
@@ -1099,7 +1098,7 @@ public class ClimbAbility : Ability
                 ledgeNavigator.SetPosition(pivotData.ledgePosition.V3);
                 canMove = pivotData.canMove;
 
-                SetNetworkClimbState(temp);
+                SetNetworkClimbState(networkState);
                 break;
         }
     }
