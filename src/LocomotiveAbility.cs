@@ -313,9 +313,8 @@ public class LocomotiveAbility : Ability
             // keeps full air momentum; walking off a ledge keeps two thirds of it.
             moveDirection.y -= gravity * Time.deltaTime;
             moveDirection.y = Mathf.Clamp( moveDirection.y, -terminalVelocity, 10f );
-            Vector3 temp = (didJump)?inputDirection:( inputDirection / 1.5f );
-            Vector3 VerticalTemperary = temp + ( Vector3.up * moveDirection.y );
-            moveDirection = VerticalTemperary;
+            Vector3 airMomentum = (didJump)?inputDirection:( inputDirection / 1.5f );
+            moveDirection = airMomentum + ( Vector3.up * moveDirection.y );
         }
 
         playerController.Move( moveDirection * Time.deltaTime );
@@ -955,7 +954,7 @@ public class LocomotiveAbility : Ability
 		// An AimLocomotion message arriving during a network Dodge is dropped, so the dodge
 		// animation is not cut short.
 		if(networkMovementState == NetworkMovementState.Dodge && state == NetworkMovementState.AimLocomotion) return;
-        SetNetworkMovementState((NetworkMovementState)newState);
+        SetNetworkMovementState(state);
 	}
 
 	public void SetNetworkMovementState(NetworkMovementState newState)
@@ -1048,9 +1047,8 @@ public class LocomotiveAbility : Ability
         {
             moveDirection.y -= gravity * Time.deltaTime;
             moveDirection.y = Mathf.Clamp( moveDirection.y, -terminalVelocity, 10f );
-            Vector3 temp = (didJump)?inputDirection:( inputDirection / 1.5f );
-            Vector3 VerticalTemperary = temp + ( Vector3.up * moveDirection.y );
-            moveDirection = VerticalTemperary;
+            Vector3 airMomentum = (didJump)?inputDirection:( inputDirection / 1.5f );
+            moveDirection = airMomentum + ( Vector3.up * moveDirection.y );
         }
 
         playerController.Move( moveDirection * Time.deltaTime );
