@@ -182,8 +182,8 @@ public class LocomotiveAbility : Ability
         input = cameraTransform.rotation * input;
 
         //make player always face to camera
-        Quaternion v3T = Quaternion.FromToRotation(Camera.main.transform.forward * -1, myTransform.up);
-        input = v3T * input;
+        Quaternion camToCharacterSpace = Quaternion.FromToRotation(Camera.main.transform.forward * -1, myTransform.up);
+        input = camToCharacterSpace * input;
 
         input = Quaternion.Inverse(myTransform.rotation) * input;
 
@@ -207,7 +207,7 @@ public class LocomotiveAbility : Ability
 	public void GetPivotDirection(Transform root, Transform camera, ref float speed, ref float direction)
     {
         //cache detection
-        Vector3 v3File = cacheForward;
+        Vector3 cachedDirection = cacheForward;
 
         //current input
         float horizontal = CF2Input.GetAxis("Horizontal");
@@ -226,10 +226,10 @@ public class LocomotiveAbility : Ability
 
         if(speed > 0.01f)
         {
-            Vector3 cross = Vector3.Cross(v3File, v3Input);
+            Vector3 cross = Vector3.Cross(cachedDirection, v3Input);
             // The signed angle is scaled to -1..1, with the sign taken from the cross product's y.
             // Input 90° to the right of the cached heading gives 0.5.
-            direction = (Vector3.Angle(v3File, v3Input) / 180f) * (cross.y < 0 ? -1 : 1);
+            direction = (Vector3.Angle(cachedDirection, v3Input) / 180f) * (cross.y < 0 ? -1 : 1);
         }
         else
         {
@@ -240,19 +240,19 @@ public class LocomotiveAbility : Ability
 	public string GetAngle(Dictionary<Vector2, string> transferPair, Vector2 direction)
     {
         string resultAnim = string.Empty;
-        float angleDiffer = 0.0f;
+        float bestDot = 0.0f;
 
         foreach(KeyValuePair<Vector2, string> pair in transferPair)
         {
             // Keeps the key best aligned with the input, and only if the dot exceeds 0.65 (within
             // roughly 49°). With no match the result stays empty, which shouldDodge uses to refuse
             // a dodge.
-            float differnce = Vector2.Dot(pair.Key.normalized, direction.normalized);
+            float dot = Vector2.Dot(pair.Key.normalized, direction.normalized);
 
-            if(differnce > 0.65f && differnce > angleDiffer)
+            if(dot > 0.65f && dot > bestDot)
             {
                 resultAnim = pair.Value;
-                angleDiffer = differnce;
+                bestDot = dot;
             }
         }
 
@@ -520,8 +520,8 @@ public class LocomotiveAbility : Ability
             float angle = Vector3.Angle(myTransform.forward, direction);
             if( angle != 0 && direction.magnitude != 0 )
             {
-                float deta = Quaternion.Angle(myTransform.rotation, Quaternion.LookRotation(direction));
-                if(deta != 0) myTransform.rotation = Quaternion.Slerp(myTransform.rotation, Quaternion.LookRotation(direction), rotationalSpeed * Time.deltaTime);
+                float angleToTarget = Quaternion.Angle(myTransform.rotation, Quaternion.LookRotation(direction));
+                if(angleToTarget != 0) myTransform.rotation = Quaternion.Slerp(myTransform.rotation, Quaternion.LookRotation(direction), rotationalSpeed * Time.deltaTime);
             }
         }
     }
@@ -600,7 +600,7 @@ public class LocomotiveAbility : Ability
 		return false;
 	}
 
-	public void					SetMovementState(MovementState newState, bool harSet = false)
+	public void					SetMovementState(MovementState newState, bool hardSet = false)
 	{
         // This runs before movementState is overwritten, so the mapper receives the state being
         // left as lastState.
@@ -609,7 +609,7 @@ public class LocomotiveAbility : Ability
 		// allStates is indexed by the enum value. Init inserts one entry per MovementState in
 		// declaration order, so adding or reordering enum members without matching the inserts
 		// selects the wrong state object.
-		locomotiveStateMachine.EnterState(allStates[(int)newState], harSet);
+		locomotiveStateMachine.EnterState(allStates[(int)newState], hardSet);
 		lastMovementState = movementState;
 		movementState     = newState;
 	}
