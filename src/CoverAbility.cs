@@ -233,15 +233,15 @@ public class CoverAbility : Ability
 			{
 				if( lastCoverPosition == CoverPosition.LeftEdge)
 				{
-					return 7;
+					return (int)CoverState.AimLeft;
 				}
 				else if( lastCoverPosition == CoverPosition.RightEdge )
 				{
-					return 8;
+					return (int)CoverState.AimRight;
 				}
 				else if (coverPosition == CoverPosition.Middle)
 				{
-					return 6;
+					return (int)CoverState.AimCenter;
 				}
 			}
 			// The other left and right.
@@ -249,11 +249,11 @@ public class CoverAbility : Ability
 			{
 				if (coverPosition == CoverPosition.LeftEdge)
 				{
-					return 7;
+					return (int)CoverState.AimLeft;
 				}
 				else if (coverPosition == CoverPosition.RightEdge)
 				{
-					return 8;
+					return (int)CoverState.AimRight;
 				}
 			}
 		}

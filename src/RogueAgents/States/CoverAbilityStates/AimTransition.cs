@@ -22,9 +22,8 @@ namespace RogueAgents.States.CoverAbilityStates {
                 // Moving enterTime back 0.05 s means coming out of a centre aim finishes after
                 // 0.05 s instead of 0.1 s.
                 enterTime -= .05f;
-                // The cast assumes CoverState values 3 and 2 are the right and left stationary
-                // states, chosen by lastDir.
-                nextCoverState = (CoverAbility.CoverState)(coverAbility.lastDir > 0 ? 3 : 2);
+                // The right or left stationary state is chosen by lastDir.
+                nextCoverState = coverAbility.lastDir > 0 ? CoverAbility.CoverState.Stationary_Right : CoverAbility.CoverState.Stationary_Left;
                 if (coverAbility.lastDir > 0) {
                     playerAnimator.CrossFade("Cover Stationary Right", .2f);
                 } else {
