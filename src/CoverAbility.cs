@@ -485,14 +485,14 @@ public class CoverAbility : Ability
 		}
 		
 		bool checkBothSides = false;
-		bool safe = false;
+		bool sideBlocked = false;
 
 		// Check block cover.
 		forwardCheckPos = myTransform.TransformPoint(0.0f,0.5f,-0.1f);
 
 		// A short sideways ray at knee height detects a wall directly beside the character. That
 		// side becomes a block and movement returns 0.
-		safe = Physics.Raycast(forwardCheckPos,
+		sideBlocked = Physics.Raycast(forwardCheckPos,
 								myTransform.right * dir,
 								0.7f,
 								coverLayer);
@@ -501,10 +501,10 @@ public class CoverAbility : Ability
 		{
 			Debug.DrawRay(forwardCheckPos,
 							myTransform.right * dir * 0.7f, 
-							safe ? Color.green : Color.red);
+							sideBlocked ? Color.green : Color.red);
 		}
 
-		if(safe)
+		if(sideBlocked)
 		{
 			coverPosition = (dir > 0) ? CoverPosition.RightBlock : CoverPosition.LeftBlock;
 			lastCoverPosition = coverPosition;
