@@ -255,7 +255,7 @@ public class VaultAbility : Ability {
         }
 
 
-        int t = (int)getVaultType(objHeight);
+        int typeIndex = (int)getVaultType(objHeight);
 
 
         ledgePoint = rayhit.point;
@@ -283,7 +283,7 @@ public class VaultAbility : Ability {
         {
             // A surface within 1.35 units below the point "depth" ahead of the ledge means the top
             // is solid, so the move becomes the Climb variant of the same height band.
-            t++;
+            typeIndex++;
             landPoint = depthHit.point;
 
             landGO.position = depthHit.point;
@@ -292,10 +292,10 @@ public class VaultAbility : Ability {
         }
         else
         {
-            // dc is only used to build far for the debug ray below.
-            var dc = -Vector3.SignedAngle(hit.normal, myTransform.forward, Vector3.up) > 0f ? 1 : -1;
+            // side is only used to build far for the debug ray below.
+            var side = -Vector3.SignedAngle(hit.normal, myTransform.forward, Vector3.up) > 0f ? 1 : -1;
 
-            var pos = myTransform.TransformPoint(dc, 0, 2f);
+            var pos = myTransform.TransformPoint(side, 0, 2f);
             var far = (pos - myTransform.position).normalized;
 
             Debug.DrawRay(ledgePoint, -hit.normal * 1.5f, Color.blue, 5f);
@@ -330,7 +330,7 @@ public class VaultAbility : Ability {
         // The enum value is used as an offset: getVaultType gives an even Vault entry and a hit on
         // the far side adds one, giving the Climb entry after it. Reordering VaultType breaks this
         // pairing.
-        currentType = (VaultType)t;
+        currentType = (VaultType)typeIndex;
 
         networkData.currentType = (byte)currentType;
         networkData.ledgePoint.Fill(ledgePoint);
@@ -369,7 +369,7 @@ public class VaultAbility : Ability {
         // stays fixed even as the root turns.
         pointMatch += playerRotation * currentMatchMotion.matchRoot[index].offset;
 
-        var arget = currentMatchMotion.matchRoot[index].target;
+        var target = currentMatchMotion.matchRoot[index].target;
         var range = currentMatchMotion.matchRoot[index].timeRange;
 
         if (index > 0)
@@ -379,7 +379,7 @@ public class VaultAbility : Ability {
 
         // Only the Y and Z position are matched and rotation weight is 0. X follows the root
         // motion.
-        playerAnimator.MatchTarget(pointMatch, Quaternion.identity, arget,
+        playerAnimator.MatchTarget(pointMatch, Quaternion.identity, target,
         new MatchTargetWeightMask(new Vector3(0, 1.0f, 1.0f), 0),
             range.x, range.y);
 
@@ -387,15 +387,15 @@ public class VaultAbility : Ability {
         {
             if (currentMatchMotion.matchRoot[index].colliderEvent != null)
             {
-                int _i = currentMatchMotion.matchRoot[index].colliderEventIndex;
+                int eventIndex = currentMatchMotion.matchRoot[index].colliderEventIndex;
 
                 // colliderEventIndex advances one event per frame once its minTime is reached, so
                 // events must be listed in time order.
-                if (_i < currentMatchMotion.matchRoot[index].colliderEvent.Count)
+                if (eventIndex < currentMatchMotion.matchRoot[index].colliderEvent.Count)
                 {
-                    bool enable = currentMatchMotion.matchRoot[index].colliderEvent[_i].enable;
+                    bool enable = currentMatchMotion.matchRoot[index].colliderEvent[eventIndex].enable;
 
-                    if (playerAnimator.getBaseStateInfo().normalizedTime >= currentMatchMotion.matchRoot[index].colliderEvent[_i].minTime)
+                    if (playerAnimator.getBaseStateInfo().normalizedTime >= currentMatchMotion.matchRoot[index].colliderEvent[eventIndex].minTime)
                     {
                         playerController.EnableCharacterController(enable);
                         currentMatchMotion.matchRoot[index].colliderEventIndex++;
@@ -427,11 +427,11 @@ public class VaultAbility : Ability {
             }
         }
 
-        int _i = matchRootIndex;
+        int rootIndex = matchRootIndex;
 
-        if (_i < currentMatchMotion.matchRoot.Count)
+        if (rootIndex < currentMatchMotion.matchRoot.Count)
         {
-            if (playerAnimator.getBaseStateInfo().normalizedTime >= currentMatchMotion.matchRoot[_i].endNormalizeTime)
+            if (playerAnimator.getBaseStateInfo().normalizedTime >= currentMatchMotion.matchRoot[rootIndex].endNormalizeTime)
             {
                 matchRootIndex++;
 
@@ -445,7 +445,7 @@ public class VaultAbility : Ability {
             }
             else
             {
-                if (!UpdateMotion(_i))
+                if (!UpdateMotion(rootIndex))
                 {
                     return;
                 }
@@ -460,11 +460,11 @@ public class VaultAbility : Ability {
             return;
         }
 
-        int _i = matchMotionIndex;
-        int _j = matchRootIndex;
+        int motionIndex = matchMotionIndex;
+        int rootIndex = matchRootIndex;
 
         // The early exit is only allowed on the last motion of a combined sequence.
-        if (_i == currentMecMotion.matchMotions.Count - 1)
+        if (motionIndex == currentMecMotion.matchMotions.Count - 1)
         {
             if (playerAnimator.getBaseStateInfo().normalizedTime >= currentMecMotion.hardEndTime)
             {
@@ -476,16 +476,16 @@ public class VaultAbility : Ability {
             }
         }
 
-        if (_i < currentMecMotion.matchMotions.Count)
+        if (motionIndex < currentMecMotion.matchMotions.Count)
         {
-            currentMatchMotion = currentMecMotion.matchMotions[_i];
+            currentMatchMotion = currentMecMotion.matchMotions[motionIndex];
         }
 
-        if (_i < currentMecMotion.matchMotions.Count)
+        if (motionIndex < currentMecMotion.matchMotions.Count)
         {
             // The end time of the motion's last root segment decides when to move to the next
             // motion.
-            if (playerAnimator.getBaseStateInfo().normalizedTime >= currentMatchMotion.matchRoot[currentMecMotion.matchMotions[_i].matchRoot.Count - 1].endNormalizeTime)
+            if (playerAnimator.getBaseStateInfo().normalizedTime >= currentMatchMotion.matchRoot[currentMecMotion.matchMotions[motionIndex].matchRoot.Count - 1].endNormalizeTime)
             {
                 matchMotionIndex++;
 
@@ -512,7 +512,7 @@ public class VaultAbility : Ability {
                     matchMotionIndex--;
                 }
             }
-            else if (playerAnimator.getBaseStateInfo().normalizedTime >= currentMatchMotion.matchRoot[_j].endNormalizeTime)
+            else if (playerAnimator.getBaseStateInfo().normalizedTime >= currentMatchMotion.matchRoot[rootIndex].endNormalizeTime)
             {
                 matchRootIndex++;
 
@@ -521,11 +521,11 @@ public class VaultAbility : Ability {
                 playerController.EnableCharacterController(!currentMatchMotion.matchRoot[matchRootIndex].disableController);
                 playerController.ScaleController(currentMatchMotion.matchRoot[matchRootIndex].scaleController);
 
-                Debug.Log(currentMatchMotion.matchRoot[_j].disableController);
+                Debug.Log(currentMatchMotion.matchRoot[rootIndex].disableController);
             }
             else
             {
-                if (!UpdateMotion(_j))
+                if (!UpdateMotion(rootIndex))
                 {
                     return;
                 }
