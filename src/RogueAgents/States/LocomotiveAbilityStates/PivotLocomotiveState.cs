@@ -45,7 +45,7 @@ namespace RogueAgents.States.LocomotiveAbilityStates
         /// </summary>
         public override void Exit()
         {
-            cleaup();
+            cleanup();
 
             playerAnimator.SetVelocityMultiplier(-123);
         }
@@ -74,7 +74,7 @@ namespace RogueAgents.States.LocomotiveAbilityStates
                 if (playerAnimator.getBaseStateInfo().normalizedTime > 0.35f)
                 {
 
-                    cleaup();
+                    cleanup();
 
                     hasSetPosition = true;
                 }
@@ -95,7 +95,7 @@ namespace RogueAgents.States.LocomotiveAbilityStates
         /// Turns off root motion, the character controller and net movement, and turns position and
         /// rotation sync back on.
         /// </summary>
-        void cleaup()
+        void cleanup()
         {
             locomotiveAbility.EnableCharacterController(false);
             playerAnimator.UseRootMotion(false);
