@@ -233,15 +233,15 @@ public class CoverAbility : Ability
 			{
 				if( lastCoverPosition == CoverPosition.LeftEdge)
 				{
-					return 7;
+					return (int)CoverState.AimLeft;
 				}
 				else if( lastCoverPosition == CoverPosition.RightEdge )
 				{
-					return 8;
+					return (int)CoverState.AimRight;
 				}
 				else if (coverPosition == CoverPosition.Middle)
 				{
-					return 6;
+					return (int)CoverState.AimCenter;
 				}
 			}
 			// The other left and right.
@@ -249,11 +249,11 @@ public class CoverAbility : Ability
 			{
 				if (coverPosition == CoverPosition.LeftEdge)
 				{
-					return 7;
+					return (int)CoverState.AimLeft;
 				}
 				else if (coverPosition == CoverPosition.RightEdge)
 				{
-					return 8;
+					return (int)CoverState.AimRight;
 				}
 			}
 		}
@@ -485,14 +485,14 @@ public class CoverAbility : Ability
 		}
 		
 		bool checkBothSides = false;
-		bool safe = false;
+		bool sideBlocked = false;
 
 		// Check block cover.
 		forwardCheckPos = myTransform.TransformPoint(0.0f,0.5f,-0.1f);
 
 		// A short sideways ray at knee height detects a wall directly beside the character. That
 		// side becomes a block and movement returns 0.
-		safe = Physics.Raycast(forwardCheckPos,
+		sideBlocked = Physics.Raycast(forwardCheckPos,
 								myTransform.right * dir,
 								0.7f,
 								coverLayer);
@@ -501,10 +501,10 @@ public class CoverAbility : Ability
 		{
 			Debug.DrawRay(forwardCheckPos,
 							myTransform.right * dir * 0.7f, 
-							safe ? Color.green : Color.red);
+							sideBlocked ? Color.green : Color.red);
 		}
 
-		if(safe)
+		if(sideBlocked)
 		{
 			coverPosition = (dir > 0) ? CoverPosition.RightBlock : CoverPosition.LeftBlock;
 			lastCoverPosition = coverPosition;
