@@ -29,7 +29,7 @@ public partial class DamageReceiver : PunBehaviour
     public delegate void DamageReceiveEvent();
     public event DamageReceiveEvent OnDamage;
 
-    public delegate void deathtEvent(int x);
+    public delegate void deathtEvent(int killerID);
     public event deathtEvent onDeath;
 
     public event KilledEvent onKilled;
@@ -118,7 +118,7 @@ public partial class DamageReceiver : PunBehaviour
         if (!isAlive)
             return;
 
-        Hit_Control(shooterID, (byte)amount, (byte)HumanBodyBones.Hips, (byte)DamageType.Explosion, position);
+        Hit_Control(shooterID, amount, (byte)HumanBodyBones.Hips, (byte)DamageType.Explosion, position);
     }
 
     [PunRPC]
@@ -131,7 +131,7 @@ public partial class DamageReceiver : PunBehaviour
         if (player.isDead)
             return;
 
-        Hit_Control(shooterID, (byte)amount, humanBone, (byte)DamageType.Bullet, Vector3.zero);
+        Hit_Control(shooterID, amount, humanBone, (byte)DamageType.Bullet, Vector3.zero);
     }
 
     void Hit_Control(int shooterID, byte amount, byte humanBone, byte damageType, Vector3 position)
@@ -225,9 +225,9 @@ public partial class DamageReceiver : PunBehaviour
         
         int winner = killer;
 
-        MatchNetworkManager.GetInstance().RegisterKill(winner, victim, humanBone == 10);
+        MatchNetworkManager.GetInstance().RegisterKill(winner, victim, humanBone == (byte)HumanBodyBones.Head);
 
-        if (damageType == 2)
+        if (damageType == (byte)DamageType.Explosion)
         {
             photonView.RPC("KillPlayerWithGrenade", PhotonTargets.All, winner, victim, hitPosition);
         } else
@@ -263,7 +263,7 @@ public partial class DamageReceiver : PunBehaviour
         { myView = photonView; }
         isAlive = false;
 
-        bool headShot = humanBone == 10;
+        bool headShot = humanBone == (byte)HumanBodyBones.Head;
         if (killerID == PhotonNetwork.player.ID && killerID != victimID)
         {
             AudioManager.GetInstance().PlaySound(AudioManager.GameSoundEventType.Kill, 0.25f);
