@@ -3,6 +3,7 @@ using Photon;
 using ExitGames.Client.Photon;
 using System;
 using System.Collections.Generic;
+using PrivaRex;
 
 public partial class DamageReceiver : PunBehaviour
 {
@@ -55,10 +56,10 @@ public partial class DamageReceiver : PunBehaviour
             return;
 
         initialized = !RougeGameManager.GetInstance().isTesting;
-        Net_UpdateHealth(150);
+        Net_UpdateHealth(PropertiesKeys.PlayerHealth);
 
         //SetUp HUD Manager
-        bl_HudDamageManager.GetInstance().SetUp(150, 150);
+        bl_HudDamageManager.GetInstance().SetUp(PropertiesKeys.PlayerHealth, PropertiesKeys.PlayerHealth);
 
         bl_IndicatorManager.GetInstance().SetLocalPlayer(myTransform);
     }
@@ -67,7 +68,7 @@ public partial class DamageReceiver : PunBehaviour
         if (!initialized)
             return;
         if(myView.isMine) {
-            if (health < 150 && Time.time > lastHealTime + 1) {
+            if (health < PropertiesKeys.PlayerHealth && Time.time > lastHealTime + 1) {
                 Net_IncrementHealth(15);
             }
         } else if (PhotonNetwork.isMasterClient) {
@@ -214,8 +215,8 @@ public partial class DamageReceiver : PunBehaviour
         {
             if (myView.isMine)
             {
-                Net_UpdateHealth(150);
-                bl_HudDamageManager.GetInstance().SetUp(150, 150);
+                Net_UpdateHealth(PropertiesKeys.PlayerHealth);
+                bl_HudDamageManager.GetInstance().SetUp(PropertiesKeys.PlayerHealth, PropertiesKeys.PlayerHealth);
             }
         }
     }
@@ -253,7 +254,7 @@ public partial class DamageReceiver : PunBehaviour
             shooterDetails.Clear();
         }
 
-        Net_UpdateHealth(150);
+        Net_UpdateHealth(PropertiesKeys.PlayerHealth);
     }
 
     [PunRPC]
@@ -343,7 +344,7 @@ public partial class DamageReceiver : PunBehaviour
         if (!initialized)
             return;
         amount = amount < 0 ? (byte)0 : amount;
-        amount = amount > 150 ? (byte)150 : amount;
+        amount = amount > PropertiesKeys.PlayerHealth ? (byte)PropertiesKeys.PlayerHealth : amount;
 
         Hashtable newProps = new Hashtable { { "PlayerHP", amount } };
         photonView.owner.SetCustomProperties(newProps);
@@ -354,7 +355,7 @@ public partial class DamageReceiver : PunBehaviour
     {
         health += amount;
 
-        health = health > 150 ? 150 : health;
+        health = health > PropertiesKeys.PlayerHealth ? PropertiesKeys.PlayerHealth : health;
         
         try
         {
@@ -379,7 +380,7 @@ public partial class DamageReceiver : PunBehaviour
             changedProps.TryGetValue("PlayerHP", out hpObject))
         {
             var playerHp = (byte)hpObject;
-            if(playerHp == 150)
+            if(playerHp == PropertiesKeys.PlayerHealth)
             {
                 if (shooterDetails != null && shooterDetails.Count > 0)
                 {
