@@ -280,8 +280,7 @@ public partial class CharacterModel : MonoBehaviour
 
         if (backHolster == null)
         {
-            var obj = new GameObject();
-            backHolster = obj.transform;
+            backHolster = new GameObject().transform;
             backHolster.name = "Back Holster";
 
             backHolster.parent = GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Spine);
@@ -289,8 +288,7 @@ public partial class CharacterModel : MonoBehaviour
 
         if (legHolster == null)
         {
-            var obj = new GameObject();
-            legHolster = obj.transform;
+            legHolster = new GameObject().transform;
             legHolster.name = "Leg Holster";
 
             legHolster.parent = GetComponent<Animator>().GetBoneTransform(HumanBodyBones.RightUpperLeg);
@@ -299,8 +297,7 @@ public partial class CharacterModel : MonoBehaviour
 
         if (rightHand == null)
         {
-            var obj = new GameObject();
-            rightHand = obj.transform;
+            rightHand = new GameObject().transform;
             rightHand.name = "Weapon Position";
 
             rightHand.parent = GetComponent<Animator>().GetBoneTransform(HumanBodyBones.RightHand);
@@ -308,8 +305,7 @@ public partial class CharacterModel : MonoBehaviour
 
         if (defaultCameraPosition == null)
         {
-            var obj = new GameObject();
-            defaultCameraPosition = obj.transform;
+            defaultCameraPosition = new GameObject().transform;
             defaultCameraPosition.name = "Default Camera Position";
             defaultCameraPosition.parent = transform;
         }
@@ -447,10 +443,10 @@ public partial class CharacterModel : MonoBehaviour
                            swing1Limit = new SoftJointLimit(),
                            swing2Limit = new SoftJointLimit();
 
-            SoftJointLimit ti = highTwistLimit = joint.Joint.highTwistLimit;
-            SoftJointLimit li = lowTwistLimit = joint.Joint.lowTwistLimit;
-            SoftJointLimit si1 = swing1Limit = joint.Joint.swing1Limit;
-            SoftJointLimit si2 = swing2Limit = joint.Joint.swing2Limit;
+            SoftJointLimit easedHighTwist = highTwistLimit = joint.Joint.highTwistLimit;
+            SoftJointLimit easedLowTwist = lowTwistLimit = joint.Joint.lowTwistLimit;
+            SoftJointLimit easedSwing1 = swing1Limit = joint.Joint.swing1Limit;
+            SoftJointLimit easedSwing2 = swing2Limit = joint.Joint.swing2Limit;
 
             float duration = 0.3f;
 
@@ -460,16 +456,15 @@ public partial class CharacterModel : MonoBehaviour
             float lerp = 0;
             while (lerp < 1)
             {
-                var solversAnchor = Vector3.Lerp(cachedConnectedAnchor, joint.ConnectedAnchorDefault, lerp);
-                joint.Joint.connectedAnchor = solversAnchor;
-                ti.limit = Mathf.Lerp(177, highTwistLimit.limit, lerp);
-                li.limit = Mathf.Lerp(-177, lowTwistLimit.limit, lerp);
-                si1.limit = Mathf.Lerp(177, swing1Limit.limit, lerp);
-                si2.limit = Mathf.Lerp(177, swing2Limit.limit, lerp);
-                joint.Joint.highTwistLimit = ti;
-                joint.Joint.lowTwistLimit = li;
-                joint.Joint.swing1Limit = si1;
-                joint.Joint.swing2Limit = si2;
+                joint.Joint.connectedAnchor = Vector3.Lerp(cachedConnectedAnchor, joint.ConnectedAnchorDefault, lerp);
+                easedHighTwist.limit = Mathf.Lerp(177, highTwistLimit.limit, lerp);
+                easedLowTwist.limit = Mathf.Lerp(-177, lowTwistLimit.limit, lerp);
+                easedSwing1.limit = Mathf.Lerp(177, swing1Limit.limit, lerp);
+                easedSwing2.limit = Mathf.Lerp(177, swing2Limit.limit, lerp);
+                joint.Joint.highTwistLimit = easedHighTwist;
+                joint.Joint.lowTwistLimit = easedLowTwist;
+                joint.Joint.swing1Limit = easedSwing1;
+                joint.Joint.swing2Limit = easedSwing2;
                 yield return null;
 
                 lerp += Time.deltaTime / duration;
