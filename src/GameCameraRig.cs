@@ -343,8 +343,7 @@ public partial class GameCameraRig : Singleton<GameCameraRig>
         var player = GameObject.FindGameObjectWithTag("Player");
         if (player)
         {
-            var playerT = player.transform;
-            target = playerT;
+            target = player.transform;
         }
     }
 
@@ -353,8 +352,7 @@ public partial class GameCameraRig : Singleton<GameCameraRig>
         if (!mainCamera)
             return;
 
-        var t = Vector3.Lerp(mainCamT.localPosition, cameraPos, Time.deltaTime * movement.offsetLerpSpeed);
-        mainCamT.localPosition = t;
+        mainCamT.localPosition = Vector3.Lerp(mainCamT.localPosition, cameraPos, Time.deltaTime * movement.offsetLerpSpeed);
     }
 
     void FollowTarget()
@@ -421,10 +419,10 @@ public partial class GameCameraRig : Singleton<GameCameraRig>
             newY, newX,
             0);
 
-        Quaternion test = Quaternion.Slerp(rotationalPivot.localRotation,
+        Quaternion smoothed = Quaternion.Slerp(rotationalPivot.localRotation,
             Quaternion.Euler(camEuler), Time.deltaTime * cameraSettings.rotationSpeed);
 
-        rotationalPivot.localRotation = Quaternion.Euler(test.eulerAngles.x, test.eulerAngles.y, rotationalPivot.localEulerAngles.z);
+        rotationalPivot.localRotation = Quaternion.Euler(smoothed.eulerAngles.x, smoothed.eulerAngles.y, rotationalPivot.localEulerAngles.z);
     }
 
     public void CameraReset()
