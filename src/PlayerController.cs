@@ -54,13 +54,13 @@ public class PlayerController : MonoBehaviour
 			// Only Locomotive and Cover expose a forward amount; every other state reports 0.
 			if(currentAbilityType == AbilityType.Locomotive)
 			{
-				LocomotiveAbility _la = GetAbility(AbilityType.Locomotive) as LocomotiveAbility;
-				return _la.inputForwardAmount;
+				LocomotiveAbility locomotive = GetAbility(AbilityType.Locomotive) as LocomotiveAbility;
+				return locomotive.inputForwardAmount;
 			}
 			else if(currentAbilityType == AbilityType.Cover)
 			{
-				CoverAbility _ca = GetAbility(AbilityType.Cover) as CoverAbility;
-				return _ca.forwardAmount;
+				CoverAbility cover = GetAbility(AbilityType.Cover) as CoverAbility;
+				return cover.forwardAmount;
 			}
 			return 0;
 		}
@@ -72,13 +72,13 @@ public class PlayerController : MonoBehaviour
 		{
 			if(currentAbilityType == AbilityType.Locomotive)
 			{
-				LocomotiveAbility _la = GetAbility(AbilityType.Locomotive) as LocomotiveAbility;
-				return _la.vSpineAngle;
+				LocomotiveAbility locomotive = GetAbility(AbilityType.Locomotive) as LocomotiveAbility;
+				return locomotive.vSpineAngle;
 			}
 			else if(currentAbilityType == AbilityType.Cover)
 			{
-				CoverAbility _ca = GetAbility(AbilityType.Cover) as CoverAbility;
-				return _ca.vSpineAngle;
+				CoverAbility cover = GetAbility(AbilityType.Cover) as CoverAbility;
+				return cover.vSpineAngle;
 			}
 			return 0;
 		}
@@ -214,9 +214,9 @@ public class PlayerController : MonoBehaviour
 
         for(int i = 0; i < abilityHolder.childCount; i++)
         {
-            Ability _a = abilityHolder.GetChild(i).GetComponent<Ability>();
+            Ability ability = abilityHolder.GetChild(i).GetComponent<Ability>();
             
-            if(_a == null)
+            if(ability == null)
             {
                 Debug.LogWarning("No Ability found on Transform " + abilityHolder.GetChild(i).name + ", Only store transform with Abilities on them");
                 continue;
@@ -226,39 +226,39 @@ public class PlayerController : MonoBehaviour
             // Insert at a fixed index only lands each ability on its enum slot when the
             // abilityHolder children are ordered Locomotive, Vault, Cover, Climb, Dead; Insert
             // throws if the index is past the current count.
-            if(_a.GetType() == typeof(LocomotiveAbility))
+            if(ability.GetType() == typeof(LocomotiveAbility))
             {
-                allAbility.Insert(0,_a);
+                allAbility.Insert((int)AbilityType.Locomotive, ability);
             }
                 
-            else if(_a.GetType() == typeof(VaultAbility))
+            else if(ability.GetType() == typeof(VaultAbility))
             {
-                allAbility.Insert(1,_a);
+                allAbility.Insert((int)AbilityType.Vault, ability);
             }
                 
-            else if(_a.GetType() == typeof(CoverAbility))
+            else if(ability.GetType() == typeof(CoverAbility))
             {
-                allAbility.Insert(2,_a);
+                allAbility.Insert((int)AbilityType.Cover, ability);
             }
             
-            else if(_a.GetType() == typeof(ClimbAbility))
+            else if(ability.GetType() == typeof(ClimbAbility))
             {
-                allAbility.Insert(3,_a);
+                allAbility.Insert((int)AbilityType.Climb, ability);
                 
                 // if use adapter, pass the adapter
                 _adapter = characterModel.climbAdapter.useAdapter ? characterModel.climbAdapter : null;
             }
 
-            else if(_a.GetType() == typeof(DeadAbility))
+            else if(ability.GetType() == typeof(DeadAbility))
             {
-                allAbility.Insert(4,_a);
+                allAbility.Insert((int)AbilityType.Dead, ability);
             }
 
-            _a.Initialize(this, playerAnimator, playerInventory, networkPlayer, isLocal);
+            ability.Initialize(this, playerAnimator, playerInventory, networkPlayer, isLocal);
 
             if(_adapter != null && _adapter.useAdapter)
             {
-                _a.UpdateAbilityProperties(_adapter);
+                ability.UpdateAbilityProperties(_adapter);
             }
 
             yield return new WaitForSeconds(0.1f);
@@ -322,9 +322,9 @@ public class PlayerController : MonoBehaviour
 
         for(int i = 0; i < abilityHolder.childCount; i++)
         {
-            Ability _a = abilityHolder.GetChild(i).GetComponent<Ability>();
+            Ability ability = abilityHolder.GetChild(i).GetComponent<Ability>();
             
-            if(_a == null)
+            if(ability == null)
             {
                 Debug.LogWarning("No Ability found on Transform " + abilityHolder.GetChild(i).name + ", Only store transform with Abilities on them");
                 continue;
@@ -333,39 +333,39 @@ public class PlayerController : MonoBehaviour
             AbilityAdapater _adapter = null;
             // Same slotting rule as the async loader: children must be ordered to match the
             // AbilityType values so each Insert index is already reachable.
-            if(_a.GetType() == typeof(LocomotiveAbility))
+            if(ability.GetType() == typeof(LocomotiveAbility))
             {
-                allAbility.Insert(0,_a);
+                allAbility.Insert((int)AbilityType.Locomotive, ability);
             }
                 
-            else if(_a.GetType() == typeof(VaultAbility))
+            else if(ability.GetType() == typeof(VaultAbility))
             {
-                allAbility.Insert(1,_a);
+                allAbility.Insert((int)AbilityType.Vault, ability);
             }
                 
-            else if(_a.GetType() == typeof(CoverAbility))
+            else if(ability.GetType() == typeof(CoverAbility))
             {
-                allAbility.Insert(2,_a);
+                allAbility.Insert((int)AbilityType.Cover, ability);
             }
             
-            else if(_a.GetType() == typeof(ClimbAbility))
+            else if(ability.GetType() == typeof(ClimbAbility))
             {
-                allAbility.Insert(3,_a);
+                allAbility.Insert((int)AbilityType.Climb, ability);
                 
                 // if use adapter, pass the adapter
                 _adapter = characterModel.climbAdapter.useAdapter ? characterModel.climbAdapter : null;
             }
 
-            else if(_a.GetType() == typeof(DeadAbility))
+            else if(ability.GetType() == typeof(DeadAbility))
             {
-                allAbility.Insert(4,_a);
+                allAbility.Insert((int)AbilityType.Dead, ability);
             }
 
-            _a.Initialize(this, playerAnimator, playerInventory, networkPlayer, isLocal);
+            ability.Initialize(this, playerAnimator, playerInventory, networkPlayer, isLocal);
 
             if(_adapter != null && _adapter.useAdapter)
             {
-                _a.UpdateAbilityProperties(_adapter);
+                ability.UpdateAbilityProperties(_adapter);
             }
         }
 
@@ -506,9 +506,9 @@ public class PlayerController : MonoBehaviour
 	{
 	}
 
-	public void LockCharacterController(bool val)
+	public void LockCharacterController(bool locked)
 	{
-		lockCharacterController = val;
+		lockCharacterController = locked;
 	}
 
 	public CharacterController getCharacterController()
@@ -559,13 +559,13 @@ public class PlayerController : MonoBehaviour
 		}
 		else if(currentAbilityType == AbilityType.Cover)
 		{
-			CoverAbility _c = currentAbility as CoverAbility;
+			CoverAbility cover = currentAbility as CoverAbility;
 
-			if(_c.isAiming)
+			if(cover.isAiming)
 			{
-				if(_c.coverState == CoverAbility.CoverState.AimCenter)
+				if(cover.coverState == CoverAbility.CoverState.AimCenter)
 					return 0;
-				else if(_c.coverState == CoverAbility.CoverState.AimLeft)
+				else if(cover.coverState == CoverAbility.CoverState.AimLeft)
 					return 1;
 				else
 					return 2;
