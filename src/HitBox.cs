@@ -45,7 +45,7 @@ public class HitBox : MonoBehaviour
         pTeam = _pTeam;
     }
 
-    public bool Damage(Vector3 postion,float damageTaken, DamageReceiver.DamageType damageType = DamageReceiver.DamageType.Bullet)
+    public bool Damage(Vector3 position,float damageTaken, DamageReceiver.DamageType damageType = DamageReceiver.DamageType.Bullet)
     {
         // Hits on the local player's own hitboxes are never applied here.
         if (isLocal)
@@ -57,7 +57,7 @@ public class HitBox : MonoBehaviour
         // false.
         if(pTeam == Team.Free || pTeam != NetworkSingleton<MatchNetworkManager>.GetInstance().OwnerPlayersTeam)
         {
-            return damageReceiver.Damage(postion,damageTaken, bodyMask, damageType);
+            return damageReceiver.Damage(position,damageTaken, bodyMask, damageType);
         }
         return false;
     }

@@ -18,16 +18,16 @@ public partial class ThrowAnimation
 
     public float yaw = 60;
 
-    public float getRelativeDirection(Vector3 d)
+    public float getRelativeDirection(Vector3 throwDirection)
     {
         Vector3 fwd = new Vector3(direction.x, 0f, direction.z);
 
         if (fwd == Vector3.zero)
             fwd = Vector3.forward;
 
-        Vector3 dr = new Vector3(d.x, 0f, d.z);
+        Vector3 flatThrowDirection = new Vector3(throwDirection.x, 0f, throwDirection.z);
 
-        float angle = Vector3.Angle(dr, fwd);
+        float angle = Vector3.Angle(flatThrowDirection, fwd);
         if(angle > yaw)
         {
             return 100;
