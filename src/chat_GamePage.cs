@@ -146,17 +146,17 @@ public class Chat_GamePage : Page
     private void UpdateChatFeed()
     {
         // Tab 0 is global and tab 1 is team.
-        List<ChatFeed> tempList = currentTab == 0 ? globalChatFeeds : teamChatFeeds;
-        if (tempList.Count > 0)
+        List<ChatFeed> chatFeeds = currentTab == 0 ? globalChatFeeds : teamChatFeeds;
+        if (chatFeeds.Count > 0)
         {
             int k = 0;
 
             // Walks from oldest to newest, so the newest message lands in the last widget slot
             // used.
-            for (int i = tempList.Count - 1; i > -1; i--)
+            for (int i = chatFeeds.Count - 1; i > -1; i--)
             {
                 messageFeedWidgets[k].gameObject.SetActive(true);
-                messageFeedWidgets[k].Display(tempList[i].username, tempList[i].message, getColor(tempList[i].sameTeam, tempList[i].localPlayer));
+                messageFeedWidgets[k].Display(chatFeeds[i].username, chatFeeds[i].message, getColor(chatFeeds[i].sameTeam, chatFeeds[i].localPlayer));
                 k += 1;
             }
 
@@ -202,16 +202,16 @@ public class Chat_GamePage : Page
     public void ChangeTab(int index)
     {
         currentTab = index;
-        // The flag named globalTab is true for tab 1, which UpdateChatFeed treats as the team
+        // teamTab is true for tab 1, which UpdateChatFeed treats as the team
         // list; it only picks the highlight colour.
-        bool globalTab = index == 1;
-        tabs[0].arrowIcon.color = !globalTab ? sameTeamColor : tabColor;
-        tabs[0].mainIcon.color = !globalTab ? sameTeamColor : tabColor;
-        tabs[0].textMesh.color = !globalTab ? sameTeamColor : tabColor;
+        bool teamTab = index == 1;
+        tabs[0].arrowIcon.color = !teamTab ? sameTeamColor : tabColor;
+        tabs[0].mainIcon.color = !teamTab ? sameTeamColor : tabColor;
+        tabs[0].textMesh.color = !teamTab ? sameTeamColor : tabColor;
 
-        tabs[1].arrowIcon.color = globalTab ? sameTeamColor : tabColor;
-        tabs[1].mainIcon.color = globalTab ? sameTeamColor : tabColor;
-        tabs[1].textMesh.color = globalTab ? sameTeamColor : tabColor;
+        tabs[1].arrowIcon.color = teamTab ? sameTeamColor : tabColor;
+        tabs[1].mainIcon.color = teamTab ? sameTeamColor : tabColor;
+        tabs[1].textMesh.color = teamTab ? sameTeamColor : tabColor;
 
         UpdateChatFeed();
     }
