@@ -167,11 +167,11 @@ public class RoomList : Com.TheFallenGames.OSA.Core.OSA<RoomParams, RoomViewHold
 
             for (int i = 0; i < rooms.Length; i++)
             {
-                GameObject temp = Instantiate(RoomInfoPrefab);
-                CacheRoomList.Add(temp);
-                temp.GetComponent<MatchRoomInfo>().GetInfo(rooms[i]);
+                GameObject roomInfo = Instantiate(RoomInfoPrefab);
+                CacheRoomList.Add(roomInfo);
+                roomInfo.GetComponent<MatchRoomInfo>().GetInfo(rooms[i]);
 
-                temp.transform.SetParent(RoomListPanel, false);
+                roomInfo.transform.SetParent(RoomListPanel, false);
             }
         }
         else
@@ -212,11 +212,11 @@ public class RoomList : Com.TheFallenGames.OSA.Core.OSA<RoomParams, RoomViewHold
                         // Cleared only on a match. If rooms exist but none holds a friend,
                         // NoRoomText keeps its previous text.
                         NoRoomText.text = "";
-                        GameObject temp = Instantiate(RoomInfoPrefab);
-                        CacheRoomList.Add(temp);
-                        temp.GetComponent<MatchRoomInfo>().GetInfo(rooms[i], friends[j].username);
+                        GameObject roomInfo = Instantiate(RoomInfoPrefab);
+                        CacheRoomList.Add(roomInfo);
+                        roomInfo.GetComponent<MatchRoomInfo>().GetInfo(rooms[i], friends[j].username);
 
-                        temp.transform.SetParent(RoomListPanel, false);
+                        roomInfo.transform.SetParent(RoomListPanel, false);
                     }
                 }
             }
@@ -243,7 +243,7 @@ public class RoomList : Com.TheFallenGames.OSA.Core.OSA<RoomParams, RoomViewHold
     protected override void UpdateViewsHolder(RoomViewHolder newOrRecycled)
     {
         var model = _Params.Data[newOrRecycled.ItemIndex];
-        var state = model.PlayerCount < model.MaxPlayers ? true : false;
+        var hasFreeSlot = model.PlayerCount < model.MaxPlayers ? true : false;
 
         newOrRecycled.RoomNameText.text = model.RoomName;
         newOrRecycled.MapNameText.text = model.MapName;
@@ -251,7 +251,7 @@ public class RoomList : Com.TheFallenGames.OSA.Core.OSA<RoomParams, RoomViewHold
         newOrRecycled.FriendName.text = model.FriendName;
         newOrRecycled.PlayersText.text = model.PlayerCount + "/" + model.MaxPlayers;
 
-        newOrRecycled.JoinButton.gameObject.SetActive(state);
-        newOrRecycled.FullText.gameObject.SetActive(!state);
+        newOrRecycled.JoinButton.gameObject.SetActive(hasFreeSlot);
+        newOrRecycled.FullText.gameObject.SetActive(!hasFreeSlot);
     }
 }
