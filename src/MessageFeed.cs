@@ -184,9 +184,7 @@ public class MessageFeed : MonoBehaviour
 
     public void OnJoinMatch(string pName, bool join)
     {
-        string s = join ? "joined match" : "left match";
-
-        m_KillFeed.Insert(0, new KillFeedMessage(pName, s, Color.white, killFeedTime));
+        m_KillFeed.Insert(0, new KillFeedMessage(pName, join ? "joined match" : "left match", Color.white, killFeedTime));
         k_Rephresh = true;
 
         if (m_KillFeed.Count > maxMessage)
@@ -199,15 +197,15 @@ public class MessageFeed : MonoBehaviour
 
     public void OnKillFeed(string killerName, string deadPlayerName, Team killerTeam, int wep)
     {
-        Team pTeam = Team.Free;
+        Team deadPlayerTeam = Team.Free;
         if (NetworkSingleton<MatchNetworkManager>.GetInstance().gameMode != RougeGameManager.GameMode.FreeForAll)
         {
             // Only Blue and Red are assumed: the victim is taken to be on the other team from the
             // killer.
-            pTeam = killerTeam == Team.Blue ? Team.Red : Team.Blue; //all we need to know here is who is in the different team ! 
+            deadPlayerTeam = killerTeam == Team.Blue ? Team.Red : Team.Blue; //all we need to know here is who is in the different team ! 
         }
         // Newest first; k_Rephresh then redraws every widget with the shifted entries.
-        m_KillFeed.Insert(0, new KillFeedMessage(killerName, deadPlayerName, getColor(killerTeam, killerName), getColor(pTeam, deadPlayerName), killFeedTime));
+        m_KillFeed.Insert(0, new KillFeedMessage(killerName, deadPlayerName, getColor(killerTeam, killerName), getColor(deadPlayerTeam, deadPlayerName), killFeedTime));
         k_Rephresh = true;
 
         // If there are too many messages destory the oldest message
