@@ -280,8 +280,7 @@ namespace RogueAgents.Tutorial
 
         public override void Enter()
         {
-            var _pageManager = Singleton<PageManager>.GetInstance() as TutorialPageManager;
-            _pageManager.OpenPage(TutorialPageManager.Pages.LanguagePage);
+            (Singleton<PageManager>.GetInstance() as TutorialPageManager).OpenPage(TutorialPageManager.Pages.LanguagePage);
         }
         
         public override void Exit()
@@ -301,8 +300,7 @@ namespace RogueAgents.Tutorial
 
         public override void Enter()
         {
-            var _pageManager = Singleton<PageManager>.GetInstance() as TutorialPageManager;
-            _pageManager.OpenPage(TutorialPageManager.Pages.GraphicPage);
+            (Singleton<PageManager>.GetInstance() as TutorialPageManager).OpenPage(TutorialPageManager.Pages.GraphicPage);
         }
         
         public override void Exit()
@@ -328,8 +326,7 @@ namespace RogueAgents.Tutorial
             // next step reads playerController.
             enterTime = Time.time + 1;
             enterNextState = false;
-            var _pageManager = Singleton<PageManager>.GetInstance() as TutorialPageManager;
-            _pageManager.OpenPage(TutorialPageManager.Pages.GameplayPage);
+            (Singleton<PageManager>.GetInstance() as TutorialPageManager).OpenPage(TutorialPageManager.Pages.GameplayPage);
 
             sceneControl.SpawnPlayer();
         }
@@ -553,7 +550,7 @@ namespace RogueAgents.Tutorial
             ControlRigController.GetInstance().EnableButton(true, ControlRigController.RigElement.SlideComponent);
         }
 
-        private void onWeaponSwitch(bool i)
+        private void onWeaponSwitch(bool next)
         {
             // Unsubscribes on the first selector change so later switches don't restart the timer.
             SlideSelector.GetInstance().onSelectorChange -= onWeaponSwitch;
