@@ -167,8 +167,7 @@ public class CharacterSelectionPage : Page {
         // shown instead.
         if (currentIndexer.characterID == string.Empty)
         {
-            string element = Singleton<CharacterManager>.GetInstance().GetCharacterVariation(currentIndexer.baseSetName).variations[0].ID;
-            currentIndexer.characterID = element;
+            currentIndexer.characterID = Singleton<CharacterManager>.GetInstance().GetCharacterVariation(currentIndexer.baseSetName).variations[0].ID;
         }
 
         // Loading may finish later; LoadCharacter fills in the model and hides the loading
@@ -212,8 +211,7 @@ public class CharacterSelectionPage : Page {
 
         if (characterID == string.Empty)
         {
-            string element = Singleton<CharacterManager>.GetInstance().GetCharacterVariation(currentIndexer.baseSetName).variations[0].ID;
-            currentIndexer.characterID = element;
+            currentIndexer.characterID = Singleton<CharacterManager>.GetInstance().GetCharacterVariation(currentIndexer.baseSetName).variations[0].ID;
         }
 
         Singleton<CharacterViewManager>.GetInstance().GetCharacter(currentIndexer.characterID, LoadCharacter, false);
@@ -391,8 +389,7 @@ public class CharacterSelectionPage : Page {
 
     void GoToStore_Cash()
     {
-        MainMenuPageManager mmpm = Singleton<PageManager>.GetInstance() as MainMenuPageManager;
-        mmpm.OpenPage(MainMenuPageManager.Pages.IAP_Page, 1, false);
+        (Singleton<PageManager>.GetInstance() as MainMenuPageManager).OpenPage(MainMenuPageManager.Pages.IAP_Page, 1, false);
     }
 
     public void Select()
@@ -435,10 +432,10 @@ public class CharacterSelectionPage : Page {
             // Keeps the target in [0, 360); for example -185 becomes 175.
             newX = Mathf.Repeat(newX, 360);
 
-            Vector3 myVector = new Vector3(0.0f, newX, 0.0f);
+            Vector3 targetAngles = new Vector3(0.0f, newX, 0.0f);
             // The interpolation step is deltaTime times the speed, so with 60 fps and speed 6 the
             // model covers about a tenth of the remaining angle each frame.
-            Quaternion slerpingQuaternion = Quaternion.Slerp(character.localRotation, Quaternion.Euler(myVector), Time.deltaTime * Constants.constants.characterPreviewRotationSpeed);
+            Quaternion slerpingQuaternion = Quaternion.Slerp(character.localRotation, Quaternion.Euler(targetAngles), Time.deltaTime * Constants.constants.characterPreviewRotationSpeed);
 
             character.localRotation = Quaternion.Euler(character.localEulerAngles.x, slerpingQuaternion.eulerAngles.y, character.localEulerAngles.z);
         }
