@@ -46,8 +46,7 @@ public class ConnectionSceneControl : MonoBehaviour
 		allMotions = new List<EMOpenCloseMotion>(); 
 		for (int i = 0; i < panels.Count; i++)
         {
-			EMOpenCloseMotion em = panels[i].GetComponent<EMOpenCloseMotion>();
-			allMotions.Add(em);
+			allMotions.Add(panels[i].GetComponent<EMOpenCloseMotion>());
 		}
 	}
 
