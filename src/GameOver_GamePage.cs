@@ -91,11 +91,11 @@ public class GameOver_GamePage : Page
             {
                 // Assumes the list is sorted by score with the highest first, so a tie at the top
                 // cancels the win.
-                List<PhotonPlayer> top1 = NetworkSingleton<MatchNetworkManager>.GetInstance().getPlayerScore(Unbounded.Team.Free);
-                if (top1.Count > 1)
+                List<PhotonPlayer> rankedPlayers = NetworkSingleton<MatchNetworkManager>.GetInstance().getPlayerScore(Unbounded.Team.Free);
+                if (rankedPlayers.Count > 1)
                 {
                     //check if the two top players have tie.. if they do no one won..
-                    if ((byte)top1[0].CustomProperties["Score"] == (byte)top1[1].CustomProperties["Score"])
+                    if ((byte)rankedPlayers[0].CustomProperties["Score"] == (byte)rankedPlayers[1].CustomProperties["Score"])
                     {
                         won = false;
                     }
