@@ -208,7 +208,7 @@ public class MainPage : Page
         RougeGameManager.OpenInstagram();
     }
 
-    public void OpenMatchCrate(int i)
+    public void OpenMatchCrate(int crateIndex)
     {
         if (UserManager.isGuestAccount) 
         {
@@ -217,7 +217,7 @@ public class MainPage : Page
         }
         // The crate index is stored here because the dialog callback only carries the unlock
         // choice.
-        cachedCrateIndex = i;
+        cachedCrateIndex = crateIndex;
         // The gold button is offered only if the player can pay the same 10 gold that the gold
         // path removes.
         bool hasGold = UserManager.GetInstance().canBuy("GO", 10);
