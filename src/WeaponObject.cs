@@ -6,11 +6,11 @@ using UnityEngine;
 //this class allows instatiating of weapons based on a weapon object (weapon)
 public class WeaponObject : SerializedMonoBehaviour
 {
-    //step 1: ik
+    //ik
     [FoldoutGroup("Ik")] [SerializeField] public bool usesIK;
     [FoldoutGroup("Ik")] [ShowIf("usesIK")] [SerializeField] public Transform ikPosition;
     
-    //step 2: weapon id, position & holder type 
+    //weapon id, position & holder type 
     [FoldoutGroup("Weapon Type")] [SerializeField] [Space(5f)] public WeaponType weaponType;
     [FoldoutGroup("Weapon Type")] [SerializeField] public FireType fireType;
     
@@ -30,7 +30,7 @@ public class WeaponObject : SerializedMonoBehaviour
     [FoldoutGroup("Dict")] [SerializeField] public Dictionary<WeaponPartType,Transform> partLocation;
     [Space(4f)] [SerializeField] public GameObject weaponModel;
 
-    //step 3: other client-side only variables
+    //other client-side only variables
     private List<Transform> allHolsterPosition;
     private Transform handPosition;
     private PlayerAnimator playerAnimator;
