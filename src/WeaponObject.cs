@@ -58,7 +58,7 @@ public class WeaponObject : SerializedMonoBehaviour
     private string weaponID;
     
     //called when the weapon is added to your inventory
-    public void InitializeWeaponObject(PlayerInventory pIven, PlayerController _playerController, PlayerAnimator _mController,Transform handPos,List<Transform> _holsterPosition,string _weaponID,bool _isMine)
+    public void InitializeWeaponObject(PlayerInventory _playerInventory, PlayerController _playerController, PlayerAnimator _playerAnimator,Transform handPos,List<Transform> _holsterPosition,string _weaponID,bool _isMine)
     {
         // Layer 10 goes on the root and its direct children only; grandchildren keep their own
         // layer.
@@ -68,9 +68,9 @@ public class WeaponObject : SerializedMonoBehaviour
             this.transform.GetChild(i).gameObject.layer = 10;
         }
         
-        playerInventory = pIven;
+        playerInventory = _playerInventory;
         handPosition = handPos;
-        playerAnimator = _mController;
+        playerAnimator = _playerAnimator;
         playerController = _playerController;
         allHolsterPosition = _holsterPosition;
         
@@ -491,12 +491,12 @@ public class WeaponObject : SerializedMonoBehaviour
         }
         else
         {
-            // temp is true whenever the next ability is Cover, whatever the current ability is.
-            bool temp = currentAbility == PlayerController.AbilityType.Cover && nextAbility == PlayerController.AbilityType.Cover;
-            temp |= (currentAbility != PlayerController.AbilityType.Cover && nextAbility == PlayerController.AbilityType.Cover);
+            // goingIntoCover is true whenever the next ability is Cover, whatever the current ability is.
+            bool goingIntoCover = currentAbility == PlayerController.AbilityType.Cover && nextAbility == PlayerController.AbilityType.Cover;
+            goingIntoCover |= (currentAbility != PlayerController.AbilityType.Cover && nextAbility == PlayerController.AbilityType.Cover);
             // For weapon type 0 without IK going into cover, the "Hold_0_0" variant is used
             // instead of "Hold_0".
-            string twoHandedCheck = (int)weaponType == 0 && temp && !usesIK? "0_" : String.Empty;
+            string twoHandedCheck = (int)weaponType == 0 && goingIntoCover && !usesIK? "0_" : String.Empty;
             playerAnimator.CrossFade("Hold_" + twoHandedCheck+((int) weaponType).ToString(), 0.2f, 1);
         }
     }
@@ -630,7 +630,7 @@ public class WeaponObject : SerializedMonoBehaviour
 
     private void AddPart(WeaponPartType partToAdd, string key)
     {
-        GameObject _obj = WeaponPartViewHolderManager.GetInstance().GetPartGameObject(partToAdd, key);
+        GameObject partPrefab = WeaponPartViewHolderManager.GetInstance().GetPartGameObject(partToAdd, key);
         // The old part is destroyed before the new one is placed, so each slot holds at most one
         // object and parts.Add cannot hit a duplicate key.
         if (parts.ContainsKey(partToAdd))
@@ -639,7 +639,7 @@ public class WeaponObject : SerializedMonoBehaviour
             parts.Remove(partToAdd);
         }
 
-        AddPartInPoint(partToAdd, _obj);
+        AddPartInPoint(partToAdd, partPrefab);
     }
 
     public bool hasScope=false;
@@ -704,12 +704,12 @@ public class WeaponObject : SerializedMonoBehaviour
     }
 
     //Method that takes in a partType and a gameObject, and places a copy of the part's GameObject at its point
-    private void AddPartInPoint(WeaponPartType partToAdd, GameObject _obj)
+    private void AddPartInPoint(WeaponPartType partToAdd, GameObject partPrefab)
     {
         if (partLocation.ContainsKey(partToAdd))
         {
-            GameObject obj = Instantiate(_obj);
-            if (obj == null)
+            GameObject partObject = Instantiate(partPrefab);
+            if (partObject == null)
             {
                 Debug.LogWarning("GameObject does not exist!");
                 return;
@@ -717,8 +717,8 @@ public class WeaponObject : SerializedMonoBehaviour
 
             // worldPositionStays is false, so the part keeps its prefab local offset relative to
             // the slot point.
-            obj.transform.SetParent(partLocation[partToAdd], false);
-            parts.Add(partToAdd, obj);
+            partObject.transform.SetParent(partLocation[partToAdd], false);
+            parts.Add(partToAdd, partObject);
         }
         else
         {
