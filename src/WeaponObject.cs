@@ -101,8 +101,7 @@ public class WeaponObject : SerializedMonoBehaviour
             }
         }
         
-        var w = gun.gunData;
-        GunData copyWep = Unbounded.MainUtilities.DeepCopy<GunData>(w);
+        GunData copyWep = Unbounded.MainUtilities.DeepCopy<GunData>(gun.gunData);
         // A second deep copy is handed to InitializeWeapon, separate from gun.gunData, and it keeps
         // the attachment changes made above.
         gun.InitializeWeapon(this.playerInventory, this, this.playerAnimator.transform, copyWep, _isMine);
