@@ -654,9 +654,9 @@ public class PlayerInventory : MonoBehaviour
         if(isLocal)
             Singleton<GameCameraRig>.GetInstance().Aim(aim);
 
-        // IK is forced in cover, while aiming, or for ability type 0 with an IK weapon, but never
+        // IK is forced in cover, while aiming, or for Locomotive with an IK weapon, but never
         // during a reload.
-        ForceIK((shouldForceIk() || aim || ((int)playerController.currentAbilityType == 0 && currentWeaponObject.usesIK)) && !currentWeaponObject.GetGun().isReloading());
+        ForceIK((shouldForceIk() || aim || (playerController.currentAbilityType == PlayerController.AbilityType.Locomotive && currentWeaponObject.usesIK)) && !currentWeaponObject.GetGun().isReloading());
 
         isAimingWeapon = aim;
 

@@ -495,7 +495,7 @@ public class WeaponObject : SerializedMonoBehaviour
             goingIntoCover |= (currentAbility != PlayerController.AbilityType.Cover && nextAbility == PlayerController.AbilityType.Cover);
             // For weapon type 0 without IK going into cover, the "Hold_0_0" variant is used
             // instead of "Hold_0".
-            string twoHandedCheck = (int)weaponType == 0 && goingIntoCover && !usesIK? "0_" : String.Empty;
+            string twoHandedCheck = weaponType == WeaponType.TwoHanded && goingIntoCover && !usesIK? "0_" : String.Empty;
             playerAnimator.CrossFade("Hold_" + twoHandedCheck+((int) weaponType).ToString(), 0.2f, 1);
         }
     }
