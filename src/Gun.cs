@@ -224,7 +224,7 @@ public class Gun : MonoBehaviour
         // point, since a proxy has no camera of its own. The target is 17 units ahead of the
         // muzzle and slightly right and down.
         Vector3 shootTargetPoint = (new Vector3(2f, -.6f, 1 * 17f) + shootPoint.InverseTransformPoint(shootPoint.position));
-        Vector3 a = shootPoint.TransformPoint(shootTargetPoint) + sprayDirection;
+        Vector3 sprayTargetPoint = shootPoint.TransformPoint(shootTargetPoint) + sprayDirection;
         Vector3 shootOrigin = shootPoint.TransformPoint(new Vector3(.4f,.5f,-1.9f));
         Vector3 direction = shootPoint.TransformDirection(new Vector3(.1f, -.1f, 1));
 
@@ -236,7 +236,7 @@ public class Gun : MonoBehaviour
         }
         else
         {
-            fireDirection = (a - shootPoint.position).normalized;
+            fireDirection = (sprayTargetPoint - shootPoint.position).normalized;
         }
 
         Quaternion q = Quaternion.LookRotation(fireDirection);
@@ -287,7 +287,7 @@ public class Gun : MonoBehaviour
                 {
                     fireDirection = (shootHit.point - shootPoint.position).normalized;
 
-                    Vector3 ss = shootPoint.InverseTransformPoint(shootRay.origin);
+                    Vector3 localRayOrigin = shootPoint.InverseTransformPoint(shootRay.origin);
 
                 }
                 else
@@ -297,9 +297,9 @@ public class Gun : MonoBehaviour
                     // offset into a local offset at the target.
                     aimTarget = Singleton<GameCameraRig>.GetInstance().getAimTarget();
 
-                    Vector3 th = shootPoint.InverseTransformPoint(aimTarget.position);
-                    Vector3 y = aimTarget.TransformPoint(new Vector3(sprayDirection.x / 10, sprayDirection.y / 10, 0));
-                    fireDirection = (y - shootPoint.position).normalized;
+                    Vector3 localAimTarget = shootPoint.InverseTransformPoint(aimTarget.position);
+                    Vector3 aimPoint = aimTarget.TransformPoint(new Vector3(sprayDirection.x / 10, sprayDirection.y / 10, 0));
+                    fireDirection = (aimPoint - shootPoint.position).normalized;
                 }
 
                 Quaternion q = Quaternion.LookRotation(fireDirection);
@@ -378,8 +378,8 @@ public class Gun : MonoBehaviour
                     {
                         aimTarget = Singleton<GameCameraRig>.GetInstance().getAimTarget();
 
-                        Vector3 y = aimTarget.TransformPoint(new Vector3(sprayDirection.x / 10, sprayDirection.y / 10, 0));
-                        fireDirection = (y - shootPoint.position).normalized;
+                        Vector3 aimPoint = aimTarget.TransformPoint(new Vector3(sprayDirection.x / 10, sprayDirection.y / 10, 0));
+                        fireDirection = (aimPoint - shootPoint.position).normalized;
                     }
 
                     Quaternion q = Quaternion.LookRotation(fireDirection);
@@ -763,10 +763,10 @@ public class Gun : MonoBehaviour
         }
     }
 
-    public void InitializeWeapon(PlayerInventory _inventory, WeaponObject _itemProxy, Transform _myTransform, GunData weaponData, bool _isMine)
+    public void InitializeWeapon(PlayerInventory _inventory, WeaponObject _weaponObject, Transform _myTransform, GunData weaponData, bool _isMine)
     {
         this.inventory = _inventory;
-        this.weaponObject = _itemProxy;
+        this.weaponObject = _weaponObject;
         this.myTransform = _myTransform;
         this.isMine = _isMine;
 
