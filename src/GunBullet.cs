@@ -67,7 +67,7 @@ public partial class GunBullet : MonoBehaviour {
                     if (isOwner)
                     {
                         HitBox hitBox = hit.transform.GetComponent<HitBox>();
-                        if (!(hitBox==null) && hitBox.Damage(shootPosition, damageAmount, damageType))
+                        if (hitBox != null && hitBox.Damage(shootPosition, damageAmount, damageType))
                         {
                             Singleton<AudioManager>.GetInstance().PlaySound(AudioManager.GameSoundEventType.Hitmarker, 0);
                             CrosshairController.Instance.ShowHitMarker();
