@@ -54,8 +54,7 @@ public class CharacterViewManager: Singleton<CharacterViewManager> {
 	}
 	public GameObject GetCharacter(string characterID, bool inGame = true) {
 		var gameObjectName = inGame ? GetSet(characterID).baseGameObjectName : GetSet(characterID).baseGameObjectName;
-		GameObject obj = Resources.Load<GameObject>("Characters/" + gameObjectName);
-		return obj;
+		return Resources.Load<GameObject>("Characters/" + gameObjectName);
 	}
 
 	[ButtonGroup("_DefaultGroup")]

@@ -570,8 +570,7 @@ public class WeaponPartComponent
 
             try
             {
-                var wepNone = weaponParts.Find((c) => c.Name == "None").ToPartOption();
-                return wepNone;
+                return weaponParts.Find((c) => c.Name == "None").ToPartOption();
             }
 
             catch

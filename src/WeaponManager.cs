@@ -250,10 +250,8 @@ public class WeaponManager : Singleton<WeaponManager>
 
     public WeaponNetworkData getSelectedWeaponNetworkData(bool primary)
     {
-        int index = primary ? weaponIndexSelection.selectedPrimaryWeaponIndex : weaponIndexSelection.selectedSecondaryWeaponIndex; ;
-        WeaponNetworkData temp = GetWeapon(index, primary).getWeaponNetworkData();
-
-        return temp;
+        int index = primary ? weaponIndexSelection.selectedPrimaryWeaponIndex : weaponIndexSelection.selectedSecondaryWeaponIndex;
+        return GetWeapon(index, primary).getWeaponNetworkData();
     }
 
     public int GetWeaponLevel(string name,bool primary)
