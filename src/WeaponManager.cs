@@ -416,13 +416,13 @@ public class WeaponManager : Singleton<WeaponManager>
         }
         else
         {
-            List<string> temp = new List<string>();
+            List<string> weaponIDs = new List<string>();
 
             for (int i = 0; i < weaponList.weapons.Count; i++)
             {
-                temp.Add(weaponList.weapons[i].weaponID);
+                weaponIDs.Add(weaponList.weapons[i].weaponID);
             }
-            return temp;
+            return weaponIDs;
         }
     }
 
@@ -579,7 +579,7 @@ public class WeaponManager : Singleton<WeaponManager>
 
     public List<IconButtonData> getWeaponInconButtonData(bool primary)
     {
-        List<IconButtonData> temp = new List<IconButtonData>();
+        List<IconButtonData> buttonData = new List<IconButtonData>();
         WeaponList tempWepList = primary ? primaryWeapons : secondaryWeapons;
         List<string> localWeaponIDList = primary ? weaponLocalListSaveData.primaryWeaponList.localWeaponID : weaponLocalListSaveData.secondaryWeaponList.localWeaponID;
 
@@ -600,10 +600,10 @@ public class WeaponManager : Singleton<WeaponManager>
             tempBtnData.newComponent = !localWeaponIDList.Contains(tempWepList.weapons[i].weaponID);
             tempBtnData.icon = WeaponViewManager.GetInstance().GetWeaponImage(tempWepList.weapons[i].weaponID);
             
-            temp.Add(tempBtnData);
+            buttonData.Add(tempBtnData);
         }
 
-        return temp;
+        return buttonData;
     }
 
     public int GetSelectedWeaponIndex(bool primary = true)
@@ -727,10 +727,10 @@ public class WeaponManager : Singleton<WeaponManager>
             // weapon. The lookup result camo is null if a weapon has no Camo component.
             for (int j = 0; j < 14; j++)
             {
-                WeaponPart temp = new WeaponPart();
-                temp.partType = WeaponPartType.Camo;
-                temp.camoName = WeaponPartList.CamoList[20+j];
-                camo.weaponParts.Add(temp);
+                WeaponPart camoPart = new WeaponPart();
+                camoPart.partType = WeaponPartType.Camo;
+                camoPart.camoName = WeaponPartList.CamoList[20+j];
+                camo.weaponParts.Add(camoPart);
             }
         }
     }
