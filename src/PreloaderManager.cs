@@ -144,11 +144,11 @@ public class PreloaderManager : Singleton<PreloaderManager>
             //Loading Custom Game Objects
             for (int i = 0; i < preLoadGameObjects.Count; i++)
             {
-                var tempvar = GameObject.Instantiate(preLoadGameObjects[i], instanceVector, Quaternion.identity);
+                var customInstance = GameObject.Instantiate(preLoadGameObjects[i], instanceVector, Quaternion.identity);
 
                 yield return new WaitForSeconds(instantiateWaitTime);
 
-                DestroyImmediate(tempvar);
+                DestroyImmediate(customInstance);
                 yield return new WaitForEndOfFrame();
             }
         }
