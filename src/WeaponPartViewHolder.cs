@@ -43,11 +43,11 @@ public class WeaponPartViewHolder: SerializedMonoBehaviour
             if (exist != null) {
                 continue;
             }
-            var newc = new WeaponViewPart();
-            newc.partType = WeaponPartType.Camo;
-            newc.partView = new PartView();
-            newc.partView.camoName = WeaponPartList.CamoList[i];
-            weaponViewParts.Add(newc);
+            var newCamo = new WeaponViewPart();
+            newCamo.partType = WeaponPartType.Camo;
+            newCamo.partView = new PartView();
+            newCamo.partView.camoName = WeaponPartList.CamoList[i];
+            weaponViewParts.Add(newCamo);
         }
     }
 
