@@ -77,16 +77,16 @@ public class WeaponViewManager: Singleton<WeaponViewManager> {
         StartCoroutine(IGetWeapon(gameObjectName, index, completeMethod));
     }
 
-    private IEnumerator IGetWeapon (string ID, int index, Action<GameObject, int> completeMethod) {
-        ResourceRequest request = Resources.LoadAsync<GameObject>(ID);
+    private IEnumerator IGetWeapon (string gameObjectName, int index, Action<GameObject, int> completeMethod) {
+        ResourceRequest request = Resources.LoadAsync<GameObject>(gameObjectName);
         yield return request;
         RougeGameManager.GetInstance().AddResourceRequest(request.asset);
         // The cast yields null if no GameObject exists at the path.
         completeMethod((GameObject)request.asset, index);
     }
 
-    private IEnumerator IGetWeapon (string ID, Action<GameObject> completeMethod) {
-        ResourceRequest request = Resources.LoadAsync<GameObject>(ID);
+    private IEnumerator IGetWeapon (string gameObjectName, Action<GameObject> completeMethod) {
+        ResourceRequest request = Resources.LoadAsync<GameObject>(gameObjectName);
         yield return request;
         RougeGameManager.GetInstance().AddResourceRequest(request.asset);
         completeMethod((GameObject)request.asset);    
@@ -97,8 +97,8 @@ public class WeaponViewManager: Singleton<WeaponViewManager> {
         StartCoroutine(IGetWeaponMaterial(materialName, completeMethod));
     }
 
-    private IEnumerator IGetWeaponMaterial (string ID, Action<Material> completeMethod) {
-        ResourceRequest request = Resources.LoadAsync<Material>("Materials/" + ID);
+    private IEnumerator IGetWeaponMaterial (string materialName, Action<Material> completeMethod) {
+        ResourceRequest request = Resources.LoadAsync<Material>("Materials/" + materialName);
         yield return request;
         RougeGameManager.GetInstance().AddResourceRequest(request.asset);
         completeMethod((Material)request.asset);    
@@ -124,9 +124,9 @@ public class WeaponViewManager: Singleton<WeaponViewManager> {
                 }
             }
             if (!exist) {
-                WeaponViewer_Menu n = new WeaponViewer_Menu();
-                n.weaponID = weaponManager.primaryWeapons.weapons[i].weaponID;
-                primaryWeaponView.Add(n);
+                WeaponViewer_Menu newView = new WeaponViewer_Menu();
+                newView.weaponID = weaponManager.primaryWeapons.weapons[i].weaponID;
+                primaryWeaponView.Add(newView);
             }
         }
         for (int i = 0; i < weaponManager.secondaryWeapons.weapons.Count; i++) {
@@ -138,9 +138,9 @@ public class WeaponViewManager: Singleton<WeaponViewManager> {
                 }
             }
             if (!exist) {
-                WeaponViewer_Menu n = new WeaponViewer_Menu();
-                n.weaponID = weaponManager.secondaryWeapons.weapons[i].weaponID;
-                secondaryWeaponView.Add(n);
+                WeaponViewer_Menu newView = new WeaponViewer_Menu();
+                newView.weaponID = weaponManager.secondaryWeapons.weapons[i].weaponID;
+                secondaryWeaponView.Add(newView);
             }
         }
     }
