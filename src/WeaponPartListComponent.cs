@@ -32,7 +32,7 @@ public class WeaponPartListComponent : MonoBehaviour, IListComponent {
         for (int i = 0; i < allButtons.Count; i++) {
             allButtons[i].Active(allButtons[i].key == value);
         }
-        parentPage.InitializepartsParts();
+        parentPage.InitializeParts();
         parentPage.UpdateWeaponStat();
         partOption.Show(weaponPartDictionary[(WeaponPartType)value]);
     }

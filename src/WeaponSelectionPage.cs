@@ -304,7 +304,7 @@ public class WeaponSelectionPage : Page
         this.currentWeaponGO.transform.SetParent(this.weaponHolder, false);
         this.weaponModelGO = currentWeaponGO.GetComponent<WeaponObject>().weaponModel.transform;
 
-        InitializepartsParts();
+        InitializeParts();
 
         LoadingGo.gameObject.SetActive(false);
     }
@@ -313,7 +313,7 @@ public class WeaponSelectionPage : Page
     /// Puts each part the player has selected onto the preview, for unlocked weapons or guests;
     /// stats are left alone here because SetPartStats handles them.
     /// </summary>
-    public void InitializepartsParts()
+    public void InitializeParts()
     {
         if (this.currentWeapon.unlocked|| RougeGameManager.isGuest)
         {
