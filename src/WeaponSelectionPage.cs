@@ -300,7 +300,7 @@ public class WeaponSelectionPage : Page
             Destroy(this.currentWeaponGO.gameObject);
         }
 
-        this.currentWeaponGO = Instantiate(weaponPrefab) as GameObject;
+        this.currentWeaponGO = Instantiate(weaponPrefab);
         this.currentWeaponGO.transform.SetParent(this.weaponHolder, false);
         this.weaponModelGO = currentWeaponGO.GetComponent<WeaponObject>().weaponModel.transform;
 
