@@ -94,22 +94,22 @@ public class CharacterViewManager: Singleton<CharacterViewManager> {
                 }
             }
             if (!exist) {
-                CharacterSetVariationModel newV = new CharacterSetVariationModel();
-                newV.baseSetName = all[i].baseSetName;
-                newV.variations = new List<CharacterSetModel>();
+                CharacterSetVariationModel newVariation = new CharacterSetVariationModel();
+                newVariation.baseSetName = all[i].baseSetName;
+                newVariation.variations = new List<CharacterSetModel>();
                 for (int j = 0; j < all[i].variations.Count; j++) {
-                    CharacterSetModel m = new CharacterSetModel();
-                    m.ID = all[i].variations[j].ID;
-                    newV.variations.Add(m);
+                    CharacterSetModel newModel = new CharacterSetModel();
+                    newModel.ID = all[i].variations[j].ID;
+                    newVariation.variations.Add(newModel);
                 }
-                allCharacters.Add(newV);
+                allCharacters.Add(newVariation);
             }
             else {
                 for (int j = 0; j < all[i].variations.Count; j++) {
                     if (!allCharacters[foundIndex].HasSetModel(all[i].variations[j].ID)) {
-                        CharacterSetModel m = new CharacterSetModel();
-                        m.ID = all[i].variations[j].ID;
-                        allCharacters[foundIndex].variations.Add(m);
+                        CharacterSetModel newModel = new CharacterSetModel();
+                        newModel.ID = all[i].variations[j].ID;
+                        allCharacters[foundIndex].variations.Add(newModel);
                     }
                 }
             }
