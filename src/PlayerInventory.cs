@@ -422,7 +422,7 @@ public class PlayerInventory : MonoBehaviour
 
         grenadeInventory.TryToThrow();
         
-        playerAnimator.SetLayerWeight(2, 1f);
+        playerAnimator.SetLayerWeight((int)PlayerAnimator.AnimationLayer.UppderBodyOverride, 1f);
         // Aim target in character-local space, normalized and scaled to length 2, picks the throw
         // animation variant; the same vector is sent to proxies.
         Vector3 direction = myTransform.InverseTransformPoint(Singleton<GameCameraRig>.GetInstance().getAimTarget().position).normalized * 2f;
@@ -487,7 +487,7 @@ public class PlayerInventory : MonoBehaviour
         CancelInvoke("_throwGrenade");
         CancelInvoke("GrenadeReset");
 
-        playerAnimator.SetLayerWeight(2, 0f);
+        playerAnimator.SetLayerWeight((int)PlayerAnimator.AnimationLayer.UppderBodyOverride, 0f);
         FreeArm(false);
     }
 
