@@ -121,7 +121,7 @@ public class ClimbAbility : Ability
             #endregion
 
             #region show Debug
-            if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+            if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
             {
                 ExtDebug.DrawBoxCastBox(center, halfExtents, orientation, direction, hitInfo.distance, Color.green);
             }
@@ -169,7 +169,7 @@ public class ClimbAbility : Ability
             return true;
         }
         #region show Debug
-        if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+        if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
         {
             ExtDebug.DrawBoxCastBox(center, halfExtents, orientation, direction, _raydistance, Color.red);
         }
@@ -196,7 +196,7 @@ public class ClimbAbility : Ability
         bool detectTrans = Physics.Raycast(ray.origin, ray.direction, out hit, 0.35f, ClimbableLayerMask);
         #region Debug
         bool edgeCheck = false;
-        if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+        if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
         {
             Debug.DrawRay(ray.origin, ledgeTransform.forward * 0.35f, detectTrans ? Color.green : Color.red, 2f);
         }
@@ -219,7 +219,7 @@ public class ClimbAbility : Ability
             }
             edgeCheck = Physics.Raycast(myTransform.position, myTransform.right * dir * 2f, 0.7f);//to the side
             #region Debug
-            if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+            if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
             {
                 Debug.DrawRay(myTransform.position, myTransform.right * dir * 0.7f, edgeCheck ? Color.green : Color.red, 2f);
             }
@@ -802,7 +802,7 @@ public class ClimbAbility : Ability
             Vector3 direction = myTransform.forward;
             Quaternion orientation = myTransform.rotation;
 
-            if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+            if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
             {
                 ExtDebug.DrawBoxCastBox(center, halfExtents, orientation, direction, rayDistance, Color.green);
             }
@@ -824,7 +824,7 @@ public class ClimbAbility : Ability
 
                     bool check = DetectObject(airBoxOffset, airBoxScale,airRayDistance,LedgeObject.LedgeType.Default,LedgeObject.LedgeType.AirLedge);
 
-                    if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+                    if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
                     {
                         Debug.DrawRay(myTransform.position + Vector3.up * rayHeightCheck, myTransform.forward * rayDistance, sphereCheck ? Color.green : Color.red);
                     }

@@ -133,7 +133,7 @@ public class CoverAbility : Ability
 			return false;
 		}
 
-		if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+		if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
 		{
 			Debug.DrawRay(myTransform.position + myTransform.TransformDirection(new Vector3(0.0f, lowCoverHeight, -backDist)), myTransform.forward * rayLength, low ? Color.green : Color.red);
 			Debug.DrawRay(myTransform.position + myTransform.TransformDirection(new Vector3(0.0f, 0.2f, -backDist)), myTransform.forward * rayLength, high ? Color.green : Color.red);
@@ -181,7 +181,7 @@ public class CoverAbility : Ability
 			CoverPoint.y = myTransform.position.y;
 			coverDistancePercent = (rayLength - rayhit.distance) / rayLength;			// calculate cover distance
 
-			if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+			if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
 			{
 				Debug.DrawRay(rayhit.point, rayhit.normal * 1.5f, Color.green, 3.0f);
 			}
@@ -454,7 +454,7 @@ public class CoverAbility : Ability
 											1.0f,
 											coverLayer | blockLayer);
 
-		if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+		if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
 		{
 			Debug.DrawRay(forwardCheckPos,
 							myTransform.forward * 0.7f, 
@@ -497,7 +497,7 @@ public class CoverAbility : Ability
 								0.7f,
 								coverLayer);
 
-		if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+		if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
 		{
 			Debug.DrawRay(forwardCheckPos,
 							myTransform.right * dir * 0.7f, 
@@ -580,7 +580,7 @@ public class CoverAbility : Ability
             checkPos = Physics.SphereCast(ray,playerController.getCharacterController().radius/2, 0.85f, coverLayer);
         }
 
-		if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+		if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
 		{
 			Debug.DrawRay(origin, -rayhit.normal * 0.5f, checkPos ? Color.green : Color.red);
 		}

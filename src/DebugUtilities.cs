@@ -10,7 +10,7 @@ public static class DebugUtilities
     /// <summary>
     /// A component set to a state logs the messages of that level and above; None logs nothing.
     /// </summary>
-    public static bool ShouldShouldDebug(DebugState state, DebugState level)
+    public static bool ShouldDebug(DebugState state, DebugState level)
     {
         return state != DebugState.None && level >= state;
     }

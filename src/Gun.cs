@@ -115,7 +115,7 @@ public class Gun : MonoBehaviour
 
     void Update()
     {
-        if(DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+        if(DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
         {
             if (Physics.Raycast(shootPoint.position - shootPoint.forward * 0.75f, shootPoint.forward, checkLenght))
             {
@@ -127,7 +127,7 @@ public class Gun : MonoBehaviour
             }
         }
 
-        if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+        if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
         {
             var ray = Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
             Debug.DrawRay(ray.origin, ray.direction * 40f, Color.black);
@@ -261,14 +261,14 @@ public class Gun : MonoBehaviour
             {
                 LocalHit(checkHit);
 
-                if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+                if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
                 {
                     Debug.DrawRay(shootPoint.position - shootPoint.forward * 0.75f, shootPoint.forward * checkLenght, Color.green, 1f);
                 }
             }
             else
             {
-                if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+                if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
                 {
                     Debug.DrawRay(shootPoint.position - shootPoint.forward * 0.75f, shootPoint.forward * checkLenght, Color.red, 1f);
                 }
@@ -351,14 +351,14 @@ public class Gun : MonoBehaviour
                 {
                     LocalHit(checkHit);
 
-                    if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+                    if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
                     {
                         Debug.DrawRay(shootPoint.position - shootPoint.forward * 0.75f, shootPoint.forward * checkLenght, Color.green, 1f);
                     }
                 }
                 else
                 {
-                    if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+                    if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
                     {
                         Debug.DrawRay(shootPoint.position - shootPoint.forward * 0.75f, shootPoint.forward * checkLenght, Color.red, 1f);
                     }

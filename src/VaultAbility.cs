@@ -116,7 +116,7 @@ public class VaultAbility : Ability {
                 // Test mode only draws the cast and always reports false, so no state is changed.
                 if (test)
                 {
-                    if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Critical))
+                    if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Critical))
                     {
                         ExtDebug.DrawBoxCastBox(position, halfExtents, rotation, direction, rayDistance, Color.green);
                     }
@@ -126,7 +126,7 @@ public class VaultAbility : Ability {
                 {
                     distanceToLedge = hit.distance;
 
-                    if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Critical))
+                    if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Critical))
                     {
                         ExtDebug.DrawBoxCastBox(position, halfExtents, rotation, direction, hit.distance, Color.green);
                     }
@@ -135,7 +135,7 @@ public class VaultAbility : Ability {
                 }
             }
 
-            if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Critical))
+            if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Critical))
             {
                 ExtDebug.DrawBoxCastBox(position, halfExtents, rotation, direction, rayDistance, Color.red);
             }
@@ -216,7 +216,7 @@ public class VaultAbility : Ability {
             myTransform.TransformPoint(0, 0.5f, 0),
             Vector3.up, heightAdjustment, VaultableLayer);
 
-            if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+            if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
             {
                 Debug.DrawRay(
                     myTransform.TransformPoint(0, 0.5f, 0),
@@ -226,7 +226,7 @@ public class VaultAbility : Ability {
         }
         else
         {
-            if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+            if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
             {
                 Debug.DrawRay(rayhit.point + Vector3.up * 0.3f,
                     myTransform.forward * _depthLandSpace, obs ? Color.blue : Color.green, 5f);
@@ -234,7 +234,7 @@ public class VaultAbility : Ability {
         }
 
 
-        if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+        if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
         {
             Debug.DrawRay(hit.point + Vector3.up * 3f + myTransform.forward * 0.125f, Vector3.down * 3.1f, rayCheck ? Color.green : Color.red,
             5f);
@@ -267,7 +267,7 @@ public class VaultAbility : Ability {
         var depthCheck = Physics.Raycast(ledgePoint + myTransform.TransformDirection(new Vector3(0f, 1f, depth)), Vector3.down,
         out depthHit, 1.35f, VaultableLayer);
 
-        if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+        if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
         {
             if (depthCheck)
             {
@@ -306,7 +306,7 @@ public class VaultAbility : Ability {
 
             if (landMatch)
             {
-                if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+                if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
                 {
                     Debug.DrawRay(ledgePoint + myTransform.TransformDirection(new Vector3(0f, 0.35f, _depthLandSpace)),
                         Vector3.down * 3f, Color.green, 4f);
@@ -318,7 +318,7 @@ public class VaultAbility : Ability {
             }
             else
             {
-                if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+                if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
                 {
                     Debug.DrawRay(ledgePoint + myTransform.TransformDirection(new Vector3(0f, 0.35f, _depthLandSpace)),
                         Vector3.down * 3f, Color.red, 4f);
@@ -601,7 +601,7 @@ public class VaultAbility : Ability {
         {
             bool hitSomething = Physics.Raycast(start, Vector3.down, out hit, distance, VaultableLayer);
 
-            if (DebugUtilities.ShouldShouldDebug(debugState, DebugUtilities.DebugState.Minor))
+            if (DebugUtilities.ShouldDebug(debugState, DebugUtilities.DebugState.Minor))
             {
                 Debug.DrawRay(start, Vector3.down * distance, hitSomething ? Color.red : Color.green, 5f);
             }

@@ -51,9 +51,9 @@ public class OwnTypesTests
     [Fact]
     public void DebugUtilitiesLevelCheck()
     {
-        Assert.True(DebugUtilities.ShouldShouldDebug(DebugUtilities.DebugState.Minor, DebugUtilities.DebugState.Minor));
-        Assert.True(DebugUtilities.ShouldShouldDebug(DebugUtilities.DebugState.Minor, DebugUtilities.DebugState.Critical));
-        Assert.False(DebugUtilities.ShouldShouldDebug(DebugUtilities.DebugState.Critical, DebugUtilities.DebugState.Minor));
-        Assert.False(DebugUtilities.ShouldShouldDebug(DebugUtilities.DebugState.None, DebugUtilities.DebugState.Critical));
+        Assert.True(DebugUtilities.ShouldDebug(DebugUtilities.DebugState.Minor, DebugUtilities.DebugState.Minor));
+        Assert.True(DebugUtilities.ShouldDebug(DebugUtilities.DebugState.Minor, DebugUtilities.DebugState.Critical));
+        Assert.False(DebugUtilities.ShouldDebug(DebugUtilities.DebugState.Critical, DebugUtilities.DebugState.Minor));
+        Assert.False(DebugUtilities.ShouldDebug(DebugUtilities.DebugState.None, DebugUtilities.DebugState.Critical));
     }
 }
